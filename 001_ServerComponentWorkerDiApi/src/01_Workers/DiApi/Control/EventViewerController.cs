@@ -1,0 +1,24 @@
+namespace ServerComponent.Worker.DiApi.Control
+{
+    using System;
+    using System.Diagnostics;
+
+    public static class EventViewerController
+    {
+        public static void WriteToEventViewer(string error)
+        {
+            try
+            {
+                if (!EventLog.SourceExists("B1Connector.DI"))
+                {
+                    EventLog.CreateEventSource("B1Connector.DI", "Application");
+                }
+
+                EventLog.WriteEntry("B1Connector.DI", error, EventLogEntryType.Error);
+            }
+            catch (Exception)
+            {
+            }
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace ServerComponent.Worker.DiApi.Interface
+{
+    public interface IDiConnectionException
+    {
+        string ErrorCode { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace ServerComponent.Worker.DiApi.Interface
+{
+    public interface IMetaDataExepction
+    {
+        string ErrorCode { get; set; }
+    }
+}

@@ -1,0 +1,34 @@
+using Elderix.TSQLToHANA.Control;
+using Elderix.TSQLToHANA.Helpers;
+using gudusoft.gsqlparser;
+
+namespace Elderix.TSQLToHANA.Action
+{
+    internal class DeclareClause : GrammarNode
+    {
+        readonly TMssqlDeclare _statement;
+
+        public DeclareClause(TMssqlDeclare statement)
+        {
+            _statement = statement;
+        }
+
+        public override void Assembly(Assembler asm)
+        {
+            asm.InsertDoBeginIfNotInserted();
+
+            asm.Begin(this);
+            asm.AddToken("DECLARE");
+            asm.AddSpace();
+            var item = _statement.vars.get_Items(0) as _TMssql_declare_var;
+            asm.AddToken(item._var_name.SourceCode.Replace("@", ""));
+            asm.AddSpace();
+            asm.Add(new DataTypeConverter(item._datatype));
+            asm.AddSpace();
+            asm.End(this);
+
+            asm.InsertEndIfNotInserted();
+
+        }
+    }
+}

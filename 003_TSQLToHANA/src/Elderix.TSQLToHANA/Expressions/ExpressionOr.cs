@@ -1,0 +1,31 @@
+using Elderix.TSQLToHANA.Control;
+using gudusoft.gsqlparser;
+
+namespace Elderix.TSQLToHANA.Expressions
+{
+    internal class ExpressionOr : GrammarNode
+    {
+        private readonly TLzCustomExpression _expression;
+
+        public ExpressionOr(TLzCustomExpression expression)
+        {
+            _expression = expression;
+        }
+
+        public override void Assembly(Assembler asm)
+        {
+            asm.Begin(this);
+
+            asm.Add(new Expression((TLzCustomExpression)(object)_expression.lexpr));
+            asm.AddSpace();
+
+            asm.AddToken("OR");
+            asm.Breakable();
+            asm.AddSpace();
+
+            asm.Add(new Expression((TLzCustomExpression)(object)_expression.rexpr));
+
+            asm.End(this);
+        }
+    }
+}

@@ -1,0 +1,28 @@
+using Elderix.TSQLToHANA.Control;
+using gudusoft.gsqlparser;
+
+namespace Elderix.TSQLToHANA.Expressions
+{
+    internal class ExpressionIn : GrammarNode
+    {
+        private readonly TLzCustomExpression _expression;
+
+        public ExpressionIn(TLzCustomExpression expression)
+        {
+            _expression = expression;
+        }
+
+        public override void Assembly(Assembler asm)
+        {
+            asm.Begin(this);
+
+            asm.Add(new Expression(_expression.lexpr as TLzCustomExpression));
+            asm.AddSpace();
+            asm.Add("IN");
+            asm.AddSpace();
+            asm.Add(new Expression(_expression.rexpr as TLzCustomExpression));
+            asm.AddSpace();
+            asm.End(this);
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using gudusoft.gsqlparser;
+
+namespace Elderix.TSQLToHANA.Other
+{
+    public static class ObjectDumper
+    {
+        public static void DumpObject(TLz_Node dump)
+        {
+        }
+    }
+}

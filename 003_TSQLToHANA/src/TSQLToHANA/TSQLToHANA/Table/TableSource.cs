@@ -1,0 +1,45 @@
+using Elderix.TSQLToHANA.Action;
+using Elderix.TSQLToHANA.Control;
+using Elderix.TSQLToHANA.Expressions;
+using Elderix.TSQLToHANA.Helpers;
+using gudusoft.gsqlparser;
+
+namespace Elderix.TSQLToHANA.Table
+{
+    internal class TableSourceObjectNameToken : GrammarNode
+    {
+        private readonly TLzTable _table;
+
+        public TableSourceObjectNameToken(TLzTable table)
+        {
+            _table = table;
+        }
+
+        public override void Assembly(Assembler asm)
+        {
+            if (_table.OwnerJoinItem != null)
+            {
+                asm.Add(new TableSourceJoined(_table));
+            }
+            else
+            {
+                if (_table.TableAttr.DatabaseNameToken != null)
+                {
+                    var db = _table.TableAttr.DatabaseNameToken.AsPrettyText;
+                    if (db.StartsWith("[") && db.EndsWith("]") && db.Length > 2)
+                        db = db.Substring(1, db.Length - 2);
+
+                    asm.Add(@"""" + db + @""".");
+                }
+
+                var schema = _table.TableAttr.SchemaNameToken;
+                asm.Add(new Identifier(_table.TableName));
+                if (!string.IsNullOrEmpty(_table.TableAlias))
+                {
+                    asm.AddSpace();
+                    asm.Add(_table.TableAlias.Replace("[", "\"").Replace("]", "\""));
+                }
+            }
+        }
+    }
+}

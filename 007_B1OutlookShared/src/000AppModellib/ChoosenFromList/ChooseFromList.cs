@@ -1,0 +1,12 @@
+namespace Common.Model
+{
+    public abstract class ChooseFromList<T>
+    {
+        public T PrimaryKey { get; set; }
+
+        protected ChooseFromList(T primaryKey)
+        {
+            PrimaryKey = primaryKey;
+        }
+    }
+}

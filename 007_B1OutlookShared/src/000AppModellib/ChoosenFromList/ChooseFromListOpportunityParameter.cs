@@ -1,0 +1,6 @@
+namespace Common.Model
+{
+    public class ChooseFromListOpportunityParameter
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Common.Model
+{
+    public enum DocumentType
+    {
+        Customer = 1,
+        Vendor = 2,
+        ServiceCall = 3
+    }
+}

@@ -1,0 +1,9 @@
+namespace Common.Model
+{
+    public enum PriorityType
+    {
+        Low = 0,
+        Medium = 1,
+        High = 2
+    }
+}

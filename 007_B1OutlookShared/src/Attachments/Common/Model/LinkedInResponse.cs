@@ -1,0 +1,10 @@
+namespace Common.Model
+{
+    public class LinkedInResponse
+    {
+        public LinkedInResponse()
+        {
+
+        }
+    }
+}

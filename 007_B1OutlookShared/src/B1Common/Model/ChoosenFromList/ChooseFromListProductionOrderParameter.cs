@@ -1,0 +1,12 @@
+namespace Common.Model
+{
+    public class ChooseFromListProductionOrderParameter
+    {
+        public ProductionOrderStatus? Status { get; set; }
+
+        public ChooseFromListProductionOrderParameter(ProductionOrderStatus? status = null)
+        {
+            Status = status;
+        }
+    }
+}

@@ -1,0 +1,18 @@
+using System.Collections.Generic;
+
+namespace Common.Model
+{
+    public class B1InterestRangesRequest
+    {
+        public List<string> DataBases { get; set; }
+
+        public B1InterestRangesRequest(List<string> dataBases)
+        {
+            DataBases = dataBases;
+        }
+
+        public B1InterestRangesRequest()
+        {
+        }
+    }
+}

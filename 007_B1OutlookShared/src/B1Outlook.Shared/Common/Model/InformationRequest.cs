@@ -1,0 +1,38 @@
+using System.Collections.Generic;
+
+namespace Common.Model
+{
+    public class InformationRequest
+    {
+        public SearchType SearchType { get; set; }
+        public string SearchTerm { get; set; }
+        public string EmailGuid { get; set; }
+        public List<UdfRequest> BpUdfs { get; set; }
+        public List<UdfRequest> BpContactUdfs { get; set; }
+        public InformationRequestFilter Filter { get; set; }
+        public InformationRequestDetails Details { get; set; }
+
+        public InformationRequest()
+        {
+
+        }
+
+        public InformationRequest(
+            SearchType searchType, 
+            string searchTerm,
+            string emailGuid, 
+            List<UdfRequest> bpUdfs,
+            List<UdfRequest> bpContactUdfs,
+            InformationRequestFilter filter, 
+            InformationRequestDetails details)
+        {
+            SearchType = searchType;
+            SearchTerm = searchTerm;
+            EmailGuid = emailGuid;
+            BpUdfs = bpUdfs;
+            BpContactUdfs = bpContactUdfs;
+            Filter = filter;
+            Details = details;
+        }
+    }
+}

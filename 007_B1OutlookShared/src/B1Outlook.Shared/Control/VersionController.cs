@@ -1,0 +1,10 @@
+namespace B1Outlook.Shared.Control
+{
+    public static class VersionController
+    {
+
+        public const int CurrentVersion = 51;
+        public static string VersionAsString = "1.0." + CurrentVersion;
+
+    }
+}

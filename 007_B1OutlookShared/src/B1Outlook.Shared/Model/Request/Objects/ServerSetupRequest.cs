@@ -1,0 +1,3 @@
+namespace B1Outlook.Shared.Model.Request.Objects {
+    public class ServerSetupRequest {}
+}

@@ -1,0 +1,10 @@
+namespace B1Outlook.Shared.Model.Request.Objects
+{
+    public class UserDatabaseInformationRequest
+    {
+        public UserDatabaseInformationRequest()
+        {
+            
+        }
+    }
+}

@@ -1,0 +1,16 @@
+namespace B1Outlook.Shared.Model.Shared
+{
+    public class BusinessPartnerRequestInfo
+    {
+        public string CardCode { get; set; }
+
+		public BusinessPartnerRequestInfo(string cardCode)
+		{
+			CardCode = cardCode;
+		}
+		
+		public BusinessPartnerRequestInfo()
+		{
+		}
+    }
+}

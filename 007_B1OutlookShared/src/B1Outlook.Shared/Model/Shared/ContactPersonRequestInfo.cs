@@ -1,0 +1,16 @@
+namespace B1Outlook.Shared.Model.Shared
+{
+    public class ContactPersonRequestInfo
+    {
+        public int ContactCode { get; set; }
+
+		public ContactPersonRequestInfo(int contactCode)
+		{
+			ContactCode = contactCode;
+		}
+		
+		public ContactPersonRequestInfo()
+		{
+		}
+    }
+}

@@ -1,0 +1,35 @@
+// ReSharper disable InconsistentNaming
+
+namespace B1Outlook.Shared.Model.Shared
+{
+    public enum FeatureAsEnum
+    {
+        MyTodoItems = 1,
+        MyOpenSalesOpportunities = 100,
+        MyOpenSalesQuotations = 101,
+        MyOpenSalesOrders = 102,
+        MyOpenSalesInvoices = 103,
+        SalesKpi = 104,
+        MyOpenPurchaseQuotations=200,
+        MyOpenPurchaseOrders=201,
+        MyOpenPurchaseInvoices=202,
+        PurchaseKpi=203,
+        Approvals=300,
+        StateOfBusiness=301,
+        AbsenceOverview=400,
+        UpdateEmployeeMasterData=401,
+        MyCustomers =500,
+        MyOpenActivities=501,
+        BpKpiAverageNumberOfDaysSinceLastContactWithBp=502,
+        MyOpenServiceCalls=600,
+        PaymentsForTodayIn =700,
+        PaymentsForTodayOut =701,
+        SalesInvoicesOverdue = 702,
+        PurchaseInvoicesOverdue =703,
+        CreateActivity =900,
+        CreateServiceCall =901,
+        CreateSalesOpportunity = 902,
+        RegisterAbsense=903,
+        SqlReport =1000,
+    }
+}

@@ -1,0 +1,8 @@
+namespace B1Outlook.Shared.Model.Shared
+{
+    public enum RequestType
+    {
+        SingleDataBaseRequest = 1,
+        MultiDataBaseRequest = 2,
+    }
+}

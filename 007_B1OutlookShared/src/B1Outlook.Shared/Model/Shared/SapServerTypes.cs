@@ -1,0 +1,16 @@
+// ReSharper disable InconsistentNaming
+namespace B1Outlook.Shared.Model
+{
+    public enum SapServerTypes
+    {
+        DstMssql = 1,
+        DstDb2 = 2,
+        DstSybase = 3,
+        DstMssql2005 = 4,
+        DstMaxdb = 5,
+        DstMssql2008 = 6,
+        DstMssql2012 = 7,
+        DstMssql2014 =8,
+        DstHanadb=9,
+    }
+}

@@ -1,0 +1,80 @@
+using System;
+using System.Collections.Generic;
+
+namespace Common.Model
+{
+    public interface ISapDocument
+    {
+        string Database { get; set; }
+        ObjectType ObjectType { get; set; }
+        ItemOrService ItemOrService { get; set; }
+        int DocEntry { get; set; }
+        int DocNum { get; set; }
+        string CardCode { get; set; }
+        string CardName { get; set; }
+        int ContactPersonCode { get; set; }
+        string ReferenceNumber { get; set; }
+        int NumberingSeries { get; set; }
+        string StatusCode { get; set; }
+        DateTime DocDate { get; set; }
+        DateTime DocDueDate { get; set; }
+        DateTime TaxDate { get; set; }
+        int SalesEmployeeCode { get; set; }
+        int EmployeeOwnerId { get; set; }
+        string Remarks { get; set; }
+        decimal HeaderLevelDiscountPercentage { get; set; }
+        decimal HeaderLevelDiscountAmount { get; }
+        int PaymentTermsCode { get; set; }
+        string ProjectCode { get; set; }
+        CurrencySource CurrencySource { get; set; }
+        string DocumentCurrency { get; set; }
+        decimal DocumentCurrencyRate { get; set; }
+        decimal DocumentTotal { get; }
+        decimal TaxSum { get; }
+        decimal Freight { get; }
+        DocumentAddress ShipToAddress { get; set; }
+        DocumentAddress BillToAddress { get; set; }
+        List<SapDocumentLine> Lines { get; set; }
+        Dictionary<int, List<UdfEx>> Udfs { get; set; }
+        decimal TotalBeforeDiscount { get; }
+        string Title { get; }
+    }
+
+    public enum ObjectType
+    {
+        None = 0,
+        BusinessPartner = 2,
+        SalesOpportunity = 97,
+        SalesQuotation = 23,
+        SalesOrders = 17,
+        SalesInvoice = 13,
+        PurchaseQuotation = 540000006,
+        PurchaseOrder = 22,
+        PurchaseInvoice = 18,
+        Activity = 33,
+        ServiceCall = 191,
+         VendorPayment = 46,
+        IncomingPayment = 24,
+        Delivery = 15,
+        ContactEmployees = 11,
+        Return = 16,
+        SalesCreditMemo = 14,
+        SalesDownPayment = 203,
+        PurchaseRequest = 1470000113,
+        GoodsReceiptPo = 20,
+        GoodsReturn = 21,
+        PurchaseCreditMemo = 19,
+        PurchaseDownPayment = 204,
+        OutgoingPayment = 46,
+        ProductionOrder = 202,
+        ItemMasterData = 4,
+    }
+
+    public interface IResponse
+    {
+        string Code { get; set; }
+        string DisplayCode { get; set; }
+        string Database { get; set; }
+        ObjectType ObjectType { get; set; }
+    }
+}

@@ -1,0 +1,17 @@
+namespace Common.Model
+{
+    public class ActivityRequestInfo
+    {
+        public int ActivityNumber { get; set; }
+
+        public ActivityRequestInfo(int activityNumber)
+        {
+            ActivityNumber = activityNumber;
+        }
+
+        public ActivityRequestInfo()
+        {
+        }
+
+    }
+}

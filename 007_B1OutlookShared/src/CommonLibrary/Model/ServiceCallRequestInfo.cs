@@ -1,0 +1,16 @@
+namespace Common.Model
+{
+    public class ServiceCallRequestInfo
+    {
+        public int ServiceCallNumber { get; set; }
+
+        public ServiceCallRequestInfo(int serviceCallNumber)
+        {
+            ServiceCallNumber = serviceCallNumber;
+        }
+
+        public ServiceCallRequestInfo()
+        {
+        }
+    }
+}

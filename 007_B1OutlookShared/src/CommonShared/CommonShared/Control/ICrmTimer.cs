@@ -1,0 +1,13 @@
+using System;
+
+namespace Common.Control
+{
+    public interface ICrmTimer
+    {
+        DateTime LastUpdateTime { get; set; }
+        TimeSpan TotalAppTime   { get; set; }
+        void     StartTimer();
+        void     StopTimer();
+        void     ChangeInterval(int intervalInSeconds);
+    }
+}

@@ -1,0 +1,12 @@
+namespace Common.Logging
+{
+    public enum LogEntryType
+    {
+        Trace = -2,
+        Debug = -1,
+        Information = 0,
+        Warning = 1,
+        Error = 2,
+        Fatal = 4
+    }
+}

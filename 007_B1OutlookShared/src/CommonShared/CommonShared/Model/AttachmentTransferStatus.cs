@@ -1,0 +1,8 @@
+namespace Common.Model
+{
+    public enum AttachmentTransferStatus
+    {
+        Success = 0,
+        FileNotFound = 404
+    }
+}

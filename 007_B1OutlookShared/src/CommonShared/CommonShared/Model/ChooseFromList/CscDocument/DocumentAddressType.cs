@@ -1,0 +1,8 @@
+namespace Common.Model
+{
+    public enum DocumentAddressType
+    {
+        BillTo = 1,
+        ShipTo
+    }
+}

@@ -1,0 +1,8 @@
+namespace Common.Model.DataExplorer
+{
+    public enum DataExplorerStatusType
+    {
+        AllOpenClose    = 1,
+        OpenWonLost
+    }
+}

@@ -1,0 +1,7 @@
+namespace Common.Model
+{
+    public enum GetTrackedReponseType
+    {
+        Email = 1,
+    }
+}

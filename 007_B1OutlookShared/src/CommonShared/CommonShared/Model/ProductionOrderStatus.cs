@@ -1,0 +1,10 @@
+namespace Common.Model
+{
+    public enum ProductionOrderStatus
+    {
+        Planned = 1,
+        Released,
+        Closed,
+        Cancelled,
+    }
+}

@@ -1,0 +1,9 @@
+namespace Common.Model
+{
+    public enum Refresh
+    {
+        ContextRibbon = 1,
+        MyData,
+        CrmfoForm
+    }
+}

@@ -1,0 +1,8 @@
+namespace Common.Model
+{
+    public enum SearchType
+    {
+        Email = 1,
+        Keyword
+    }
+}

@@ -1,0 +1,8 @@
+namespace Common.Model
+{
+    public enum Status
+    {
+        Open = 1,
+        Closed
+    }
+}

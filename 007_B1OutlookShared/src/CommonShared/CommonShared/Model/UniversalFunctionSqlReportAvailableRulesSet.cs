@@ -1,0 +1,13 @@
+using System.Xml.Serialization;
+namespace Common.Model
+{
+    public enum UniversalFunctionSqlReportAvailableRulesSet
+    {
+        [XmlEnum("1")]
+        ReportsForCustomerAndLeads = 1,
+        [XmlEnum("2")]
+        ReportsForSupplier = 2,
+        [XmlEnum("3")]
+        ReportsForMyData = 3
+    }
+}

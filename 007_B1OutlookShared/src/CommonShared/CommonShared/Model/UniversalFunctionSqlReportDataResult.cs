@@ -1,0 +1,12 @@
+namespace Common.Model
+{
+    public enum UniversalFunctionSqlReportDataResult
+    {
+        Ok = 0,
+        ReportCodeNotFound = 1,
+        ReportSqlFailed = 2,
+        TooMuchData = 3,
+        NoPermission = 4,
+        Unknown = 99
+    }
+}

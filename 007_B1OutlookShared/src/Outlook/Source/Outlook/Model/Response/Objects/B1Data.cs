@@ -1,0 +1,6 @@
+namespace B1Outlook.Shared.Model.Response.Objects
+{
+    public abstract class B1Data
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace B1Outlook.Shared.Model.Response.Objects
+{
+    public class ServerSetupResponse
+    {
+        public ServerSetupResponse()
+        {
+        }
+    }
+}

@@ -1,0 +1,12 @@
+namespace Common.Model
+{
+    public class ServerSetupResponse
+    {
+
+        public ServerSetupResponse()
+        {
+
+        }
+    }
+
+}

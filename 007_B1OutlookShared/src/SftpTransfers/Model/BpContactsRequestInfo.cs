@@ -1,0 +1,16 @@
+namespace Common.Model
+{
+    public class BpContactsRequestInfo
+    {
+        public string CardCode { get; set; }
+
+        public BpContactsRequestInfo(string cardCode)
+        {
+            CardCode = cardCode;
+        }
+
+        public BpContactsRequestInfo()
+        {
+        }
+    }
+}

@@ -1,0 +1,15 @@
+using System.Xml.Serialization;
+
+// ReSharper disable once CheckNamespace
+namespace Common.Model
+{
+    public enum BusinessPartnerType
+    {
+        [XmlEnum("2")]
+        Lead = 2,
+        [XmlEnum("0")]
+        Customer = 0,
+        [XmlEnum("1")]
+        Supplier = 1
+    }
+}

@@ -1,0 +1,9 @@
+namespace Common.Model
+{
+    public class ServerSetupRequest
+    {
+        public ServerSetupRequest()
+        {
+        }
+    }
+}

@@ -1,0 +1,27 @@
+using Elderix.Utilities.Serialization;
+using Common.Interfaces.Model;
+using Newtonsoft.Json;
+
+namespace Common.Model
+{
+    public class UpdateDocumentRequest : IDocumentRequest
+    {
+        public TransferDataType TransferType { get; set; }
+
+        public string DatabaseToWorkWith { get; set; }
+
+        [JsonConverter(typeof(ConcreteTypeConverter<SapDocument>))]
+        public ISapDocument TransferObject { get; set; }
+
+        public UpdateDocumentRequest(string database, ISapDocument transferObject) : this()
+        {
+            DatabaseToWorkWith = database;
+            TransferObject = transferObject;
+        }
+
+        public UpdateDocumentRequest()
+        {
+            TransferType = TransferDataType.UpdateDocumentRequest;
+        }
+    }
+}

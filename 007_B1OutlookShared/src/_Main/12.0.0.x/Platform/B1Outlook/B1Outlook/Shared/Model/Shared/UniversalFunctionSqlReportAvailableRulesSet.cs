@@ -1,0 +1,13 @@
+namespace B1Outlook.Shared.Model.Shared
+{
+    using System.Xml.Serialization;
+    public enum UniversalFunctionSqlReportAvailableRulesSet
+    {
+        [XmlEnum("1")]
+        ReportsForCustomerAndLeads = 1,
+        [XmlEnum("2")]
+        ReportsForSupplier = 2,
+        [XmlEnum("3")]
+        ReportsForMyData = 3,
+    }
+}

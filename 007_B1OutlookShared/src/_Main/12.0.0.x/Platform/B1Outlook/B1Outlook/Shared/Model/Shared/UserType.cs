@@ -1,0 +1,9 @@
+namespace B1Outlook.Shared.Model.Shared
+{
+    using System.Xml.Serialization;
+    public enum UserType
+    {
+        User,
+        Employee,
+    }
+}

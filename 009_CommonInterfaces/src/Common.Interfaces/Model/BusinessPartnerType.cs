@@ -1,0 +1,14 @@
+using System.Xml.Serialization;
+
+namespace Common.Interfaces.Model
+{
+    public enum BusinessPartnerType
+    {
+        [XmlEnum("2")]
+        Lead =2,
+        [XmlEnum("0")]
+        Customer =0,
+        [XmlEnum("1")]
+        Supplier =1
+    }
+}

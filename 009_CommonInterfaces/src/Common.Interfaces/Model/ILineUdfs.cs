@@ -1,0 +1,10 @@
+using System.Collections.Generic;
+
+namespace Common.Interfaces.Model
+{
+    public interface ILineUdfs
+    {
+        List<IUdfEx> Udfs { get; set; }
+    }
+
+}

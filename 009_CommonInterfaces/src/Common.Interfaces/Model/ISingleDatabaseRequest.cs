@@ -1,0 +1,7 @@
+namespace Common.Interfaces.Model
+{
+    public interface ISingleDatabaseRequest : IRequest
+    {
+        string DatabaseToWorkWith { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Common.Interfaces.Model
+{
+    public interface IUdfRelatedTableValidValuesRequest : ISingleDatabaseRequest
+    {
+        string RelatedTable { get; set; }
+
+        UdfRelateTableType RelateTableType { get; set; }
+    }
+}

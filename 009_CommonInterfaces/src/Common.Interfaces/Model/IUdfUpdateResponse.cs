@@ -1,0 +1,7 @@
+namespace Common.Interfaces.Model
+{
+    public interface IUdfUpdateResponse : IResponse
+    {
+        int ContactPersonCode { get; set; }
+    }
+}

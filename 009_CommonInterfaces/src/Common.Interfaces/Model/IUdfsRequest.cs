@@ -1,0 +1,7 @@
+namespace Common.Interfaces.Model
+{
+    public interface IUdfsRequest : ISingleDatabaseRequest
+    {
+        string Table { get; set; }
+    }
+}

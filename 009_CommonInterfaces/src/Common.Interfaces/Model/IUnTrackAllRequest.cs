@@ -1,0 +1,7 @@
+namespace Common.Interfaces.Model
+{
+    public interface IUnTrackAllRequest : ISingleDatabaseRequest
+    {
+        string EmailGuid { get; set; }
+    }
+}

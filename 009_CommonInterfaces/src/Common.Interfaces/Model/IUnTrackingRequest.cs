@@ -1,0 +1,7 @@
+namespace Common.Interfaces.Model
+{
+    public interface IUnTrackingRequest : ISingleDatabaseRequest
+    {
+        string TrackingCode { get; set; }
+    }
+}

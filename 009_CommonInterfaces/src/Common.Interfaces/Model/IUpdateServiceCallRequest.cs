@@ -1,0 +1,7 @@
+namespace Common.Interfaces.Model
+{
+    public interface IUpdateServiceCallRequest : ISingleDatabaseRequest
+    {
+        IServiceCallTransportObject ServiceCallTransportObject { get; set; }
+    }
+}

@@ -1,0 +1,8 @@
+namespace Common.Interfaces.Model
+{
+    public enum ItemOrService
+    {
+        Item = 1,
+        Service = 2
+    }
+}

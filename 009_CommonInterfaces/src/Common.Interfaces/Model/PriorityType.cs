@@ -1,0 +1,9 @@
+namespace Common.Interfaces.Model
+{
+    public enum PriorityType
+    {
+        Low,
+        Medium,
+        High
+    }
+}

@@ -1,0 +1,13 @@
+namespace Common.Interfaces.Model
+{
+    public enum RecurrenceType
+    {
+        None = 0,
+        Daily = 1,
+        Weekly = 2,
+        Monthly = 3,
+        MonthNth = 4,
+        Annually = 5,
+        AnnualNth = 6
+    }
+}

@@ -1,0 +1,4 @@
+namespace Common.Interfaces.Model
+{
+    public enum ReminderType { Minutes, Hours, Days };
+}

@@ -1,0 +1,11 @@
+namespace Common.Interfaces.Model
+{
+    public enum UdfType
+    {
+        AlphaNumeric = 1,
+        Numeric = 2,
+        UnitsAndTotals = 3,
+        Date = 4,
+        Memo = 5
+    }
+}

@@ -1,0 +1,17 @@
+using System;
+
+namespace B1Connector.Interface.Model
+{
+    /// <summary>
+    /// Field Type matching SapB1 UDF fields
+    /// </summary>
+    [Serializable]
+    public enum FieldTypes
+    {
+        db_Alpha = 1,
+        db_Memo = 2,
+        db_Numeric = 3,
+        db_Date = 4,
+        db_Float = 5
+    }
+}

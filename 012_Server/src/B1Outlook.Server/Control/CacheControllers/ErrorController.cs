@@ -1,0 +1,6 @@
+namespace B1Outlook.Server.Control.CacheControllers
+{
+    public class ErrorController
+    {
+    }
+}
