@@ -15,7 +15,7 @@ namespace Elderix.Logging
 		private const string DefaultLogSource = "Application";
 		private const string DateFormat = "yyyy-MM-dd";
 		private const string TimeFormat = "HH:mm";
-		private static readonly string DefaultLogPath = String.Format("{0}\\{1}.xml", Application.StartupPath, DefaultLogName);
+		private static readonly string DefaultLogPath = System.IO.Path.Combine(Application.StartupPath, DefaultLogName + ".xml");
 		private const int DefaultAutoarchivemaxlimit = 1000;
 		private static Log _defaultLog;
 		private bool _errorFailSafe;
@@ -254,7 +254,7 @@ namespace Elderix.Logging
 		{
 			string directoryName = System.IO.Path.GetDirectoryName(Path);
 			if (!string.IsNullOrEmpty(directoryName)) {
-				directoryName = directoryName + "\\";
+				directoryName = directoryName + System.IO.Path.DirectorySeparatorChar;
 			}
 			string filename = System.IO.Path.GetFileNameWithoutExtension(Path);
 			string extension = System.IO.Path.GetExtension(Path);

@@ -157,7 +157,7 @@ namespace SBO.DiApiErrorHelper.Control
             {
                 fileName = fileName.Replace(c.ToString(), "_BOY_");
             }
-            return Path.GetTempPath() + "\\" + fileName;
+            return Path.Combine(Path.GetTempPath(), fileName);
         }
     }
 }

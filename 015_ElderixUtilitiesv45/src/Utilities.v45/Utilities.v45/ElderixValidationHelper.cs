@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.Linq;
 using System.Linq.Expressions;
+using Elderix.Utilities.Reflection;
 
 namespace Elderix.Utilities.v45
 {

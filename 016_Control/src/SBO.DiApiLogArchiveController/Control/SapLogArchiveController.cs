@@ -59,10 +59,10 @@ namespace SBO.DiApiLogArchiveController.Control {
             var files = System.IO.Directory.GetFiles(folderPath, "*");
             if (files.Length > 500) {
                 // We have to many files
-                var archivePath = folderPath + "\\Archive";
+                var archivePath = System.IO.Path.Combine(folderPath, "Archive");
                 if (!System.IO.Directory.Exists(archivePath)) {
                     System.IO.Directory.CreateDirectory(archivePath);
-                    System.IO.File.WriteAllText(archivePath + "\\_WHY_ARCHIVE.txt", "This archive folder was created by a Elderix add-on/server component to decrease the connection time of the DI-API. See: https://launchpad.support.sap.com/#/notes/2113913");
+                    System.IO.File.WriteAllText(System.IO.Path.Combine(archivePath, "_WHY_ARCHIVE.txt"), "This archive folder was created by a Elderix add-on/server component to decrease the connection time of the DI-API. See: https://launchpad.support.sap.com/#/notes/2113913");
                 }
 
                 foreach (var file in files) {

@@ -7,7 +7,6 @@ using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.Caching;
-using Elderix.Utilities.v45.Interfaces;
 
 namespace Elderix.Utilities.v45.Cache.MemoryCacheWithRegions
 {
