@@ -38,7 +38,7 @@ namespace Elderix.TSQLToHANA.Action
                     {
                         asm.AddToken("ADD_MONTHS");
                         asm.AddToken("(");
-                        HandleArgsExpression(asm, l);
+                        HandleArgsExpressionAddDays(asm, l);
                         HandleCastExpression(asm, _statement);
                         asm.AddToken(")");
                     }
@@ -46,7 +46,7 @@ namespace Elderix.TSQLToHANA.Action
                     {
                         asm.AddToken("ADD_YEARS");
                         asm.AddToken("(");
-                        HandleArgsExpression(asm, l);
+                        HandleArgsExpressionAddDays(asm, l);
                         HandleCastExpression(asm, _statement);
                         asm.AddToken(")");
                     }

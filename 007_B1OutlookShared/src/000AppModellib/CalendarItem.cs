@@ -69,7 +69,7 @@ namespace Common.Model
         public DateTime RecurrenceId { get; set; }
         public List<ICalendarItem> Exceptions { get; set; }
         public bool HasReminder { get; set; }
-        public bool IsRecurring => RecurrencePattern != null && RecurrencePattern.RecurrenceType != CurrentRecurrenceType.None;
+        public bool IsRecurring => RecurrencePattern != null && RecurrencePattern.RecurrenceType != RecurrenceType.None;
         public int ReminderInMinutes { get; set; }
         public CalendarPriority Priority { get; set; }
         [JsonConverter(typeof(ConcreteTypeConverter<RecurrencePattern>))]

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Elderix.Utilities.Extensions;
 using Elderix.Utilities.Serialization;
 using Common.Interfaces.Model;
 using Common.Mappers;

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Data.SqlTypes;
 
 namespace Elderix.Utilities
@@ -20,6 +21,17 @@ namespace Elderix.Utilities
             {
                 action(item);
             }
+        }
+    }
+
+    public static class EnumExtensions
+    {
+        /// <summary>The text of the value's Description attribute, or its name.</summary>
+        public static string GetDescription(this Enum value)
+        {
+            var field = value.GetType().GetField(value.ToString());
+            var attribute = field == null ? null : (DescriptionAttribute)Attribute.GetCustomAttribute(field, typeof(DescriptionAttribute));
+            return attribute?.Description ?? value.ToString();
         }
     }
 

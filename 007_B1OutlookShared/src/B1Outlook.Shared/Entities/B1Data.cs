@@ -9,14 +9,20 @@ namespace Common.Model
         [System.ComponentModel.Description("Ship To")]
         SecondaryShipTo = 2,
         [System.ComponentModel.Description("Bill To")]
-        SecondaryBillTo = 3
+        SecondaryBillTo = 3,
+        Ship_To = ShipTo,
+        Bill_To = BillTo,
     }
 
     public enum CurrencySource
     {
         LocalCurrency = 1,
         SystemCurrency = 2,
-        BpCurrency = 3
+        BpCurrency = 3,
+        Document = LocalCurrency,
+        Company = LocalCurrency,
+        System = SystemCurrency,
+        BusinessPartner = BpCurrency,
     }
 
     public enum HeaderSourceOfChange
@@ -52,6 +58,10 @@ namespace Common.Model
     public enum UserType
     {
         User = 0,
-        Employee = 1
+        Employee = 1,
+        B1User = User,
+        SalesEmployee = User,
+        EmployeeInfo = Employee,
+        BusinessPartnerAsContact = Employee,
     }
 }

@@ -26,7 +26,8 @@ namespace Common.Model
         Percents = 11,
         Measure = 12,
         Link = 13,
-        Image = 14
+        Image = 14,
+        SetByEmployee = Regular,
     }
 
     public enum UdfType
@@ -35,7 +36,10 @@ namespace Common.Model
         Numeric = 2,
         UnitsAndTotals = 3,
         Date = 4,
-        Memo = 5
+        Memo = 5,
+        Integer = Numeric,
+        Decimal = UnitsAndTotals,
+        Datetime = Date,
     }
 
     public enum UdfValueType
@@ -44,6 +48,12 @@ namespace Common.Model
         Integer = 1,
         Decimal = 2,
         Alpha = 3,
-        Text = 4
+        Text = 4,
+        AsDateTime = Date,
+        AsInt = Integer,
+        Int = Integer,
+        AsDecimal = Decimal,
+        Float = Decimal,
+        Memo = Text,
     }
 }

@@ -1,4 +1,4 @@
-namespace B1Outlook.Shared.Model.Response.Objects
+namespace Common.Model
 {
     /// <summary>
     /// Represents the response containing the infomation of the business partner related to the provided linkedin ID.

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
-using B1Outlook.Shared.Model.Shared;
 
-namespace B1Outlook.Shared.Model.Response.Objects
+namespace Common.Model
 {
     /// <summary>
     /// Represents the response containing a list of numberings series from the server.

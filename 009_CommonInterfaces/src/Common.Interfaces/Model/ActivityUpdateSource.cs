@@ -1,6 +1,5 @@
-using Common.Interfaces.Model.Activity;
 
 namespace Common.Interfaces.Model
 {
-    public enum ActivityUpdateSource { Window = 1, Calendar = 2}
+    public enum ActivityUpdateSource { Window = 1, Calendar = 2, B1 = 0 }
 }

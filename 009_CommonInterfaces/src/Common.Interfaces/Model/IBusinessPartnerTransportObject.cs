@@ -1,4 +1,4 @@
-using Common.Interfaces.Model.Activity;
+using Common.Model;
 using System.Collections.Generic;
 
 namespace Common.Interfaces.Model

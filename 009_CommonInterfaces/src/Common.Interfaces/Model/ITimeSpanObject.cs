@@ -1,4 +1,5 @@
 using System;
+using Common.Converters;
 
 namespace Common.Interfaces.Model
 {

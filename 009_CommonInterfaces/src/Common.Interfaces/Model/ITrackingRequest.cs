@@ -1,3 +1,4 @@
+using Common.Model;
 using System;
 
 namespace Common.Interfaces.Model

@@ -1,3 +1,4 @@
+using Common.Model;
 using System.Collections.Generic;
 
 namespace Common.Interfaces.Model

@@ -1,3 +1,5 @@
+using Common.Model;
+
 namespace Common.Interfaces.Model
 {
     public interface IUdfRelatedTableValidValuesRequest : ISingleDatabaseRequest

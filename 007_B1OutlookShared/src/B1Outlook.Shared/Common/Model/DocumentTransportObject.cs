@@ -1,5 +1,8 @@
 using System;
 using System.Collections.Generic;
+using Common.Interfaces.Model;
+using Elderix.Utilities.Serialization;
+using Newtonsoft.Json;
 
 namespace Common.Model
 {
@@ -9,8 +12,10 @@ namespace Common.Model
         public string CardCode { get; set; }
         public string CardName { get; set; }
         public int ContactCode { get; set; }
-        public List<UdfUpdateRequest> UdfUpdateRequests { get; set; }
-        public List<UdfValue> UdfValues { get; set; }
+        [JsonConverter(typeof(ConcreteTypeConverter<IUdfUpdateRequest, UdfUpdateRequest>))]
+        public List<IUdfUpdateRequest> UdfUpdateRequests { get; set; }
+        [JsonConverter(typeof(ConcreteTypeConverter<IUdfValue, UdfValue>))]
+        public List<IUdfValue> UdfValues { get; set; }
 
         public int PrimaryKey { get; set; }
         public int Number { get; set; }
@@ -105,8 +110,8 @@ namespace Common.Model
             TotalPaymentDue = totalPaymentDue;
             AppliedAmount = appliedAmount;
             Lines = lines;
-            UdfUpdateRequests = udfUpdateRequests;
-            UdfValues = udfValues;
+            UdfUpdateRequests = new List<IUdfUpdateRequest>(udfUpdateRequests);
+            UdfValues = new List<IUdfValue>(udfValues);
         }
 
         public DocumentTransportObject() { }

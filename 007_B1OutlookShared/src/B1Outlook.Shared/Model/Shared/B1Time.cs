@@ -1,7 +1,7 @@
 using System;
 using System.Globalization;
 
-namespace B1Outlook.Shared.Model.Shared
+namespace Common.Model
 {
     public class B1Time
     {

@@ -1,17 +1,20 @@
-using B1Outlook.Shared.Model.Request.Objects;
+using Common.Interfaces.Model;
 using System.Collections.Generic;
-using B1Outlook.Shared.Model.Response.Objects;
+using Elderix.Utilities.Serialization;
+using Newtonsoft.Json;
 
-namespace B1Outlook.Shared.Model.Shared
+namespace Common.Model
 {
-    public class ContactPersonTransportObject : ITransportObject
+    public class ContactPersonTransportObject : IContactPersonTransportObject
     {
-		public string DataBase { get; set; }
+		public string Database { get; set; }
 		public string CardCode { get; set; }
 		public string CardName { get; set; }
 		public int ContactCode { get; set; }
-		public List<UdfUpdateRequest> UdfUpdateRequests { get; set; }
-		public List<UdfValue> UdfValues { get; set; }
+		[JsonConverter(typeof(ConcreteTypeConverter<IUdfUpdateRequest, UdfUpdateRequest>))]
+		public List<IUdfUpdateRequest> UdfUpdateRequests { get; set; }
+		[JsonConverter(typeof(ConcreteTypeConverter<IUdfValue, UdfValue>))]
+		public List<IUdfValue> UdfValues { get; set; }
 
         public string ContactName { get; set; }
 		public string FirstName { get; set; }

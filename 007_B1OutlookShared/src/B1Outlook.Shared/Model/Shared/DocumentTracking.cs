@@ -1,7 +1,6 @@
-using B1Outlook.Shared.Model.Response.Objects;
 using System;
 
-namespace B1Outlook.Shared.Model.Shared
+namespace Common.Model
 {
 	public class DocumentTracking
 	{

@@ -1,6 +1,6 @@
 using System.Xml.Serialization;
 
-namespace B1Outlook.Shared.Model.Shared
+namespace Common.Model
 {
     public class Feature
     {

@@ -1,4 +1,4 @@
-namespace B1Outlook.Shared.Model.Shared
+namespace Common.Model
 {
     public class MailChimpConfiguration
     {

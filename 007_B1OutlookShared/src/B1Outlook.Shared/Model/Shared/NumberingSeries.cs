@@ -1,6 +1,8 @@
-namespace B1Outlook.Shared.Model.Shared
+using Common.Interfaces.Model;
+
+namespace Common.Model
 {
-    public class NumberingSeries
+    public class NumberingSeries : INumberingSeries
     {
         public int SeriesNumber { get; set; }
         public string SeriesName { get; set; }

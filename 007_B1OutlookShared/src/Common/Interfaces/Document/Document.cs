@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Common.Interfaces.Model;
 
 namespace Common.Model
 {
@@ -14,7 +15,7 @@ namespace Common.Model
         string CardName { get; set; }
         int ContactPersonCode { get; set; }
         string ReferenceNumber { get; set; }
-        int NumberingSeries { get; set; }
+        INumberingSeries NumberingSeries { get; set; }
         string StatusCode { get; set; }
         DateTime DocDate { get; set; }
         DateTime DocDueDate { get; set; }
@@ -32,10 +33,10 @@ namespace Common.Model
         decimal DocumentTotal { get; }
         decimal TaxSum { get; }
         decimal Freight { get; }
-        DocumentAddress ShipToAddress { get; set; }
-        DocumentAddress BillToAddress { get; set; }
-        List<SapDocumentLine> Lines { get; set; }
-        Dictionary<int, List<UdfEx>> Udfs { get; set; }
+        IDocumentAddress ShipToAddress { get; set; }
+        IDocumentAddress BillToAddress { get; set; }
+        List<ISapDocumentLine> Lines { get; set; }
+        List<IUdfEx> Udfs { get; set; }
         decimal TotalBeforeDiscount { get; }
         string Title { get; }
     }
@@ -68,6 +69,10 @@ namespace Common.Model
         OutgoingPayment = 46,
         ProductionOrder = 202,
         ItemMasterData = 4,
+        RelatedDoc_None = None,
+        BusinessPartners = BusinessPartner,
+        Contact = ContactEmployees,
+        ContactPerson = ContactEmployees,
     }
 
     public interface IResponse

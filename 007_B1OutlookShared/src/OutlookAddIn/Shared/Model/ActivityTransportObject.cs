@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Elderix.Utilities.Serialization;
+using Common.Converters;
 using Common.Interfaces.Model;
 using Newtonsoft.Json;
 

@@ -52,6 +52,10 @@ namespace Common.Model
         [JsonConverter(typeof(ConcreteTypeConverter<IUdfEx, UdfEx>))]
         public List<IUdfEx> UdfExs { get; set; }
         public Dictionary<int, bool> Properties { get; set; } = new Dictionary<int, bool>();
+        [JsonConverter(typeof(ConcreteTypeConverter<IUdfUpdateRequest, UdfUpdateRequest>))]
+        public List<IUdfUpdateRequest> UdfUpdateRequests { get; set; }
+        [JsonConverter(typeof(ConcreteTypeConverter<IUdfValue, UdfValue>))]
+        public List<IUdfValue> UdfValues { get; set; }
 
         public BusinessPartnerTransportObject()
         {

@@ -10,6 +10,10 @@ namespace Common.Model
         [XmlEnum("0")]
         Customer = 0,
         [XmlEnum("1")]
-        Supplier = 1
+        Supplier = 1,
+        BusinessPartner = Customer,
+        BUSINESS_PARTNER_LEAD = Lead,
+        BUSINESS_PARTNER_CUSTOMER = Customer,
+        BUSINESS_PARTNER_SUPPLIER = Supplier,
     }
 }

@@ -3,6 +3,7 @@ namespace Common.Model
 {
     public enum DocumentObjectType
     {
+        None = -1,
         SalesQuotation = 23,
         SalesOrders = 17,
         Delivery = 15,
@@ -18,6 +19,7 @@ namespace Common.Model
         GoodsReturn = 21,
         PurchaseInvoice = 18,
         PurchaseCreditMemo = 19,
-        PurchaseDownPayment = 204
+        PurchaseDownPayment = 204,
+        Unknown = None,
     }
 }

@@ -1,0 +1,10 @@
+namespace Common.Model
+{
+    public enum CurrencyValidationResult
+    {
+        MissingRatesNotRelevant,
+        NeedDocumentCurrencyRate,
+        NeedDocumentCurrencyRateAndSystemCurrencyRate,
+        NeedAllCurrencyRates
+    }
+}

@@ -1,0 +1,8 @@
+namespace Common.Interfaces.Control.CalendarControllers
+{
+    public interface IEntityVersion<TEntityId, TVersion>
+    {
+        TEntityId Id { get; }
+        TVersion Version { get; }
+    }
+}

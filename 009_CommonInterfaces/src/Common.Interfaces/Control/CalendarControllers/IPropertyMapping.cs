@@ -1,0 +1,6 @@
+namespace Common.Interfaces.Control.CalendarControllers
+{
+    public interface IPropertyMapping
+    {
+    }
+}

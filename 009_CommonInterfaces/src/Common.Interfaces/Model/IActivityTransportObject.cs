@@ -1,0 +1,7 @@
+namespace Common.Interfaces.Model
+{
+    public interface IActivityTransportObject
+    {
+        string Database { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Common.Interfaces.Model
+{
+    public interface IRecurrencePattern
+    {
+        RecurrenceType RecurrenceType { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Common.Interfaces.Model
+{
+    public interface ISalesOpportunityTransportObject
+    {
+        string Database { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Common.Interfaces.Model
+{
+    public interface ISapDocumentLine
+    {
+        decimal LineTotal { get; set; }
+        bool IsPartiallyPaid { get; }
+        decimal GetTaxSum(decimal headerLevelDiscountPercentage);
+    }
+}

@@ -1,0 +1,6 @@
+namespace Common.Interfaces.Model
+{
+    public interface IServiceCallSolutionsRequest
+    {
+    }
+}

@@ -1,0 +1,189 @@
+// Stand-in for SAP's HANA ADO.NET provider (Sap.Data.Hana), over PostgreSQL: rewrites the HANA SQL where
+// PostgreSQL has no such syntax. HANA's functions (IFNULL, ADD_DAYS, ...) are PostgreSQL functions made by
+// stubs/hana/functions.sql instead.
+using System;
+using System.Collections.Generic;
+using System.Text;
+using System.Text.RegularExpressions;
+
+namespace Sap.Data.Hana
+{
+    internal static class PostgreSqlBridge
+    {
+        private static readonly Regex CallStatement = new Regex(@"^\s*CALL\s+(?<name>[^(;]+?)\s*(?<arguments>\(.*\))?\s*;?\s*$",
+            RegexOptions.IgnoreCase | RegexOptions.Singleline);
+
+        /// <summary>
+        /// CALL name(...) becomes SELECT * FROM name(...) (the procedure is a set-returning function there),
+        /// SELECT TOP n ... becomes SELECT ... LIMIT n, each ? becomes @p1, @p2, ..., NVARCHAR becomes VARCHAR
+        /// and NCLOB becomes TEXT. Quoted names, strings and comments are left as they are.
+        /// </summary>
+        internal static string ToPostgreSql(string sql)
+        {
+            var call = CallStatement.Match(sql);
+            if (call.Success)
+            {
+                sql = "SELECT * FROM " + call.Groups["name"].Value +
+                      (call.Groups["arguments"].Success ? call.Groups["arguments"].Value : "()");
+            }
+
+            var tokens = Tokenize(sql);
+            var result = new StringBuilder();
+            var limits = new Dictionary<int, string>();
+            var depth = 0;
+            var parameterNumber = 0;
+            string previousWord = null;
+
+            for (var i = 0; i < tokens.Count; i++)
+            {
+                var token = tokens[i];
+
+                if (IsWord(token, "TOP") && (IsWord(previousWord, "SELECT") || IsWord(previousWord, "DISTINCT")))
+                {
+                    var next = NextSignificant(tokens, i + 1);
+                    if (next >= 0 && char.IsDigit(tokens[next][0]))
+                    {
+                        limits[depth] = tokens[next];
+                        i = next;
+                        previousWord = "TOP";
+                        continue;
+                    }
+                }
+
+                switch (token)
+                {
+                    case "(":
+                        depth++;
+                        break;
+                    case ")":
+                    case ";":
+                        AppendLimit(result, limits, depth);
+                        if (token == ")")
+                        {
+                            depth--;
+                        }
+
+                        break;
+                    case "?":
+                        token = "@p" + ++parameterNumber;
+                        break;
+                }
+
+                if (IsWord(token, "NVARCHAR"))
+                {
+                    token = "VARCHAR";
+                }
+                else if (IsWord(token, "NCLOB"))
+                {
+                    token = "TEXT";
+                }
+
+                if (char.IsLetter(token[0]) || token[0] == '_')
+                {
+                    previousWord = token;
+                }
+
+                result.Append(token);
+            }
+
+            AppendLimit(result, limits, depth);
+            return result.ToString();
+        }
+
+        private static void AppendLimit(StringBuilder result, Dictionary<int, string> limits, int depth)
+        {
+            if (limits.TryGetValue(depth, out var limit))
+            {
+                result.Append(" LIMIT ").Append(limit);
+                limits.Remove(depth);
+            }
+        }
+
+        private static bool IsWord(string token, string word)
+        {
+            return string.Equals(token, word, StringComparison.OrdinalIgnoreCase);
+        }
+
+        private static int NextSignificant(List<string> tokens, int start)
+        {
+            for (var i = start; i < tokens.Count; i++)
+            {
+                if (!char.IsWhiteSpace(tokens[i][0]))
+                {
+                    return i;
+                }
+            }
+
+            return -1;
+        }
+
+        /// <summary>Splits SQL into strings, quoted names, comments, words, numbers, white space and single characters.</summary>
+        private static List<string> Tokenize(string sql)
+        {
+            var tokens = new List<string>();
+            var i = 0;
+
+            while (i < sql.Length)
+            {
+                var start = i;
+                var c = sql[i];
+
+                if (c == '\'' || c == '"')
+                {
+                    i++;
+                    while (i < sql.Length)
+                    {
+                        if (sql[i] == c)
+                        {
+                            if (i + 1 < sql.Length && sql[i + 1] == c)
+                            {
+                                i += 2;
+                                continue;
+                            }
+
+                            i++;
+                            break;
+                        }
+
+                        i++;
+                    }
+                }
+                else if (c == '-' && i + 1 < sql.Length && sql[i + 1] == '-')
+                {
+                    while (i < sql.Length && sql[i] != '\n')
+                    {
+                        i++;
+                    }
+                }
+                else if (c == '/' && i + 1 < sql.Length && sql[i + 1] == '*')
+                {
+                    var end = sql.IndexOf("*/", i + 2, StringComparison.Ordinal);
+                    i = end < 0 ? sql.Length : end + 2;
+                }
+                else if (char.IsLetterOrDigit(c) || c == '_')
+                {
+                    while (i < sql.Length && (char.IsLetterOrDigit(sql[i]) || sql[i] == '_' || sql[i] == '$' || sql[i] == '#' ||
+                                              (char.IsDigit(c) && sql[i] == '.')))
+                    {
+                        i++;
+                    }
+                }
+                else if (char.IsWhiteSpace(c))
+                {
+                    while (i < sql.Length && char.IsWhiteSpace(sql[i]))
+                    {
+                        i++;
+                    }
+                }
+                else
+                {
+                    i++;
+                }
+
+                tokens.Add(sql.Substring(start, i - start));
+            }
+
+            return tokens;
+        }
+    }
+}
