@@ -1,4 +1,4 @@
-namespace B1Outlook.Shared.Control
+namespace ServerComponent.Shared.Control
 {
     public static class VersionController
     {

@@ -1,8 +1,8 @@
 using System;
 using System.Runtime.Serialization;
-using B1Connector.Interface.Interface;
+using ServerComponent.Shared.Interface;
 
-namespace B1Connector.Interface.Model
+namespace ServerComponent.Shared.Model
 {
     /// <summary>
     /// Sap connection information allowing to connect to SAP Business One DiApi with or withour trusted security

@@ -1,5 +1,5 @@
 // ReSharper disable InconsistentNaming
-namespace B1Outlook.Shared.Model
+namespace ServerComponent.Shared.Model
 {
     public enum SapServerTypes
     {
@@ -12,5 +12,8 @@ namespace B1Outlook.Shared.Model
         DstMssql2012 = 7,
         DstMssql2014 =8,
         DstHanadb=9,
+        DstMssql2016 = 10,
+        DstMssql2017 = 11,
+        Unknown = 0,
     }
 }

@@ -1,6 +1,6 @@
-using B1Connector.Interface.Model;
+using ServerComponent.Shared.Model;
 
-namespace B1Connector.Interface.Interface
+namespace ServerComponent.Shared.Interface
 {
     public interface ISapConnectionInformation
     {

@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.Serialization;
 
-namespace B1Connector.Interface.Model
+namespace ServerComponent.Shared.Model
 {
     /// <summary>
     /// Server exception
