@@ -203,6 +203,13 @@ namespace CloudStandIn
                 return;
             }
 
+            var known = new[] { "connect", "reconnect", "start", "send", "abort" };
+            if (!known.Contains(action))
+            {
+                Program.WriteText(response, 404, "text/plain", "not found");
+                return;
+            }
+
             var connection = Find(request.QueryString["connectionToken"]);
             if (connection == null)
             {
@@ -216,7 +223,7 @@ namespace CloudStandIn
                 case "reconnect":
                     if (transport != "serverSentEvents")
                     {
-                        Program.Log("refused transport " + transport + " for connection " + connection.ConnectionId + " (the stand-in speaks server-sent events only)");
+                        Program.Log("hub: refused transport " + transport + " for connection " + connection.ConnectionId + " (the stand-in speaks server-sent events only)");
                         Program.WriteText(response, 400, "text/plain", "The cloud stand-in supports the serverSentEvents transport only.");
                         return;
                     }
@@ -241,12 +248,9 @@ namespace CloudStandIn
                     return;
 
                 case "abort":
+                default:
                     Program.WriteText(response, 200, "application/json", string.Empty);
                     Remove(connection, "aborted by the client");
-                    return;
-
-                default:
-                    Program.WriteText(response, 404, "text/plain", "not found");
                     return;
             }
         }

@@ -1,7 +1,8 @@
 // Stand-in for the vendor's cloud (hub and portal): the console program that holds both, on loopback only.
 // Usage: mono CloudStandIn.exe --url http://127.0.0.1:PORT/ [--portal http://127.0.0.1:PORT/portal/]
 //                              [--user NAME --password PW] [--verbose]  (--verbose prints every HTTP request)
-// It stops on Ctrl+C (SIGINT) or SIGTERM.
+// It stops on Ctrl+C in its terminal, or on SIGTERM (`kill PID`; a job started with `&` from a script
+// ignores SIGINT, so stop that one with kill). It does not read stdin.
 
 using System;
 using System.Collections.Generic;

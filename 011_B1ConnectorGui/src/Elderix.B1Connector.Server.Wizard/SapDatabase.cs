@@ -1,4 +1,4 @@
-namespace ServerComponent.Wizard.Model {
+namespace ServerComponent.Shared.Model {
     public class SapDatabase {
         public string Database { get; private set; }
         public string Company { get; private set; }

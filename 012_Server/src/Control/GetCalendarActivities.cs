@@ -201,20 +201,20 @@ namespace ServerComponent.Worker.Control
                     var reminderType = record.GetValueAsString("ReminderType");
 
                     var upcomingRecurring = record.GetValueAsString("Recurring");
-                    var recType = Common.Interfaces.Model.ReminderType.Hours;
+                    var recType = Common.Model.ReminderType.Hours;
 
                     switch (reminderType.ToUpperInvariant())
                     {
                         case "M":
-                            recType = Common.Interfaces.Model.ReminderType.Minutes;
+                            recType = Common.Model.ReminderType.Minutes;
                             break;
 
                         case "H":
-                            recType = Common.Interfaces.Model.ReminderType.Hours;
+                            recType = Common.Model.ReminderType.Hours;
                             break;
 
                         case "D":
-                            recType = Common.Interfaces.Model.ReminderType.Days;
+                            recType = Common.Model.ReminderType.Days;
                             break;
                     }
 
@@ -345,15 +345,15 @@ namespace ServerComponent.Worker.Control
 
                     switch (recType)
                     {
-                        case Common.Interfaces.Model.ReminderType.Minutes:
+                        case Common.Model.ReminderType.Minutes:
                             // Do nothing - keep in minutes
                             break;
 
-                        case Common.Interfaces.Model.ReminderType.Hours:
+                        case Common.Model.ReminderType.Hours:
                             remindBefore *= 60;
                             break;
 
-                        case Common.Interfaces.Model.ReminderType.Days:
+                        case Common.Model.ReminderType.Days:
                             remindBefore *= 60 * 24;
                             break;
                     }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
-using System.Data.SqlTypes;
 
 namespace Elderix.Utilities
 {
@@ -24,6 +23,39 @@ namespace Elderix.Utilities
         }
     }
 
+    public static class ExceptionExtensions
+    {
+        /// <summary>The messages of the exception and its inner exceptions, one a line.</summary>
+        public static string GetExceptionMessageForDisplay(this Exception exception)
+        {
+            var messages = new List<string>();
+            for (var current = exception; current != null; current = current.InnerException)
+            {
+                if (current is AggregateException aggregate && aggregate.InnerExceptions.Count > 1)
+                {
+                    foreach (var inner in aggregate.InnerExceptions)
+                    {
+                        messages.Add(inner.GetExceptionMessageForDisplay());
+                    }
+                    break;
+                }
+                messages.Add(current.Message);
+            }
+            return string.Join(Environment.NewLine, messages);
+        }
+
+        /// <summary>The stack traces of the exception and its inner exceptions, innermost first.</summary>
+        public static string GetExceptionStackTraceForDisplay(this Exception exception)
+        {
+            var traces = new List<string>();
+            for (var current = exception; current != null; current = current.InnerException)
+            {
+                traces.Insert(0, current.StackTrace);
+            }
+            return string.Join(Environment.NewLine + "---" + Environment.NewLine, traces);
+        }
+    }
+
     public static class EnumExtensions
     {
         /// <summary>The text of the value's Description attribute, or its name.</summary>
@@ -40,14 +72,6 @@ namespace Elderix.Utilities
         public static DateTime Now()
         {
             return DateTime.Now;
-        }
-
-        /// <summary>Keeps a date inside the range that SQL Server's DATETIME holds.</summary>
-        public static DateTime EnsureSqlSafeDateTime(this DateTime value)
-        {
-            var min = SqlDateTime.MinValue.Value;
-            var max = SqlDateTime.MaxValue.Value;
-            return value < min ? min : value > max ? max : value;
         }
     }
 }

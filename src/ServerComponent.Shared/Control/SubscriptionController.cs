@@ -81,6 +81,15 @@ namespace ServerComponent.Shared.Control
             return GetConnectionInformationFromApiKeyAndDatabase(headerPacket.ApiKey, database);
         }
 
+        /// <summary>The company's connection, as the given DI API user.</summary>
+        public static SapConnectionInformation GetConnectionInformationFromUserAndDatabase(string username, string password, string database, string apiKey)
+        {
+            var connectionInformation = GetConnectionInformationFromApiKeyAndDatabase(apiKey, database);
+            connectionInformation.Username = username;
+            connectionInformation.Password = password;
+            return connectionInformation;
+        }
+
         public static SapConnectionInformation GetConnectionInformationFromApiKeyAndDatabase(string apiKey, string database)
         {
             var subscription = GetSubscriptionFromApiKey(apiKey);

@@ -8,6 +8,8 @@ namespace Connector.Web.Shared.Model
     public enum ServerResponseStatus
     {
         Success = 1,
-        Error = 2
+        Error = 2,
+        Accepted = Success,
+        Refused = Error,
     }
 }

@@ -4,6 +4,7 @@ namespace Common.Model
     {
         Customer = 1,
         Vendor = 2,
-        ServiceCall = 3
+        ServiceCall = 3,
+        ServiceCalls = ServiceCall,
     }
 }

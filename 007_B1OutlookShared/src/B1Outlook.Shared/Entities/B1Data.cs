@@ -12,6 +12,14 @@ namespace Common.Model
         SecondaryBillTo = 3,
         Ship_To = ShipTo,
         Bill_To = BillTo,
+        Ship = ShipTo,
+        Shipping = ShipTo,
+        DefaultShip = ShipTo,
+        Bill = BillTo,
+        Billing = BillTo,
+        DefaultBill = BillTo,
+        Both = 4,
+        Other = 5,
     }
 
     public enum CurrencySource

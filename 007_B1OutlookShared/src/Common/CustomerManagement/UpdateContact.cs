@@ -11,7 +11,10 @@ namespace Common.Model
     {
         Open = 1,
         Won = 2,
-        Lost = 3
+        Lost = 3,
+        InProgress = Open,
+        Win = Won,
+        Loss = Lost,
     }
 
     public enum ReminderType

@@ -31,6 +31,21 @@ namespace Common.Model
         CreateBusinessPartner = 904,
 
         SqlReport = 1000,
+        ABSENCE_OVERVIEW = AbsenceOverview,
+        KPI_PURCHASE = PurchaseKpi,
+        KPI_SALES = SalesKpi,
+        MY_OPEN_ACTIVITIES = MyOpenActivities,
+        MY_OPEN_OPPORTUNITIES = MyOpenSalesOpportunities,
+        MY_OPEN_PURCHASE_INVOICE = MyOpenPurchaseInvoices,
+        MY_OPEN_PURCHASE_ORDERS = MyOpenPurchaseOrders,
+        MY_OPEN_PURCHASE_QUOTATIONS = MyOpenPurchaseQuotations,
+        MY_OPEN_QUOTATIONS = MyOpenSalesQuotations,
+        MY_OPEN_SALES_INVOICE = MyOpenSalesInvoices,
+        MY_OPEN_SALES_ORDERS = MyOpenSalesOrders,
+        MY_OPEN_SERVICE_CALLS = MyOpenServiceCalls,
+        TODO_ITEMS = MyTodoItems,
+        sboQuotation = SalesKpi,
+        sboPurchaseQuotation = PurchaseKpi,
     }
 
     public enum FeatureType

@@ -65,5 +65,9 @@ namespace Common.Model
 
         CreateDocuments = 47,
         UpdateDocuments = 48,
+        PerformanceDataStats = ViewSalesKpis,
+        PerformanceDataTopSales = ViewTop5Items,
+        Read = 49,
+        ReadWrite = 50,
     }
 }

@@ -1,5 +1,6 @@
 using Common.IXVONIX;
 using Common.Model;
+using Common.Model.DataExplorer;
 
 namespace Common.Mappers
 {
@@ -149,6 +150,75 @@ namespace Common.Mappers
                 default:
                     return objectType.ToString();
             }
+        }
+    }
+
+    /// <summary>
+    /// The header table of a kind of SAP object.
+    /// </summary>
+    public static class ObjectTypeToTableHelper
+    {
+        public static string GetTableFromObjectType(ObjectType objectType)
+        {
+            switch (objectType)
+            {
+                case ObjectType.BusinessPartner:
+                    return "OCRD";
+                case ObjectType.ContactEmployees:
+                    return "OCPR";
+                case ObjectType.SalesOpportunity:
+                    return "OOPR";
+                case ObjectType.Activity:
+                    return "OCLG";
+                case ObjectType.ServiceCall:
+                    return "OSCL";
+                case ObjectType.SalesQuotation:
+                    return "OQUT";
+                case ObjectType.SalesOrders:
+                    return "ORDR";
+                case ObjectType.Delivery:
+                    return "ODLN";
+                case ObjectType.Return:
+                    return "ORDN";
+                case ObjectType.SalesInvoice:
+                    return "OINV";
+                case ObjectType.SalesCreditMemo:
+                    return "ORIN";
+                case ObjectType.SalesDownPayment:
+                    return "ODPI";
+                case ObjectType.PurchaseRequest:
+                    return "OPRQ";
+                case ObjectType.PurchaseQuotation:
+                    return "OPQT";
+                case ObjectType.PurchaseOrder:
+                    return "OPOR";
+                case ObjectType.GoodsReceiptPo:
+                    return "OPDN";
+                case ObjectType.GoodsReturn:
+                    return "ORPD";
+                case ObjectType.PurchaseInvoice:
+                    return "OPCH";
+                case ObjectType.PurchaseCreditMemo:
+                    return "ORPC";
+                case ObjectType.PurchaseDownPayment:
+                    return "ODPO";
+                case ObjectType.IncomingPayment:
+                    return "ORCT";
+                case ObjectType.OutgoingPayment:
+                    return "OVPM";
+                case ObjectType.ProductionOrder:
+                    return "OWOR";
+                case ObjectType.ItemMasterData:
+                    return "OITM";
+                default:
+                    return string.Empty;
+            }
+        }
+
+        /// <summary>The lists of the data explorer are numbered as the SAP objects they show.</summary>
+        public static string GetTableFromObjectType(DataExplorerListType listType)
+        {
+            return GetTableFromObjectType((ObjectType)(int)listType);
         }
     }
 }

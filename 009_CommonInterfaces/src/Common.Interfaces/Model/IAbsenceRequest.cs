@@ -1,6 +1,9 @@
+using Common.Model;
+
 namespace Common.Interfaces.Model
 {
-    public interface IAbsenceRequest
+    public interface IAbsenceRequest : ISingleDatabaseRequest
     {
+        IAbsenceInformation TransportObject { get; set; }
     }
 }

@@ -2,5 +2,6 @@ namespace Common.Interfaces.Model
 {
     public interface IActivitySubject
     {
+        string Database { get; set; }
     }
 }

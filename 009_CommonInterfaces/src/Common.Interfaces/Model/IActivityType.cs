@@ -2,5 +2,6 @@ namespace Common.Interfaces.Model
 {
     public interface IActivityType
     {
+        string Database { get; set; }
     }
 }

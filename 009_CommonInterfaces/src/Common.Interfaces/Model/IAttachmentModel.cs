@@ -2,5 +2,9 @@ namespace Common.Interfaces.Model
 {
     public interface IAttachmentModel
     {
+        string AttachmentPath { get; set; }
+        string Database { get; set; }
+        string FullFilename { get; set; }
+        bool New { get; set; }
     }
 }

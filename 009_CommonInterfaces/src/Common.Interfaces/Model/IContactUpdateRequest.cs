@@ -1,6 +1,9 @@
+using Common.Model;
+
 namespace Common.Interfaces.Model
 {
-    public interface IContactUpdateRequest
+    public interface IContactUpdateRequest : ISingleDatabaseRequest
     {
+        IContactPersonTransportObject ContactPersonTransportObject { get; set; }
     }
 }

@@ -1,6 +1,9 @@
+using Common.Model;
+
 namespace Common.Interfaces.Model
 {
-    public interface IDocumentRequest
+    public interface IDocumentRequest : ISingleDatabaseRequest
     {
+        ISapDocument TransferObject { get; set; }
     }
 }

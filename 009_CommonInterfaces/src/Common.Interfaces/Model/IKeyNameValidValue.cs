@@ -2,5 +2,6 @@ namespace Common.Interfaces.Model
 {
     public interface IKeyNameValidValue
     {
+        string Database { get; set; }
     }
 }

@@ -1,6 +1,9 @@
+using Common.Model;
+
 namespace Common.Interfaces.Model
 {
-    public interface INewContactRequest
+    public interface INewContactRequest : ISingleDatabaseRequest
     {
+        IContactPersonTransportObject ContactPersonTransportObject { get; set; }
     }
 }

@@ -1,6 +1,9 @@
+using Common.Model;
+
 namespace Common.Interfaces.Model
 {
-    public interface INewServiceCallRequest
+    public interface INewServiceCallRequest : ISingleDatabaseRequest
     {
+        IServiceCallTransportObject ServiceCallTransportObject { get; set; }
     }
 }

@@ -2,5 +2,6 @@ namespace Common.Interfaces.Model
 {
     public interface INumberingSeries
     {
+        int SeriesNumber { get; set; }
     }
 }

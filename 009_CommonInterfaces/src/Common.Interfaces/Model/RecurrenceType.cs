@@ -8,6 +8,15 @@ namespace Common.Interfaces.Model
         Monthly = 3,
         MonthNth = 4,
         Annually = 5,
-        AnnualNth = 6
+        AnnualNth = 6,
+        Day = Daily,
+        Yearly = Annually,
+        YearNth = AnnualNth,
+        MonthNthDay = Monthly,
+        YearNthDay = Annually,
+        MonthlyByMonthDay = Monthly,
+        MonthlyByWeekDay = MonthNth,
+        YearlyByMonthDay = Annually,
+        YearlyByWeekDay = AnnualNth,
     }
 }

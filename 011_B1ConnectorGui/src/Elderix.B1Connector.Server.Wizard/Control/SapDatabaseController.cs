@@ -5,10 +5,9 @@ using SBO;
 using SBO.DataAccess;
 using ServerComponent.Shared.Control;
 using ServerComponent.Shared.Model;
-using ServerComponent.Wizard.Model;
 
-namespace ServerComponent.Wizard.Control {
-    internal static class SapDatabaseController {
+namespace ServerComponent.Shared.Control {
+    public static class SapDatabaseController {
         public static List<SapDatabase> GetSapDatabases(DatabaseInformation databaseInformation,
             int serverType) {
 
@@ -16,7 +15,7 @@ namespace ServerComponent.Wizard.Control {
 
             string storedProcedureName;
 
-            if(serverType == (int)SapServerType.HANA) {
+            if(serverType == (int)SapServerTypes.DstHanadb) {
                 storedProcedureName = "CALL \"SBOCOMMON\".\"TMSP_GETCOMPLIST\"";
             } else {
                 storedProcedureName = "EXECUTE [SBO-COMMON].dbo.TmSp_GetCompList";

@@ -1,11 +1,9 @@
 using System.Collections.Generic;
 using Elderix.Utilities;
-using Common.Exceptions;
 using Common.Interfaces.Model;
 using Common.Model;
 using Connector.Web.Shared.Model;
 using ServerComponent.Worker.Model;
-using ServerComponent.Worker.Service;
 using SBO.DataAccess;
 
 namespace ServerComponent.Worker.Control

@@ -1,5 +1,4 @@
 using Common.Control;
-using Common.Exceptions;
 using Common.Interfaces.Model;
 using Common.Logging;
 using Common.Model;

@@ -1,10 +1,8 @@
 using Elderix.Utilities;
-using Common.Exceptions;
 using Common.Interfaces.Model;
 using Common.Model;
 using Connector.Web.Shared.Model;
 using ServerComponent.Worker.Model;
-using ServerComponent.Worker.Service;
 using SBO.DataAccess;
 using System.Collections.Generic;
 

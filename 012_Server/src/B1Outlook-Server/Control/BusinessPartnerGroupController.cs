@@ -7,7 +7,6 @@ using Common.Model;
 using Connector.Web.Shared.Model;
 using Microsoft.Practices.ServiceLocation;
 using ServerComponent.Worker.Model;
-using ServerComponent.Worker.Service;
 using SBO.DataAccess;
 
 namespace ServerComponent.Worker.Control

@@ -83,7 +83,7 @@ namespace ServerComponent.Worker.Control
                 var email = record.GetValueAsString("Email");
                 var active = record.GetValueAsBoolean("Active");
 
-                IUdfsRequest udsRequest = new UdfsRequestEx(request.DatabaseToWorkWith, "OCPR", contactCode.ToString(), "CntctCode", null);
+                var udsRequest = new UdfsRequestEx(request.DatabaseToWorkWith, "OCPR", contactCode.ToString(), "CntctCode", null);
 
                 var getUdfResponse = this._getUdfController.Get(header, udsRequest);
 

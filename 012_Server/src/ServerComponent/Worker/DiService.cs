@@ -162,10 +162,10 @@ namespace ServerComponent.Worker.Elderix.DiService {
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(ServerComponent.Shared.Model.Faults.DiConnectionFault))]
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(ServerComponent.Shared.Model.Faults.DiApiWorkerFault))]
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(ServerComponent.Shared.Model.Faults.MetadataFault))]
-        [System.ServiceModel.ServiceKnownTypeAttribute(typeof(Common.Interfaces.Model.TransferDataType))]
-        Common.Model.DiApiCallResult CallDiApi(ServerComponent.Shared.Model.SapConnectionInformation connection, Common.Interfaces.Model.TransferDataType transferDataType, string jsonObject);
+        [System.ServiceModel.ServiceKnownTypeAttribute(typeof(Common.Model.TransferDataType))]
+        Common.Model.DiApiCallResult CallDiApi(ServerComponent.Shared.Model.SapConnectionInformation connection, Common.Model.TransferDataType transferDataType, string jsonObject);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/IDiService/CallDiApi", ReplyAction="http://tempuri.org/IDiService/CallDiApiResponse")]
-        System.Threading.Tasks.Task<Common.Model.DiApiCallResult> CallDiApiAsync(ServerComponent.Shared.Model.SapConnectionInformation connection, Common.Interfaces.Model.TransferDataType transferDataType, string jsonObject);
+        System.Threading.Tasks.Task<Common.Model.DiApiCallResult> CallDiApiAsync(ServerComponent.Shared.Model.SapConnectionInformation connection, Common.Model.TransferDataType transferDataType, string jsonObject);
     }
 }

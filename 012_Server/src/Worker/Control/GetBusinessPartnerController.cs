@@ -245,15 +245,15 @@ namespace ServerComponent.Worker.Control
 					var position = valueSources.GetValueAsString("position");
 					var gender = valueSources.GetValueAsString("Gender");
 
-					var genderModel = Common.Interfaces.Model.Gender.Other;
+					var genderModel = Common.Model.Gender.Other;
 
 					switch (gender.ToUpperInvariant())
 					{
 						case "F":
-							genderModel = Common.Interfaces.Model.Gender.Female;
+							genderModel = Common.Model.Gender.Female;
 							break;
 						case "M":
-							genderModel = Common.Interfaces.Model.Gender.Male;
+							genderModel = Common.Model.Gender.Male;
 							break;
 					}
 

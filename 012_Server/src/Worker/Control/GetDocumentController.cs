@@ -4,7 +4,7 @@ namespace ServerComponent.Worker.Control
     using System.Collections.Generic;
     using System.Linq;
     using System.Text;
-    using Elderix.Utilities;
+    using global::Elderix.Utilities;
 
     using Common.Interfaces.Model;
     using Common.Mappers;

@@ -1,6 +1,6 @@
 using System;
 
-namespace Elderix.Utilities.v45
+namespace Elderix.Utilities
 {
     public static class StringHelper
     {
@@ -31,6 +31,18 @@ namespace Elderix.Utilities.v45
             T result;
 
             return Enum.TryParse(value, out result) ? result : defaultValue;
+        }
+
+        /// <summary>The text as the inside of an SQL string literal (quotes doubled).</summary>
+        public static string PrepareAsSqlValue(string value)
+        {
+            return value?.Replace("'", "''");
+        }
+
+        /// <summary>The text cut to at most maxLength characters (null stays null).</summary>
+        public static string ShortenString(this string value, int maxLength)
+        {
+            return value != null && value.Length > maxLength ? value.Substring(0, maxLength) : value;
         }
     }
 }

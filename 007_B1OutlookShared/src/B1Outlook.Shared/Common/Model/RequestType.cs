@@ -3,6 +3,8 @@ namespace Common.Model
     public enum RequestType
     {
         SingleDataBaseRequest = 1,
-        MultiDataBaseRequest = 2
+        MultiDataBaseRequest = 2,
+        SingleDatabase = SingleDataBaseRequest,
+        MultipleDatabases = MultiDataBaseRequest,
     }
 }

@@ -31,5 +31,10 @@ namespace Common.Model
         public string EmailAddress { get; set; }
         public bool Active { get; set; }
         public string Address { get; set; }
+        [JsonConverter(typeof(ConcreteTypeConverter<BusinessPartnerTransportObject>))]
+        public IBusinessPartnerTransportObject BusinessPartner { get; set; }
+        [JsonConverter(typeof(ConcreteTypeConverter<IUdfEx, UdfEx>))]
+        public List<IUdfEx> UdfExs { get; set; }
+        public bool IsChanged { get; set; }
     }
 }

@@ -5,5 +5,11 @@ namespace Common.Model
         Female = 0,
         Male = 1,
         Undefined = 2,
+        NA = Undefined,
+        NotApplicable = Undefined,
+        NotSet = Undefined,
+        NotSpecified = Undefined,
+        Unknown = Undefined,
+        Other = 3,
     }
 }

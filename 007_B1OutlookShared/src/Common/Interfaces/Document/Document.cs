@@ -73,6 +73,20 @@ namespace Common.Model
         BusinessPartners = BusinessPartner,
         Contact = ContactEmployees,
         ContactPerson = ContactEmployees,
+        Activities = Activity,
+        B1Activity = Activity,
+        GeneralActivity = Activity,
+        B1BusinessPartner = BusinessPartner,
+        CreditMemo = SalesCreditMemo,
+        Default = None,
+        DeliveryNotes = Delivery,
+        Dummy = -999,
+        GoodsReceiptPO = GoodsReceiptPo,
+        Invoices = SalesInvoice,
+        Order = SalesOrders,
+        SalesOrder = SalesOrders,
+        Quotation = SalesQuotation,
+        PurchaseReturn = GoodsReturn,
     }
 
     public interface IResponse

@@ -7,6 +7,8 @@ namespace Common.Logging
         Information = 0,
         Warning = 1,
         Error = 2,
-        Fatal = 4
+        Fatal = 4,
+        Info = Information,
+        ErrorDetails = 3,
     }
 }

@@ -5,6 +5,7 @@ namespace Common.Model
         Phone1 = 1,
         Phone2,
         Fax,
-        Mobile
+        Mobile,
+        Phone = Phone1,
     }
 }

@@ -6,5 +6,6 @@ namespace Common.Model
         Released,
         Closed,
         Cancelled,
+        Plannned = Planned,
     }
 }

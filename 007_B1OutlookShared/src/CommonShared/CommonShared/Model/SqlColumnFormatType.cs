@@ -5,6 +5,7 @@ namespace Common.Model
         String = 1,
         Integer = 2,
         Decimal = 3,
-        DateTime = 4
+        DateTime = 4,
+        Double = Decimal,
     }
 }

@@ -8,6 +8,9 @@ namespace Common.Model
         [XmlEnum("2")]
         ReportsForSupplier = 2,
         [XmlEnum("3")]
-        ReportsForMyData = 3
+        ReportsForMyData = 3,
+        Pure = 4,
+        DoesNotContainExecuteVariables = 5,
+        PreparedForUsingExecuteVariables = 6,
     }
 }

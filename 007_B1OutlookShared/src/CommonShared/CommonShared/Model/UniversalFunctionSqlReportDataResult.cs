@@ -7,6 +7,12 @@ namespace Common.Model
         ReportSqlFailed = 2,
         TooMuchData = 3,
         NoPermission = 4,
-        Unknown = 99
+        Unknown = 99,
+        Success = Ok,
+        SqlReportNotFound = ReportCodeNotFound,
+        SqlError = ReportSqlFailed,
+        SqlReportReturnReportToLarge = TooMuchData,
+        SqlReportNoPermission = NoPermission,
+        InternalError = Unknown,
     }
 }

@@ -15,5 +15,9 @@ namespace Common.Model
         BUSINESS_PARTNER_LEAD = Lead,
         BUSINESS_PARTNER_CUSTOMER = Customer,
         BUSINESS_PARTNER_SUPPLIER = Supplier,
+        Client = Customer,
+        Customers = Customer,
+        LeadOrProspect = Lead,
+        Vendor = Supplier,
     }
 }

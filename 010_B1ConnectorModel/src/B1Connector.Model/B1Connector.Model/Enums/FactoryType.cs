@@ -18,6 +18,20 @@ namespace ServerComponent.Shared.Model
         /// Hana factory
         /// </summary>
         [EnumMember]
-        Hana = 2
+        Hana = 2,
+        MSSQL = Tsql,
+        MsSql = Tsql,
+        Mssql = Tsql,
+        MsSql2012 = Tsql,
+        Sql = Tsql,
+        SqlServer = Tsql,
+        SqlServer2012 = Tsql,
+        Sap = Tsql,
+        InMemory = Tsql,
+        Postgres = Tsql,
+        Company = Tsql,
+        HANADatabase = Hana,
+        Hana2012 = Hana,
+        SapHana = Hana,
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data.SqlClient;
+using Common.Interfaces.Model;
 using Common.Model;
 using SBO;
 using SBO.DataAccess;
@@ -15,7 +16,7 @@ namespace ServerComponent.Worker.Control
     /// <summary>
     /// Controls logic for abencesregistrations. 
     /// </summary>
-    public class AbsenceController : IDataLegacyAddUpdateController<ISingleDatabaseRequest, BaseResponse<AbsenceInformation>>, IDataGetController<ISingleDatabaseRequest, BaseResponse<AbsenceInformation>>
+    public class GetAbsenceController : IDataLegacyAddUpdateController<ISingleDatabaseRequest, BaseResponse<AbsenceInformation>>, IDataGetController<ISingleDatabaseRequest, BaseResponse<AbsenceInformation>>
     {
         private readonly IDataLayerInstance _dataLayerInstance;
         private readonly SqlHelper _sqlHelper;
@@ -24,7 +25,7 @@ namespace ServerComponent.Worker.Control
         /// <summary>
         /// Controls logic for abencesregistrations. 
         /// </summary>
-        public AbsenceController(IDataLayerInstance dataLayerInstance)
+        public GetAbsenceController(IDataLayerInstance dataLayerInstance)
         {
             _dataLayerInstance = dataLayerInstance;
             _sqlHelper = new SqlHelper(dataLayerInstance);
@@ -32,7 +33,7 @@ namespace ServerComponent.Worker.Control
         }
         #region IDataGetController<ISingleDatabaseRequest,BaseResponse<AbsenceInformation>> Members
 
-        public BaseResponse<AbsenceInformation> Get(ISingleDatabaseRequest request)
+        public BaseResponse<AbsenceInformation> Get(HeaderPacket header, ISingleDatabaseRequest request)
         {
             var absenceRegistrations = new List<AbsenceInformation>();
 
@@ -112,8 +113,8 @@ namespace ServerComponent.Worker.Control
                     DateTime toDate = rowRecord.GetValueAsDateTime("ToDate");
                     int approvedBy = rowRecord.GetValueAsInteger("ApprovedByEmpId");
 
-                    List<UdfValue> UdfValues ;
-                    UdfValues = new List<UdfValue>();
+                    List<IUdfValue> UdfValues ;
+                    UdfValues = new List<IUdfValue>();
                     foreach (var udfDefinition in udfValues)
                     {
                         var definition = udfDefinition.Value.Clone();
@@ -145,7 +146,7 @@ namespace ServerComponent.Worker.Control
                     }
                     
                     var resultItem = new AbsenceInformation(lineId, approvedBy, request.DatabaseToWorkWith, empId, firstName, fromDate, lastName, middleName, reason, toDate,
-                        new List<UdfUpdateRequest>(), UdfValues);
+                        new List<IUdfUpdateRequest>(), UdfValues);
 
                     absenceRegistrations.Add(resultItem);
 

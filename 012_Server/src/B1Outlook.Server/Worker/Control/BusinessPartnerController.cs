@@ -31,7 +31,7 @@ namespace ServerComponent.Worker.Control
         /// <summary>
         /// Gets the specified request.
         /// </summary>
-        public BusinessPartnerInformationResponse Get(BusinessPartnerInformationRequest request)
+        public BusinessPartnerInformationResponse Get(HeaderPacket header, BusinessPartnerInformationRequest request)
         {
             // Get the business partner
             BusinessPartnerTransportObject businessPartner = new BusinessPartnerTransportObject();

@@ -10,7 +10,6 @@ using System.Data.SqlClient;
 using Elderix.Utilities;
 using Microsoft.AspNet.SignalR.Client;
 using Microsoft.AspNet.SignalR.Client.Http;
-using Microsoft.Owin.Hosting;
 using Microsoft.Practices.ServiceLocation;
 using Newtonsoft.Json;
 using SBO.DataAccess;

@@ -16,7 +16,7 @@ namespace ServerComponent.Worker.Control
 		{
 			List<Common.Model.UserDatabaseInformation> result = new List<Common.Model.UserDatabaseInformation>();
 
-			SubscriptionModel subscription = SubscriptionController.GetSubscriptionFromApiKey(apiKey);
+			Subscription subscription = SubscriptionController.GetSubscriptionFromApiKey(apiKey);
 
 			foreach (SapDatabaseModel subscriptionSapDatabase in subscription.SapDatabases)
 			{

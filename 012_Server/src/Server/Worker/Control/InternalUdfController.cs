@@ -40,20 +40,20 @@ namespace ServerComponent.Worker.Control
 
                 switch (udf.RelatedTableType)
                 {
-                    case Common.Interfaces.Model.UdfRelateTableType.TableInformation:
-                    case Common.Interfaces.Model.UdfRelateTableType.TableInformation_Line:
+                    case Common.Model.UdfRelateTableType.TableInformation:
+                    case Common.Model.UdfRelateTableType.TableInformation_Line:
                         stringBuilder.AppendFormat("(SELECT MAX(TS0.Name) FROM [{0}].dbo.[@{1}] TS0 WHERE TS0.Code = T0.{2}) AS {3}, ", database, udf.RelatedTable, udfName, relatedName);
                         break;
 
-                    case Common.Interfaces.Model.UdfRelateTableType.Document_Line:
+                    case Common.Model.UdfRelateTableType.Document_Line:
                         stringBuilder.AppendFormat("(SELECT MAX(TS0.LineId) AS Name FROM [{0}].dbo.[@{1}] TS0 WHERE TS0.Code = T0.{2}) AS {3}, ", database, udf.RelatedTable, udfName, relatedName);
                         break;
 
-                    case Common.Interfaces.Model.UdfRelateTableType.Document:
+                    case Common.Model.UdfRelateTableType.Document:
                         stringBuilder.AppendFormat("(SELECT MAX(TS0.DocNum) AS Name FROM [{0}].dbo.[@{1}] TS0 WHERE TS0.DocEntry = T0.{2}) AS {3}, ", database, udf.RelatedTable, udfName, relatedName);
                         break;
 
-                    case Common.Interfaces.Model.UdfRelateTableType.Document_Document:
+                    case Common.Model.UdfRelateTableType.Document_Document:
                         stringBuilder.AppendFormat("(SELECT MAX(TS0.LineId) AS Name FROM [{0}].dbo.[@{1}] TS0 WHERE TS0.DocEntry = T0.{2}) AS {3}, ", database, udf.RelatedTable, udfName, relatedName);
                         break;
 

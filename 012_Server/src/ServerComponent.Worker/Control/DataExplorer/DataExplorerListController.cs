@@ -4,12 +4,10 @@ using Elderix.Utilities.ADO;
 using Common.Mappers;
 using Common.Model;
 using Common.Model.DataExplorer;
-using Connector.Web.Shared.Constants;
 using Connector.Web.Shared.Model;
 using SBO.DataAccess;
 using ServerComponent.Shared.Model;
 using ServerComponent.Worker.Model;
-using ServerComponent.Worker.Utility;
 
 namespace ServerComponent.Worker.Control.DataExplorer
 {
@@ -147,7 +145,7 @@ namespace ServerComponent.Worker.Control.DataExplorer
                     var docCur = row.GetValueAsString("DocCur");
 
                     items.Add(new DataExplorerSalesPurchaseDocument(
-                        request.Type, docEntry, docNum, docStatus, cardCode, cardName, docDate, docDueDate,
+                        (ObjectType)request.Type, docEntry, docNum, docStatus, cardCode, cardName, docDate, docDueDate,
                         numAtCard, docTotal, docTotalFC, docCur
                         ));
                 }

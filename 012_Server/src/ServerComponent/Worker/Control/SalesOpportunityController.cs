@@ -29,7 +29,7 @@ namespace ServerComponent.Worker.Control
 			var result = new List<MyOpenObject>();
 
 			var factoryType = DatabaseFactoryController.GetFactoryType(apikey);
-			var sqlBuilder = new Elderix.Utilities.SqlBuilder();
+			var sqlBuilder = new global::Elderix.Utilities.SqlBuilder();
 			if(factoryType == FactoryType.MsSql)
 			{
 				sqlBuilder.AppendFormat("SET TRANSACTION ISOLATION LEVEL READ UNCOMMITTED");

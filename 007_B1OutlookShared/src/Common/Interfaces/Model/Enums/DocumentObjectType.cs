@@ -21,5 +21,13 @@ namespace Common.Model
         PurchaseCreditMemo = 19,
         PurchaseDownPayment = 204,
         Unknown = None,
+        PurchaseDelivery = GoodsReceiptPo,
+        PurchaseReturn = GoodsReturn,
+        SalesDelivery = Delivery,
+        SalesOrder = SalesOrders,
+        SalesQuote = SalesQuotation,
+        SalesReturn = Return,
+        SalesPurchaseRequest = PurchaseRequest,
+        SalesBlanktQuote = 1250000025,
     }
 }

@@ -16,6 +16,26 @@ namespace Common.Model.DataExplorer
         ApOrders        = 22,
         ApDeliveries    = 20,
         ApInvoices      = 18,
-        ApCreditNotes   = 19
+        ApCreditNotes   = 19,
+
+        Quotations = ArQuotations,
+
+        Orders = ArOrders,
+
+        Deliveries = ArDeliveries,
+
+        Invoices = ArInvoices,
+
+        CreditNotes = ArCreditNotes,
+
+        PurchaseOrders = ApOrders,
+
+        PurchaseInvoice = ApInvoices,
+
+        GoodsReceiptPO = ApDeliveries,
+
+        Reservations = 540000007,
+
+        ReturnRequest = 540000008,
     }
 }

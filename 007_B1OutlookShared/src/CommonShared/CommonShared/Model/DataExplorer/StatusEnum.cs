@@ -6,6 +6,10 @@ namespace Common.Model.DataExplorer
         Open,
         Closed,
         Won,
-        Lost
+        Lost,
+        OnlyOpened = Open,
+        OnlyClosed = Closed,
+        OnlyWon = Won,
+        OnlyLost = Lost,
     }
 }

@@ -3,7 +3,7 @@ namespace ServerComponent.Worker.Control
     using System;
     using System.Collections.Generic;
 
-    using Elderix.Utilities;
+    using global::Elderix.Utilities;
 
     using Common.Interfaces.Model;
     using Common.Logging;
@@ -146,7 +146,9 @@ namespace ServerComponent.Worker.Control
                             validValues,
                             editSize,
                             isMandatory,
-                            defaultValue));
+                            defaultValue,
+                            udfType == UdfType.Date ? UdfValueType.AsDateTime : udfType == UdfType.Numeric ? UdfValueType.AsInt : udfType == UdfType.UnitsAndTotals ? UdfValueType.AsDecimal : UdfValueType.Text,
+                            UdfStructure.SetByEmployee));
                 }
             }
 

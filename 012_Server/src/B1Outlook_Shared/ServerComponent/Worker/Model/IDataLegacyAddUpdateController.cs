@@ -3,6 +3,7 @@ namespace ServerComponent.Worker.Model
     using System;
 
     using Common.Interfaces.Model;
+    using Common.Model;
 
     using Connector.Web.Shared.Model;
 

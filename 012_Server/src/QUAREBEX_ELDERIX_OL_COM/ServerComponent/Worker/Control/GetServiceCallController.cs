@@ -6,7 +6,6 @@ using Common.Interfaces.Model;
 using Common.Model;
 using Connector.Web.Shared.Model;
 using SBO.DataAccess;
-using Server.Web.Shared.Model;
 using ServerComponent.Shared.Model;
 using ServerComponent.Worker.Model;
 

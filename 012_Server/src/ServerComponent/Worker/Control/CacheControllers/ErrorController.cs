@@ -1,6 +1,5 @@
 using SBO.DataAccess;
 using ServerComponent.Shared.Control;
-using ServerComponent.Shared.Control.CacheControllers;
 using Common.Model;
 using Connector.Web.Shared.Model;
 

@@ -3,6 +3,8 @@ namespace Common.Model
     public enum DocumentAddressType
     {
         BillTo = 1,
-        ShipTo
+        ShipTo,
+        Billing = BillTo,
+        Shipping = ShipTo,
     }
 }

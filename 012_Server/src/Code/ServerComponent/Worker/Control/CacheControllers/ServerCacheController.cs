@@ -9,15 +9,15 @@ namespace ServerComponent.Worker.Control.CacheControllers
     {
         private const int DefaultCacheTimeoutInSeconds = 15;
 
-        public static CacheController Instance => Lazy.Value;
+        public static global::Elderix.Utilities.Cache.CacheController Instance => Lazy.Value;
 
         private ServerCacheController()
         {
         }
 
-        private static readonly Lazy<CacheController> Lazy =
-            new Lazy<CacheController>(
-                () => new CacheController(CacheFactory.Create(CacheFactory.ElderixCacheType.MemoryCache),
+        private static readonly Lazy<global::Elderix.Utilities.Cache.CacheController> Lazy =
+            new Lazy<global::Elderix.Utilities.Cache.CacheController>(
+                () => new global::Elderix.Utilities.Cache.CacheController(CacheFactory.Create(CacheFactory.ElderixCacheType.MemoryCache),
                     DefaultCacheTimeoutInSeconds));
 
         public static void ClearCaches()

@@ -1,6 +1,6 @@
 namespace ServerComponent.Worker.Control
 {
-    using Elderix.Utilities;
+    using global::Elderix.Utilities;
 
     using Common.Model;
 

@@ -3,9 +3,6 @@ using System.Linq;
 using Common.Model;
 using ServerComponent.Worker.Model;
 using SBO.DataAccess;
-using ServerComponent.Worker.ErpBusinessLogic;
-using B1Outlook.Shared.Model;
-using Connector.Shared.Model;
 using Connector.Web.Shared.Model;
 
 namespace ServerComponent.Worker.Control
