@@ -3,9 +3,9 @@ using System.Collections.Generic;
 using System.ServiceProcess;
 using System.Threading;
 using B1Connector.Control;
-using B1Connector.Shared.Control;
-using B1Connector.Shared.Interface;
-using B1Outlook.Server;
+using ServerComponent.Shared.Control;
+using ServerComponent.Shared.Interface;
+using ServerComponent.Worker;
 using Elderix.Logging;
 
 namespace B1Connector

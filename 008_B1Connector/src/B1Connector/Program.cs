@@ -4,7 +4,7 @@ using System.Reflection;
 using System.ServiceProcess;
 using System.Threading;
 using System.Windows.Forms;
-using B1Connector.Shared.Control;
+using ServerComponent.Shared.Control;
 using Elderix.Logging;
 
 namespace B1Connector
@@ -59,7 +59,7 @@ namespace B1Connector
             catch (Exception ex)
             {
                 Log.WriteDefaultLogEntry("Service: Exception Main (B1Connector): " + ex);
-                Shared.Control.EmailController.SendExceptionEmail(ex);
+                EmailController.SendExceptionEmail(ex);
             }
         }
 

@@ -5,12 +5,13 @@ using System.Windows.Forms;
 namespace DevExpress.XtraEditors
 {
     /// <summary>
-    /// A WinForms label whose text colour can be set through <see cref="Appearance"/>.
+    /// A WinForms label, sized to its text, whose text colour can be set through <see cref="Appearance"/>.
     /// </summary>
     public class LabelControl : Label
     {
         public LabelControl()
         {
+            AutoSize = true;
             Appearance = new AppearanceObject(this);
         }
 

@@ -13,7 +13,7 @@ namespace ServerComponent.Worker
     {
         protected override void Load(ContainerBuilder builder)
         {
-            builder.RegisterModule(new LogModule(Path.Combine(System.Windows.Forms.Application.StartupPath, "Eventlog", "Eventlog.txt")));
+            builder.RegisterModule(new LogModule(Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "Eventlog", "Eventlog.txt")));
             builder.RegisterType<AttachmentsTimer>().AsSelf().SingleInstance();
         }
     }

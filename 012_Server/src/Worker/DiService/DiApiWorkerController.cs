@@ -270,7 +270,7 @@ namespace ServerComponent.Worker.Control
                     Console.WriteLine($"DI Service not online. Going to start it.");
                     ServiceLocator.Current.GetInstance<ILogController>().LogMessage($"DI Service not online. Going to start it.");
 
-                    var destination = $@"{Application.StartupPath}\{DiApiWorkerClientName}.exe";
+                    var destination = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, $"{DiApiWorkerClientName}.exe");
 
                     var info = new ProcessStartInfo(destination)
                     {

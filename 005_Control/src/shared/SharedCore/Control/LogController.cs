@@ -16,7 +16,7 @@ namespace ServerComponent.Shared.Control
         }
         private static string LogFolder()
         {
-            return CreatePathIfNotExist(Path.Combine(System.Windows.Forms.Application.StartupPath, "Eventlog"));
+            return CreatePathIfNotExist(Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "Eventlog"));
         }
         private static string CreatePathIfNotExist(string path)
         {
