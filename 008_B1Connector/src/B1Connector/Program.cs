@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Configuration.Install;
 using System.Reflection;
 using System.ServiceProcess;
@@ -30,11 +31,11 @@ namespace B1Connector
                     {
                         if (args[0] == "/i")
                         {
-                            ManagedInstallerClass.InstallHelper(new[] { Assembly.GetExecutingAssembly().Location });
+                            new TransactedInstaller { Installers = { new AssemblyInstaller(Assembly.GetExecutingAssembly().Location, null) } }.Install(new Hashtable());
                         }
                         else if (args[0] == "/u")
                         {
-                            ManagedInstallerClass.InstallHelper(new[] { "/u", Assembly.GetExecutingAssembly().Location });
+                            new TransactedInstaller { Installers = { new AssemblyInstaller(Assembly.GetExecutingAssembly().Location, null) } }.Uninstall(null);
                         }
                     }
                     catch (Exception ex)
