@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Threading.Tasks;
 using Autofac;
 using Autofac.Extras.CommonServiceLocator;
@@ -36,18 +37,18 @@ namespace Backend.Tests.Server
             }
         }
 
-        public static string Packet(TransferDataType type, object request, string apiKey = Shared.TestSubscriptions.ApiKey)
+        public static string Packet(TransferDataType type, object request, string apiKey = Shared.TestSubscriptions.ApiKey, List<LoginInformation> loginInformation = null)
         {
             var wrapper = new RequestWrapper((int)type, Guid.NewGuid().ToString(), JsonConvert.SerializeObject(request));
-            return JsonConvert.SerializeObject(RequestController.GetServerRequest(apiKey, 151, "OUTLOOK", "client-1", "user", wrapper, null));
+            return JsonConvert.SerializeObject(RequestController.GetServerRequest(apiKey, 151, "OUTLOOK", "client-1", "user", wrapper, loginInformation));
         }
 
         /// <summary>The ResponseWrapper of the answer to a request.</summary>
-        public static ResponseWrapper Send(TransferDataType type, object request)
+        public static ResponseWrapper Send(TransferDataType type, object request, List<LoginInformation> loginInformation = null)
         {
             EnsureServiceLocator();
             var answer = new TaskCompletionSource<HeaderPacket>();
-            new ServerDataController(packet => answer.TrySetResult(packet), ServerComponent.Worker.Main.ProductName).HandleDataReceived(Packet(type, request));
+            new ServerDataController(packet => answer.TrySetResult(packet), ServerComponent.Worker.Main.ProductName).HandleDataReceived(Packet(type, request, loginInformation: loginInformation));
             if (!answer.Task.Wait(TimeSpan.FromSeconds(60)))
             {
                 throw new TimeoutException("No answer to " + type);
