@@ -19,7 +19,7 @@ CREATE TABLE IF NOT EXISTS "OSCL" (
     "DocNum" integer
 );
 ALTER TABLE "OSCL"
-    ADD COLUMN IF NOT EXISTS "objType" varchar(20) DEFAULT '191',
+    ADD COLUMN IF NOT EXISTS "objType" integer DEFAULT 191,
     ADD COLUMN IF NOT EXISTS "Series" integer,
     ADD COLUMN IF NOT EXISTS "subject" varchar(254),
     ADD COLUMN IF NOT EXISTS "customer" varchar(15),

@@ -147,7 +147,7 @@ namespace ServerComponent.Worker
         {
             var serverUrl = ServerUrl;
 
-            var overriddenURLPath = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + "\\" + "OVERRIDDEN_CRMFO_CLOUD_URL.txt";
+            var overriddenURLPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "OVERRIDDEN_CRMFO_CLOUD_URL.txt");
             if (File.Exists(overriddenURLPath))
             {
                 serverUrl = File.ReadAllText(overriddenURLPath);
