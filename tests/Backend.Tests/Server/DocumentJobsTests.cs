@@ -38,7 +38,7 @@ namespace Backend.Tests.Server
             var permissions = new List<Permissions> { new Permissions(Permission.PerformanceDataStats), new Permissions(Permission.PerformanceDataTopSales) };
             var kpis = Get<PerformanceDataResponse>(TransferDataType.PerformanceDataRequest,
                 new PerformanceDataRequest(BusinessPartnerType.Customer, "C20000", Database, permissions));
-            var filter = new TimelineRequestFilter(true, true, false, false, false, false, false, true, false, true, false);
+            var filter = new TimelineRequestFilter(true, true, false, false, false, true, false, true, false, true, false);
             var timeline = Get<TimelineResponse>(TransferDataType.TimelineRequestV2, new TimelineRequest("C20000", BusinessPartnerType.Customer, Database, filter));
 
             // Invoices of this year net of tax, less the credit note; the cancelled invoice does not count.
@@ -47,7 +47,9 @@ namespace Backend.Tests.Server
             Assert.Equal(new[] { "A00002", "A00001" }, kpis.TopItems.Select(x => x.ItemDescription.Split('\n')[0]));
             Assert.Equal(900, kpis.TopItems[0].Amount);
             Assert.Equal(1, kpis.NumberOfSalesOpportunitiesWon);
-            Assert.Equal(new[] { "24:601", "23:101", "191:1", "97:1", "23:102", "97:2" }, timeline.TimelineResponses.Select(x => (int)x.ObjectType + ":" + x.Number));
+            var entries = timeline.TimelineResponses.Select(x => (int)x.ObjectType + ":" + x.Number).ToList();
+            Assert.Equal(new[] { "24:601", "23:101", "191:1", "97:1", "23:102", "97:2" }, entries.Where(x => !x.StartsWith("13:")));
+            Assert.Equal(4, entries.Count(x => x.StartsWith("13:")));
             Assert.Equal("Manager", timeline.TimelineResponses[0].CreatedBy);
         }
 

@@ -91,7 +91,7 @@ namespace ServerComponent.Worker.Control
 
             #region A/R Invoice
 
-            if (request.BpType == BusinessPartnerType.Customers && filter.ApInvoices)
+            if (request.BpType == BusinessPartnerType.Customers && filter.ArInvoices)
             {
                 GetDocumentSql(request, sql, "OINV");
             }
@@ -275,7 +275,7 @@ namespace ServerComponent.Worker.Control
 
             #region A/R Invoice
 
-            if (request.BpType == BusinessPartnerType.Customers && filter.ApInvoices)
+            if (request.BpType == BusinessPartnerType.Customers && filter.ArInvoices)
             {
                 var sql = new SqlBuilder();
                 GetDocumentSqlSelectPart(request, sql, "OINV");
