@@ -22,25 +22,42 @@ namespace Sap.Data.Hana
 
         public HanaDataReader ExecuteReader()
         {
-            var command = CreateNpgsqlCommand();
-            return new HanaDataReader(command.ExecuteReader(), command);
+            return Run(command => new HanaDataReader(command.ExecuteReader(), command));
         }
 
         public int ExecuteNonQuery()
         {
-            using (var command = CreateNpgsqlCommand())
+            return Run(command =>
             {
-                return command.ExecuteNonQuery();
-            }
+                using (command)
+                {
+                    return command.ExecuteNonQuery();
+                }
+            });
         }
 
         public void Dispose()
         {
         }
 
-        private NpgsqlCommand CreateNpgsqlCommand()
+        // A statement that PostgreSQL refuses for mixing strings and numbers (42804: CASE types cannot be matched,
+        // 42883: no such operator) runs once more with its CASEs as text, as HANA would convert them.
+        private T Run<T>(Func<NpgsqlCommand, T> run)
         {
-            var command = new NpgsqlCommand(PostgreSqlBridge.ToPostgreSql(CommandText), Connection.NpgsqlConnection);
+            try
+            {
+                return run(CreateNpgsqlCommand(CommandText));
+            }
+            catch (PostgresException exception) when ((exception.SqlState == "42804" || exception.SqlState == "42883") &&
+                                                      PostgreSqlBridge.CaseAsText(CommandText) != CommandText)
+            {
+                return run(CreateNpgsqlCommand(PostgreSqlBridge.CaseAsText(CommandText)));
+            }
+        }
+
+        private NpgsqlCommand CreateNpgsqlCommand(string sql)
+        {
+            var command = new NpgsqlCommand(PostgreSqlBridge.ToPostgreSql(sql), Connection.NpgsqlConnection);
 
             for (var i = 0; i < Parameters.Count; i++)
             {

@@ -90,6 +90,48 @@ namespace Sap.Data.Hana
             return result.ToString();
         }
 
+        /// <summary>
+        /// HANA converts between strings and numbers where PostgreSQL refuses to (a CASE whose results mix them, or a
+        /// string operand of a simple CASE compared with numbers): every CASE's operand, the values of a simple CASE's
+        /// WHENs and every THEN and ELSE result become VARCHAR. Used again on a statement that PostgreSQL refused.
+        /// </summary>
+        internal static string CaseAsText(string sql)
+        {
+            var tokens = Tokenize(sql);
+            var result = new StringBuilder();
+            var cases = new Stack<int[]>(); // per open CASE: paren depth, simple (1) or searched (0), part open (1)
+            var depth = 0;
+
+            for (var i = 0; i < tokens.Count; i++)
+            {
+                var token = tokens[i];
+                var current = cases.Count > 0 && cases.Peek()[0] == depth ? cases.Peek() : null;
+                depth += token == "(" ? 1 : token == ")" ? -1 : 0;
+                if (current != null && (IsWord(token, "WHEN") || IsWord(token, "THEN") || IsWord(token, "ELSE") || IsWord(token, "END")))
+                {
+                    result.Append(current[2] == 1 ? ") AS VARCHAR) " : string.Empty).Append(token);
+                    current[2] = IsWord(token, "THEN") || IsWord(token, "ELSE") || (IsWord(token, "WHEN") && current[1] == 1) ? 1 : 0;
+                    result.Append(current[2] == 1 ? " CAST((" : string.Empty);
+                    if (IsWord(token, "END"))
+                    {
+                        cases.Pop();
+                    }
+
+                    continue;
+                }
+
+                result.Append(token);
+                if (IsWord(token, "CASE"))
+                {
+                    var simple = IsWord(tokens[NextSignificant(tokens, i + 1)], "WHEN") ? 0 : 1;
+                    cases.Push(new[] { depth, simple, simple });
+                    result.Append(simple == 1 ? " CAST((" : string.Empty);
+                }
+            }
+
+            return result.ToString();
+        }
+
         private static void AppendLimit(StringBuilder result, Dictionary<int, string> limits, int depth)
         {
             if (limits.TryGetValue(depth, out var limit))
