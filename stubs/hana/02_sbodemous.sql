@@ -457,7 +457,7 @@ VALUES ('2', 1, 'Primary', 1, 1, NULL, NULL, NULL, 0, 'Y'),
        ('2', 2, 'Cust', 30000, 30000, 39999, 'C', NULL, 6, 'N'),
        ('191', 3, 'Primary', 1, 1, NULL, NULL, NULL, 0, 'N');
 
-INSERT INTO "OUTB" VALUES ('BOY_F3_TRACK', 'CRM: Tracking', 'N'), ('BOY_F3_USERMAP', 'CRM: User Mapping', 'N');
+INSERT INTO "OUTB" VALUES ('BOY_F3_TRACK', 'CRM: Tracking', '0'), ('BOY_F3_USERMAP', 'CRM: User Mapping', '0');
 
 INSERT INTO "CUFD" ("TableID", "FieldID", "AliasID", "Descr", "TypeID", "EditType", "EditSize", "NotNull")
 VALUES ('@BOY_F3_TRACK', 0, 'BOY_USEREMAIL', 'User email', 'A', NULL, 254, 'N'),

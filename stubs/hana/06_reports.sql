@@ -31,8 +31,10 @@ CREATE TABLE IF NOT EXISTS "@BOY_REGION" (
     "Name" varchar(100)
 );
 
-INSERT INTO "OUTB" VALUES ('BOY_41_FUNCTIONS', 'CRM: Universal functions', 'N'), ('BOY_18_CONFIG', 'CRM: MailChimp', 'N'),
-                          ('BOY_REGION', 'Regions', 'N')
+ALTER TABLE "OCRD" ADD COLUMN IF NOT EXISTS "U_BOY_REGION" varchar(50);
+
+INSERT INTO "OUTB" VALUES ('BOY_41_FUNCTIONS', 'CRM: Universal functions', '0'), ('BOY_18_CONFIG', 'CRM: MailChimp', '0'),
+                          ('BOY_REGION', 'Regions', '0')
 ON CONFLICT DO NOTHING;
 
 INSERT INTO "CUFD" ("TableID", "FieldID", "AliasID", "Descr", "TypeID", "EditType", "EditSize", "NotNull", "RTable")
