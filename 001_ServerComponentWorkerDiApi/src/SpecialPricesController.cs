@@ -29,9 +29,9 @@ namespace ServerComponent.Worker.DiApi.Control
             var discount = itemPriceReturnParams.Discount;
             var price = itemPriceReturnParams.Price;
 
-            Marshal.ReleaseComObject(companyService);
-            Marshal.ReleaseComObject(itemPriceParams);
-            Marshal.ReleaseComObject(itemPriceReturnParams);
+            if (Marshal.IsComObject(companyService)) Marshal.ReleaseComObject(companyService);
+            if (Marshal.IsComObject(itemPriceParams)) Marshal.ReleaseComObject(itemPriceParams);
+            if (Marshal.IsComObject(itemPriceReturnParams)) Marshal.ReleaseComObject(itemPriceReturnParams);
 
             return new SpecialPriceResult(currency, Convert.ToDecimal(discount), Convert.ToDecimal(price), quantity);
         }

@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using DevExpress.XtraEditors.Repository;
@@ -142,6 +143,15 @@ namespace DevExpress.XtraGrid
             e.PaintBackground(e.CellBounds, true);
             var text = new string(passwordChar, e.Value == null ? 0 : e.Value.ToString().Length);
             var selected = (e.State & DataGridViewElementStates.Selected) != 0;
+            if (selected)
+            {
+                // Mono's PaintBackground leaves out the selection colour; without it the selected mask is white on white
+                using (var selection = new SolidBrush(e.CellStyle.SelectionBackColor))
+                {
+                    e.Graphics.FillRectangle(selection, e.CellBounds.X, e.CellBounds.Y, e.CellBounds.Width - 1, e.CellBounds.Height - 1);
+                }
+            }
+
             TextRenderer.DrawText(e.Graphics, text, e.CellStyle.Font, e.CellBounds,
                 selected ? e.CellStyle.SelectionForeColor : e.CellStyle.ForeColor,
                 TextFormatFlags.Left | TextFormatFlags.VerticalCenter);

@@ -86,7 +86,7 @@ namespace ServerComponent.Worker.DiApi
         [OperationContract]
         [FaultContract(typeof(DiConnectionFault))]
         [FaultContract(typeof(DiApiWorkerFault))]
-        DiApiCallResult CallDiApi(SapConnectionInformation connection, Common.Interfaces.Model.TransferDataType transferDataType, string jsonObject);
+        DiApiCallResult CallDiApi(SapConnectionInformation connection, Common.Model.TransferDataType transferDataType, string jsonObject);
 
 
         [OperationContract]

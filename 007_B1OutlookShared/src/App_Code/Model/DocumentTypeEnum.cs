@@ -6,5 +6,8 @@ namespace Common.Model
         Vendor = 2,
         ServiceCall = 3,
         ServiceCalls = ServiceCall,
+        BusinessPartner = Customer,
+        CreditInvoice = Vendor,
+        DebitInvoice = ServiceCall,
     }
 }

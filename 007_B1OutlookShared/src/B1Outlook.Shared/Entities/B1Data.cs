@@ -20,6 +20,7 @@ namespace Common.Model
         DefaultBill = BillTo,
         Both = 4,
         Other = 5,
+        Unknown = -1,
     }
 
     public enum CurrencySource

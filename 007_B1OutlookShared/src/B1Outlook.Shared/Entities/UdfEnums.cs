@@ -111,6 +111,12 @@ namespace Common.Model
         LinkedTable = 8,
         LinkedTableValue = 9,
         EmployeeId = 10,
+        Phone = 12,
+        STRING = AlphaNumeric,
+        NUMBER = Numeric,
+        FLOAT = UnitsAndTotals,
+        DATETIME = Date,
+        BOOLEAN = Boolean,
     }
 
     public enum UdfValueType

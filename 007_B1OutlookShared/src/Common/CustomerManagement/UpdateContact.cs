@@ -15,6 +15,8 @@ namespace Common.Model
         InProgress = Open,
         Win = Won,
         Loss = Lost,
+        Future = Open,
+        Sold = Won,
     }
 
     public enum ReminderType

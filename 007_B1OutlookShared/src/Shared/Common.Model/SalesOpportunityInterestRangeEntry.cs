@@ -12,6 +12,8 @@ namespace Common.Model
     {
         public int InterestId { get; set; }
         public int LineId { get; set; }
+        [JsonIgnore]
+        public int LineNumber => LineId;
         public bool IsPrimaryInterest { get; set; }
         [JsonConverter(typeof(ConcreteTypeConverter<IUdfEx, UdfEx>))]
         public List<IUdfEx> Udfs { get; set; }

@@ -50,6 +50,12 @@ namespace Common.Model
         // ReSharper disable once UnusedMember.Global
         public int SalesEmployee { get; set; }
 
+        [JsonIgnore]
+        public int SalesPersonId => SalesEmployee;
+
+        // 1 for a stage that SAP already holds, 0 for a new one.
+        public int PreExistingLine { get; set; }
+
         // ReSharper disable once UnusedMember.Global
         public int StageId { get; set; }
 

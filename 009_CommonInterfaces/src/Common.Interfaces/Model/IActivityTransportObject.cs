@@ -36,5 +36,11 @@ namespace Common.Interfaces.Model
         DateTime Start { get; set; }
         int Subject { get; set; }
         int Type { get; set; }
+        DateTime StartDate { get; }
+        DateTime StartTime { get; }
+        DateTime EndDate { get; }
+        DateTime EndTime { get; }
+        ReminderType ReminderType { get; }
+        List<IUdfEx> UdfUpdateRequests { get; }
     }
 }

@@ -6,5 +6,7 @@ namespace Common.Interfaces.Model
         string Database { get; set; }
         string FullFilename { get; set; }
         bool New { get; set; }
+        string Filename { get; set; }
+        string FileExtension { get; set; }
     }
 }

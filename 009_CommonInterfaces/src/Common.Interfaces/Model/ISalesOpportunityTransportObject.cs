@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using Common.Model;
 
 namespace Common.Interfaces.Model
@@ -18,5 +19,10 @@ namespace Common.Interfaces.Model
         int SalesPerson { get; set; }
         DateTime StartDate { get; set; }
         StatusType Status { get; set; }
+        List<ISalesOpportunityLine> Stages { get; set; }
+        List<ISalesOpportunityInterestRangeEntry> B1InterestRanges { get; set; }
+        int PrimaryInterest { get; set; }
+        List<IB1Activity> Activities { get; set; }
+        List<IUdfUpdateRequest> UdfUpdateRequests { get; set; }
     }
 }

@@ -2,5 +2,6 @@ namespace Common.Interfaces.Model
 {
     public interface IServiceCallSolution
     {
+        int SolutionCode { get; set; }
     }
 }

@@ -18,5 +18,7 @@ namespace Common.Interfaces.Model
         MonthlyByWeekDay = MonthNth,
         YearlyByMonthDay = Annually,
         YearlyByWeekDay = AnnualNth,
+        MonthExtended = MonthNth,
+        YearExtended = AnnualNth,
     }
 }

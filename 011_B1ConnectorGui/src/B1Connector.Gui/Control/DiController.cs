@@ -25,7 +25,16 @@ namespace ServerComponent.Wizard.Control
             global::SAPbobsCOM.Company company = null;
             try
             {
-                var type = Type.GetTypeFromProgID(Company);
+                Type type;
+                try
+                {
+                    type = Type.GetTypeFromProgID(Company);
+                }
+                catch (NotImplementedException)
+                {
+                    // Mono has no COM registry: ask the SAPbobsCOM assembly beside the program
+                    type = typeof(CompanyClass);
+                }
 
                 if (type == null)
                 {
@@ -41,7 +50,7 @@ namespace ServerComponent.Wizard.Control
             }
             finally
             {
-                if (company != null)
+                if (company != null && Marshal.IsComObject(company))
                 {
                     Marshal.FinalReleaseComObject(company);
                 }
@@ -56,7 +65,7 @@ namespace ServerComponent.Wizard.Control
             {
                 return new CompanyClass
                 {
-                    Server = information.ServerUrl,
+                    Server = information.Server,
                     DbServerType = (BoDataServerTypes)serverType,
                     language = BoSuppLangs.ln_English,
                     CompanyDB = database,
@@ -94,7 +103,7 @@ namespace ServerComponent.Wizard.Control
                         var diApiErrorManager = new DiApiErrorController();
                         var errorDetails = diApiErrorManager.GetErrorDetails(res.ToString(),
                             company.GetLastErrorDescription(),
-                            information.FactoryType == FactoryType.Outlook);
+                            information.FactoryType == FactoryType.Hana);
 
                         var exception = new DiApiErrorException(errorDetails);
                         
@@ -110,7 +119,10 @@ namespace ServerComponent.Wizard.Control
                             company.Disconnect();
                         }
 
-                        Marshal.FinalReleaseComObject(company);
+                        if (Marshal.IsComObject(company))
+                        {
+                            Marshal.FinalReleaseComObject(company);
+                        }
                     }                        
                 }
                 

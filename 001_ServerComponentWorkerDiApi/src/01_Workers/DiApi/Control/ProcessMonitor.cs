@@ -18,7 +18,7 @@ namespace ServerComponent.Worker.DiApi.Control
                         while (true)
                         {
                             var processesByName = Process.GetProcessesByName("B1Connector");
-                            if (processesByName.Length == 0)
+                            if (processesByName.Length == 0 && !MonoProcesses.IsRunning("B1Connector"))
                             {
                                 Environment.Exit(0);
                             }

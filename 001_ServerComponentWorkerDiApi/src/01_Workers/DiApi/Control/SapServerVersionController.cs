@@ -41,9 +41,9 @@ namespace ServerComponent.Worker.DiApi.Control
         {
             switch (factoryType)
             {
-                case FactoryType.MssqlFactory:
+                case FactoryType.Tsql:
                     return instance.GetValueAsInteger("SELECT Version FROM [SBO-COMMON].dbo.SINF", QueryParsingOptions.Mssql);
-                case FactoryType.HanaFactory:
+                case FactoryType.Hana:
                     return instance.GetValueAsInteger("SELECT \"Version\" FROM \"SBOCOMMON\".\"SINF\"", QueryParsingOptions.Hana);
                 default:
                     throw new ArgumentOutOfRangeException();

@@ -5,12 +5,13 @@ namespace ServerComponent.Worker.DiApi.Control
     using System.Globalization;
 
     using Common.Interfaces.Model;
+    using Common.Model;
 
     using SAPbobsCOM;
 
     using CultureInfo = System.Globalization.CultureInfo;
 
-    public class UdfController
+    public class UdfController : IUdfController
     {
         public void UpdateUdfs(IFields fields, List<IUdfUpdateRequest> udfs)
         {
@@ -41,7 +42,7 @@ namespace ServerComponent.Worker.DiApi.Control
                 case UdfType.Integer:
                     fields.Item(alias).Value = Convert.ToInt32(value, CultureInfo.InvariantCulture).ToString(CultureInfo.InvariantCulture);
                     break;
-                case UdfType.Numeric:
+                case UdfType.Float:
                     fields.Item(alias).Value = Convert.ToDouble(value, CultureInfo.InvariantCulture).ToString(CultureInfo.InvariantCulture);
                     break;
                 case UdfType.Date:

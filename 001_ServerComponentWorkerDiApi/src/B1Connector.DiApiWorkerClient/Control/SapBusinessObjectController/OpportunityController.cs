@@ -7,6 +7,7 @@ using Common.Logging;
 using Common.Model;
 using Microsoft.Practices.ServiceLocation;
 using SAPbobsCOM;
+using Activity = SAPbobsCOM.Activity;
 
 namespace ServerComponent.Worker.DiApi.Control.SapBusinessObjectController
 {
@@ -79,7 +80,7 @@ namespace ServerComponent.Worker.DiApi.Control.SapBusinessObjectController
                 {
                     if (salesOpp != null)
                     {
-                        System.Runtime.InteropServices.Marshal.FinalReleaseComObject(salesOpp);
+                        if (System.Runtime.InteropServices.Marshal.IsComObject(salesOpp)) System.Runtime.InteropServices.Marshal.FinalReleaseComObject(salesOpp);
                     }
                     GC.Collect();
                 }
@@ -262,20 +263,20 @@ namespace ServerComponent.Worker.DiApi.Control.SapBusinessObjectController
 
                     var docType = stage.DocumentType;
 
-                    if (docType != ObjectType.UnKnown && stage.DocumentNumber != 0)
+                    if (docType != DocumentObjectType.UnKnown && stage.DocumentNumber != 0)
                     {
                         switch (docType)
                         {
-                            case ObjectType.Invoice:
+                            case DocumentObjectType.Invoice:
                                 salesOpportunitiesLines.DocumentType = BoAPARDocumentTypes.bodt_Invoice;
                                 break;
-                            case ObjectType.Delivery:
+                            case DocumentObjectType.Delivery:
                                 salesOpportunitiesLines.DocumentType = BoAPARDocumentTypes.bodt_DeliveryNote;
                                 break;
-                            case ObjectType.Quotation:
+                            case DocumentObjectType.Quotation:
                                 salesOpportunitiesLines.DocumentType = BoAPARDocumentTypes.bodt_Quotation;
                                 break;
-                            case ObjectType.Order:
+                            case DocumentObjectType.Order:
                                 salesOpportunitiesLines.DocumentType = BoAPARDocumentTypes.bodt_Order;
                                 break;
                         }
@@ -319,7 +320,7 @@ namespace ServerComponent.Worker.DiApi.Control.SapBusinessObjectController
                 {
                     if (so_NewOpportunity != null)
                     {
-                        System.Runtime.InteropServices.Marshal.FinalReleaseComObject(so_NewOpportunity);
+                        if (System.Runtime.InteropServices.Marshal.IsComObject(so_NewOpportunity)) System.Runtime.InteropServices.Marshal.FinalReleaseComObject(so_NewOpportunity);
                     }
                     GC.Collect();
                 }
@@ -386,20 +387,20 @@ namespace ServerComponent.Worker.DiApi.Control.SapBusinessObjectController
                     so_Update.Lines.StartDate = lineStartDate;
                     var docType = line.DocumentType;
 
-                    if (docType != ObjectType.UnKnown && line.DocumentNumber != 0)
+                    if (docType != DocumentObjectType.UnKnown && line.DocumentNumber != 0)
                     {
                         switch (docType)
                         {
-                            case ObjectType.Invoice:
+                            case DocumentObjectType.Invoice:
                                 so_Update.Lines.DocumentType = BoAPARDocumentTypes.bodt_Invoice;
                                 break;
-                            case ObjectType.Delivery:
+                            case DocumentObjectType.Delivery:
                                 so_Update.Lines.DocumentType = BoAPARDocumentTypes.bodt_DeliveryNote;
                                 break;
-                            case ObjectType.Quotation:
+                            case DocumentObjectType.Quotation:
                                 so_Update.Lines.DocumentType = BoAPARDocumentTypes.bodt_Quotation;
                                 break;
-                            case ObjectType.Order:
+                            case DocumentObjectType.Order:
                                 so_Update.Lines.DocumentType = BoAPARDocumentTypes.bodt_Order;
                                 break;
                         }
@@ -430,7 +431,7 @@ namespace ServerComponent.Worker.DiApi.Control.SapBusinessObjectController
                 {
                     if (so_Update != null)
                     {
-                        System.Runtime.InteropServices.Marshal.FinalReleaseComObject(so_Update);
+                        if (System.Runtime.InteropServices.Marshal.IsComObject(so_Update)) System.Runtime.InteropServices.Marshal.FinalReleaseComObject(so_Update);
                     }
                     GC.Collect();
                 }
@@ -469,7 +470,7 @@ namespace ServerComponent.Worker.DiApi.Control.SapBusinessObjectController
                 {
                     if (so_Update != null)
                     {
-                        System.Runtime.InteropServices.Marshal.FinalReleaseComObject(so_Update);
+                        if (System.Runtime.InteropServices.Marshal.IsComObject(so_Update)) System.Runtime.InteropServices.Marshal.FinalReleaseComObject(so_Update);
                     }
                     GC.Collect();
                 }
@@ -542,7 +543,7 @@ namespace ServerComponent.Worker.DiApi.Control.SapBusinessObjectController
                 {
                     if (so_Update != null)
                     {
-                        System.Runtime.InteropServices.Marshal.FinalReleaseComObject(so_Update);
+                        if (System.Runtime.InteropServices.Marshal.IsComObject(so_Update)) System.Runtime.InteropServices.Marshal.FinalReleaseComObject(so_Update);
                     }
                     GC.Collect();
                 }
@@ -692,20 +693,20 @@ namespace ServerComponent.Worker.DiApi.Control.SapBusinessObjectController
                             if ((int)stage.DocumentType != -1 && stage.DocumentId != 0)
                             {
                                 var docType = stage.DocumentType;
-                                if (docType != ObjectType.UnKnown)
+                                if (docType != DocumentObjectType.UnKnown)
                                 {
                                     switch (docType)
                                     {
-                                        case ObjectType.Invoice:
+                                        case DocumentObjectType.Invoice:
                                             so_Update.Lines.DocumentType = BoAPARDocumentTypes.bodt_Invoice;
                                             break;
-                                        case ObjectType.Delivery:
+                                        case DocumentObjectType.Delivery:
                                             so_Update.Lines.DocumentType = BoAPARDocumentTypes.bodt_DeliveryNote;
                                             break;
-                                        case ObjectType.Quotation:
+                                        case DocumentObjectType.Quotation:
                                             so_Update.Lines.DocumentType = BoAPARDocumentTypes.bodt_Quotation;
                                             break;
-                                        case ObjectType.Order:
+                                        case DocumentObjectType.Order:
                                             so_Update.Lines.DocumentType = BoAPARDocumentTypes.bodt_Order;
                                             break;
                                     }
@@ -752,7 +753,7 @@ namespace ServerComponent.Worker.DiApi.Control.SapBusinessObjectController
                 {
                     if (so_Update != null)
                     {
-                        System.Runtime.InteropServices.Marshal.FinalReleaseComObject(so_Update);
+                        if (System.Runtime.InteropServices.Marshal.IsComObject(so_Update)) System.Runtime.InteropServices.Marshal.FinalReleaseComObject(so_Update);
                     }
                     GC.Collect();
                 }

@@ -20,7 +20,7 @@ namespace ServerComponent.Worker.DiApi.Control
         public UserDefinedMetadataController(ISapConnectionInformation connectionInformation)
         {
             _connectionInformation = connectionInformation;
-            _datalayer = DatabaseFactoryController.GetDataLayer(connectionInformation);
+            _datalayer = DatabaseFactoryController.GetDataLayer((ServerComponent.Shared.Model.SapConnectionInformation)connectionInformation);
         }
 
         public void AddTable(string tableName, string tableDescription, TableType tableType)
@@ -88,7 +88,7 @@ namespace ServerComponent.Worker.DiApi.Control
             queryBuilder.AppendFormat("SELECT TableID, AliasID FROM [{0}].dbo.CUFD", _connectionInformation.Database);
             var cmd = new DataLayerCommand(queryBuilder.ToString());
 
-            var dl = DatabaseFactoryController.GetDataLayer(_connectionInformation);
+            var dl = DatabaseFactoryController.GetDataLayer((ServerComponent.Shared.Model.SapConnectionInformation)_connectionInformation);
             var result = new List<FieldEntry>();
 
             using (var reader = dl.GetRecords(cmd))

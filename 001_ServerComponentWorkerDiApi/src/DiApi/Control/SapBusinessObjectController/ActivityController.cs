@@ -7,6 +7,7 @@ using Common.Logging;
 using Common.Model;
 using Microsoft.Practices.ServiceLocation;
 using SAPbobsCOM;
+using Activity = SAPbobsCOM.Activity;
 
 namespace ServerComponent.Worker.DiApi.Control.SapBusinessObjectController
 {
@@ -137,7 +138,7 @@ namespace ServerComponent.Worker.DiApi.Control.SapBusinessObjectController
                 case ActivityTypes.Call:
                     activity.Activity = BoActivities.cn_Conversation;
                     break;
-                case ActivityTypes.Note:
+                case ActivityTypes.Email:
                     activity.Activity = BoActivities.cn_Note;
                     break;
                 case ActivityTypes.Other:
@@ -181,7 +182,7 @@ namespace ServerComponent.Worker.DiApi.Control.SapBusinessObjectController
             if (transportObject.Reminder)
             {
                 activity.Reminder = BoYesNoEnum.tYES;
-                activity.ReminderPeriod = transportObject.ReminderTime;
+                activity.ReminderPeriod = transportObject.ReminderTime.TotalMinutes;
 
                 switch (transportObject.ReminderType)
                 {
@@ -193,11 +194,12 @@ namespace ServerComponent.Worker.DiApi.Control.SapBusinessObjectController
                         break;
                 }
             }
-            if (String.IsNullOrWhiteSpace(transportObject.LinkedDocType))
+            var linkedDocType = ((int)transportObject.LinkedDocType).ToString();
+            if (transportObject.LinkedDocType == ObjectType.RelatedDoc_None)
             {
-                transportObject.LinkedDocType = "-1";
+                linkedDocType = "-1";
             }
-            activity.DocTypeEx = transportObject.LinkedDocType;
+            activity.DocTypeEx = linkedDocType;
             activity.DocEntry = transportObject.LinkedDocEntry;
             var udfUpdateRequests = transportObject.UdfUpdateRequests;
             if (udfUpdateRequests != null && udfUpdateRequests.Count > 0)

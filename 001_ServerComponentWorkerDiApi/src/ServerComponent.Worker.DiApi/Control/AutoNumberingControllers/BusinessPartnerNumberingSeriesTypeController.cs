@@ -1,5 +1,6 @@
 using System;
 using Common.Interfaces.Model;
+using Common.Model;
 
 namespace ServerComponent.Worker.DiApi.Control.AutoNumberingControllers
 {

@@ -87,7 +87,7 @@ namespace ServerComponent.Worker.DiApi.Control.SapBusinessObjectController
             {
                 if (businessObject != null)
                 {
-                    Marshal.FinalReleaseComObject(businessObject);
+                    if (Marshal.IsComObject(businessObject)) Marshal.FinalReleaseComObject(businessObject);
                 }
                 GC.Collect();
             }
@@ -125,7 +125,7 @@ namespace ServerComponent.Worker.DiApi.Control.SapBusinessObjectController
 
             businessObject.Subject = transportObject.Subject;
             businessObject.Description = transportObject.Remarks;
-            businessObject.Priority = transportObject.Priority;
+            businessObject.Priority = (int)transportObject.Priority;
 
             if (transportObject.StatusId != 0)
             {
@@ -229,7 +229,7 @@ namespace ServerComponent.Worker.DiApi.Control.SapBusinessObjectController
             {
                 if (businessObject != null)
                 {
-                    Marshal.FinalReleaseComObject(businessObject);
+                    if (Marshal.IsComObject(businessObject)) Marshal.FinalReleaseComObject(businessObject);
                 }
                 GC.Collect();
             }

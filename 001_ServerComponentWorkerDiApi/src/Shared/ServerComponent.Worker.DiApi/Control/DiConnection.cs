@@ -258,7 +258,7 @@ namespace ServerComponent.Worker.DiApi.Control
                 }
                 finally
                 {
-                    Marshal.FinalReleaseComObject(_company);
+                    if (Marshal.IsComObject(_company)) Marshal.FinalReleaseComObject(_company);
                     _company = null;
                 }
             }
@@ -306,7 +306,7 @@ namespace ServerComponent.Worker.DiApi.Control
                     }
                     finally
                     {
-                        Marshal.FinalReleaseComObject(_company);
+                        if (Marshal.IsComObject(_company)) Marshal.FinalReleaseComObject(_company);
                         _company = null;
                     }
                 }
@@ -649,7 +649,7 @@ namespace ServerComponent.Worker.DiApi.Control
                             cp.Position = deserializedObject.Role;
                         }
 
-                        cp.Gender = deserializedObject.Gender;
+                        cp.Gender = (BoGenderTypes)deserializedObject.Gender;
 
                         if (!string.IsNullOrEmpty(deserializedObject.Phone1))
                         {
@@ -674,14 +674,14 @@ namespace ServerComponent.Worker.DiApi.Control
                     }
                     finally
                     {
-                        Marshal.FinalReleaseComObject(cp);
+                        if (Marshal.IsComObject(cp)) Marshal.FinalReleaseComObject(cp);
                     }
                 }
                 finally
                 {
                     if (bpMaster != null)
                     {
-                        Marshal.FinalReleaseComObject(bpMaster);
+                        if (Marshal.IsComObject(bpMaster)) Marshal.FinalReleaseComObject(bpMaster);
                     }
 
                     GC.Collect();
@@ -787,7 +787,7 @@ namespace ServerComponent.Worker.DiApi.Control
                 {
                     if (bpMaster != null)
                     {
-                        Marshal.FinalReleaseComObject(bpMaster);
+                        if (Marshal.IsComObject(bpMaster)) Marshal.FinalReleaseComObject(bpMaster);
                     }
 
                     GC.Collect();
@@ -861,7 +861,7 @@ namespace ServerComponent.Worker.DiApi.Control
                 {
                     if (tbl != null)
                     {
-                        Marshal.FinalReleaseComObject(tbl);
+                        if (Marshal.IsComObject(tbl)) Marshal.FinalReleaseComObject(tbl);
                     }
 
                     GC.Collect();
@@ -999,7 +999,7 @@ namespace ServerComponent.Worker.DiApi.Control
                 {
                     if (field != null)
                     {
-                        Marshal.FinalReleaseComObject(field);
+                        if (Marshal.IsComObject(field)) Marshal.FinalReleaseComObject(field);
                     }
 
                     GC.Collect();
@@ -1278,7 +1278,7 @@ namespace ServerComponent.Worker.DiApi.Control
                 {
                     if (employee != null)
                     {
-                        Marshal.FinalReleaseComObject(employee);
+                        if (Marshal.IsComObject(employee)) Marshal.FinalReleaseComObject(employee);
                     }
 
                     GC.Collect();
@@ -1365,7 +1365,7 @@ namespace ServerComponent.Worker.DiApi.Control
                 {
                     if (employee != null)
                     {
-                        Marshal.FinalReleaseComObject(employee);
+                        if (Marshal.IsComObject(employee)) Marshal.FinalReleaseComObject(employee);
                     }
 
                     GC.Collect();

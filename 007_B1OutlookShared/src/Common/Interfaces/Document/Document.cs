@@ -87,6 +87,7 @@ namespace Common.Model
         SalesOrder = SalesOrders,
         Quotation = SalesQuotation,
         PurchaseReturn = GoodsReturn,
+        SALESORDER = SalesOrders,
     }
 
     public interface IResponse

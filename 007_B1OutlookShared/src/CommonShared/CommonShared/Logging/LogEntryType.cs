@@ -10,5 +10,6 @@ namespace Common.Logging
         Fatal = 4,
         Info = Information,
         ErrorDetails = 3,
+        Default = Information,
     }
 }

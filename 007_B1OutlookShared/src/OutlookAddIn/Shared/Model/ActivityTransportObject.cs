@@ -122,6 +122,24 @@ namespace Common.Model
 
         public bool IsLocationFieldsHidden => Activity != ActivityTypes.AddressBook;
 
+        // The start and end as the DI API's activity takes them (a date and a time each).
+        [JsonIgnore]
+        public DateTime StartDate => Start.Date;
+        [JsonIgnore]
+        public DateTime StartTime => Start;
+        [JsonIgnore]
+        public DateTime EndDate => End.Date;
+        [JsonIgnore]
+        public DateTime EndTime => End;
+
+        // ReminderTime is a time span; the DI API gets it in minutes.
+        [JsonIgnore]
+        public ReminderType ReminderType => ReminderType.Minutes;
+
+        // The user-defined fields to write to the activity.
+        [JsonIgnore]
+        public List<IUdfEx> UdfUpdateRequests => Udfs;
+
         [JsonConverter(typeof(ConcreteTypeConverter<Address>))]
         public IAddress MeetingAddress { get; set; } = new Address();
 

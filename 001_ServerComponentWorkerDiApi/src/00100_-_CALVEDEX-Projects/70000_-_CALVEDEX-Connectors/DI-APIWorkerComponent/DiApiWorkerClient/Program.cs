@@ -40,7 +40,15 @@ namespace ServerComponent.Worker.DiApi
             // Test DI API connections.
             DiSetupController.TestDiConnections();
 
-            System.Windows.Forms.Application.Run();
+            // Under Mono WinForms needs an X display, which a service has not: there the main thread only waits.
+            if (System.Environment.OSVersion.Platform == System.PlatformID.Unix)
+            {
+                System.Threading.Thread.Sleep(System.Threading.Timeout.Infinite);
+            }
+            else
+            {
+                System.Windows.Forms.Application.Run();
+            }
 
         }
     }

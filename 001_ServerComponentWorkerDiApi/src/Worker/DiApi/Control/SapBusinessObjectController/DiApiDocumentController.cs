@@ -26,7 +26,7 @@ namespace ServerComponent.Worker.DiApi.Control.SapBusinessObjectController
 
             _transportObject.Lines.RemoveAll(l => l.IsEmptyLine);
 
-            var boDocument = (Documents) _company.GetBusinessObject(transportObject.ObjectType);
+            var boDocument = (Documents) _company.GetBusinessObject((BoObjectTypes)transportObject.ObjectType);
             var lines = boDocument.Lines;
             try
             {
@@ -60,8 +60,8 @@ namespace ServerComponent.Worker.DiApi.Control.SapBusinessObjectController
             }
             finally
             {
-                Marshal.FinalReleaseComObject(boDocument);
-                Marshal.FinalReleaseComObject(lines);
+                if (Marshal.IsComObject(boDocument)) Marshal.FinalReleaseComObject(boDocument);
+                if (Marshal.IsComObject(lines)) Marshal.FinalReleaseComObject(lines);
                 GC.Collect();
             }
         }
@@ -134,7 +134,7 @@ namespace ServerComponent.Worker.DiApi.Control.SapBusinessObjectController
 
             _transportObject.Lines.RemoveAll(l => l.IsEmptyLine);
 
-            var boDocument = (Documents) _company.GetBusinessObject(transportObject.ObjectType);
+            var boDocument = (Documents) _company.GetBusinessObject((BoObjectTypes)transportObject.ObjectType);
 
             if (!boDocument.GetByKey(transportObject.DocEntry))
             {
@@ -189,8 +189,8 @@ namespace ServerComponent.Worker.DiApi.Control.SapBusinessObjectController
             }
             finally
             {
-                Marshal.FinalReleaseComObject(boDocument);
-                Marshal.FinalReleaseComObject(lines);
+                if (Marshal.IsComObject(boDocument)) Marshal.FinalReleaseComObject(boDocument);
+                if (Marshal.IsComObject(lines)) Marshal.FinalReleaseComObject(lines);
                 GC.Collect();
             }
         }
@@ -213,7 +213,7 @@ namespace ServerComponent.Worker.DiApi.Control.SapBusinessObjectController
             {
                 document.CardCode = transportObject.CardCode;
                 document.CardName = transportObject.CardName;
-                document.Series = transportObject.NumberingSeries;
+                document.Series = transportObject.NumberingSeries.SeriesNumber;
             }
 
             document.DocDate = transportObject.DocDate;

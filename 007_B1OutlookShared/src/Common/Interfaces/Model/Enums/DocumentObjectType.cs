@@ -29,5 +29,9 @@ namespace Common.Model
         SalesReturn = Return,
         SalesPurchaseRequest = PurchaseRequest,
         SalesBlanktQuote = 1250000025,
+        UnKnown = None,
+        Invoice = SalesInvoice,
+        Quotation = SalesQuotation,
+        Order = SalesOrders,
     }
 }

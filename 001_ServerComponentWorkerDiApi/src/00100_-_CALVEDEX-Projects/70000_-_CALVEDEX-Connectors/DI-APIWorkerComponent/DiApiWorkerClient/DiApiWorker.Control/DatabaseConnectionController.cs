@@ -13,7 +13,7 @@ namespace ServerComponent.Worker.DiApi.Control
         {
             switch (connectionInformation.FactoryType)
             {
-                case FactoryType.T_SQL:
+                case FactoryType.Tsql:
                     return GetTSqlDataLayer(connectionInformation);
 
                 case FactoryType.Hana:

@@ -65,7 +65,7 @@ namespace ServerComponent.Worker.DiApi.Control.SapBusinessObjectController
                         break;
                 }
 
-                List<ContactPersonTransportObject> contacts = transportObject.Contacts;
+                List<ContactPersonTransportObject> contacts = transportObject.Contacts.Cast<ContactPersonTransportObject>().ToList();
                 ContactEmployees employees = businessObject.ContactEmployees;
 
                 var numEmployeesAdded = 0;
@@ -168,7 +168,7 @@ namespace ServerComponent.Worker.DiApi.Control.SapBusinessObjectController
             {
                 if (businessObject != null)
                 {
-                    System.Runtime.InteropServices.Marshal.FinalReleaseComObject(businessObject);
+                    if (System.Runtime.InteropServices.Marshal.IsComObject(businessObject)) System.Runtime.InteropServices.Marshal.FinalReleaseComObject(businessObject);
                 }
 
                 GC.Collect();
@@ -251,7 +251,7 @@ namespace ServerComponent.Worker.DiApi.Control.SapBusinessObjectController
                     }
                 }
 
-                List<ContactPersonTransportObject> contacts = transportObject.Contacts;
+                List<ContactPersonTransportObject> contacts = transportObject.Contacts.Cast<ContactPersonTransportObject>().ToList();
                 ContactEmployees employee = businessObject.ContactEmployees;
 
                 // When contact persons are added to card (eg. UpdateTransportObjects)
@@ -383,7 +383,7 @@ namespace ServerComponent.Worker.DiApi.Control.SapBusinessObjectController
             {
                 if (businessObject != null)
                 {
-                    System.Runtime.InteropServices.Marshal.FinalReleaseComObject(businessObject);
+                    if (System.Runtime.InteropServices.Marshal.IsComObject(businessObject)) System.Runtime.InteropServices.Marshal.FinalReleaseComObject(businessObject);
                 }
 
                 GC.Collect();

@@ -92,7 +92,7 @@ namespace ServerComponent.Worker.DiApi.Control.SapBusinessObjectController
             }
             finally
             {
-                System.Runtime.InteropServices.Marshal.FinalReleaseComObject(employee);
+                if (System.Runtime.InteropServices.Marshal.IsComObject(employee)) System.Runtime.InteropServices.Marshal.FinalReleaseComObject(employee);
             }
         }
 
@@ -172,7 +172,7 @@ namespace ServerComponent.Worker.DiApi.Control.SapBusinessObjectController
             }
             finally
             {
-                System.Runtime.InteropServices.Marshal.FinalReleaseComObject(employee);
+                if (System.Runtime.InteropServices.Marshal.IsComObject(employee)) System.Runtime.InteropServices.Marshal.FinalReleaseComObject(employee);
             }
 
             return new DiApiCallResult();
