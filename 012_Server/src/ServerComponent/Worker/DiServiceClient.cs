@@ -2,13 +2,14 @@ namespace ServerComponent.Worker.Elderix.DiService
 {
     using System;
     using System.ServiceModel;
+    using System.Threading.Tasks;
     using System.Xml;
     using Common.Model;
     using ServerComponent.Shared.Model;
 
     /// <summary>
     /// The WCF client of the DI API worker's IDiService, with the worker's binding (named pipe, no security,
-    /// streamed) in code. Each call takes a fresh channel from the factory, so a call that failed while the
+    /// streamed) in code. Each call takes a fresh channel from a fresh factory, so a call that failed while the
     /// worker was starting does not leave the client faulted.
     /// </summary>
     public class DiServiceClient : ClientBase<IDiService>
@@ -28,6 +29,7 @@ namespace ServerComponent.Worker.Elderix.DiService
                 MaxBufferSize = 20000000,
                 MaxBufferPoolSize = 20000000,
                 TransferMode = TransferMode.Streamed,
+                OpenTimeout = TimeSpan.FromSeconds(10),
                 SendTimeout = TimeSpan.FromMinutes(5),
                 ReceiveTimeout = TimeSpan.FromMinutes(5),
                 ReaderQuotas = new XmlDictionaryReaderQuotas
@@ -41,13 +43,31 @@ namespace ServerComponent.Worker.Elderix.DiService
             };
         }
 
-        private T Call<T>(Func<IDiService, T> call)
+        private T Call<T>(Func<IDiService, T> call, bool withinOpenTimeout = false)
         {
-            var channel = ChannelFactory.CreateChannel();
+            // A factory per call: under Mono, aborting a channel also disposes its factory.
+            var factory = new ChannelFactory<IDiService>(Endpoint.Binding, Endpoint.Address);
+            var channel = factory.CreateChannel();
             var communicationObject = (ICommunicationObject)channel;
             try
             {
-                var result = call(channel);
+                T result;
+                if (withinOpenTimeout)
+                {
+                    // Mono's pipe client waits for the pipe without a time limit.
+                    var task = Task.Run(() => call(channel));
+                    if (Task.WaitAny(new Task[] { task }, Endpoint.Binding.OpenTimeout) < 0)
+                    {
+                        throw new EndpointNotFoundException("No DI worker answered on " + Address);
+                    }
+
+                    result = task.GetAwaiter().GetResult();
+                }
+                else
+                {
+                    result = call(channel);
+                }
+
                 communicationObject.Close();
                 return result;
             }
@@ -57,6 +77,8 @@ namespace ServerComponent.Worker.Elderix.DiService
                 {
                     communicationObject.Abort();
                 }
+
+                factory.Abort();
             }
         }
 
@@ -69,9 +91,9 @@ namespace ServerComponent.Worker.Elderix.DiService
             });
         }
 
-        public string Ping() => Call(c => c.Ping());
+        public string Ping() => Call(c => c.Ping(), true);
 
-        public bool IsReadyForDiCalls() => Call(c => c.IsReadyForDiCalls());
+        public bool IsReadyForDiCalls() => Call(c => c.IsReadyForDiCalls(), true);
 
         public void CreateLink(SapConnectionInformation connection, string jsonObject) => Call(c => c.CreateLink(connection, jsonObject));
 

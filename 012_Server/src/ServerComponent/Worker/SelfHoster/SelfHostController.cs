@@ -72,6 +72,7 @@ namespace ServerComponent.Worker.SelfHoster
                 }
                 var bytes = Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(answer.Task.Result));
                 context.Response.ContentType = "application/json; charset=utf-8";
+                context.Response.ContentLength64 = bytes.Length;
                 context.Response.OutputStream.Write(bytes, 0, bytes.Length);
             }
             catch (Exception ex)
