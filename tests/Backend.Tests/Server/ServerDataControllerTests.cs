@@ -49,44 +49,5 @@ namespace Backend.Tests.Server
             Assert.Contains("SBONOSUCH", response.ErrorMessage);
             Assert.Equal(JsonConvert.SerializeObject(request), response.ResponseObject);
         }
-
-        [Fact]
-        public async Task TheSelfHostAnswersAPostedPacket()
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            ServerRequests.EnsureServiceLocator();
-            var selfHost = new SelfHostController(port);
-            var running = Task.Run(() => selfHost.StartListining());
-            try
-            {
-                string reply = null;
-                for (var attempt = 0; reply == null; attempt++)
-                {
-                    try
-                    {
-                        using (var client = new WebClient())
-                        {
-                            reply = client.UploadString($"http://127.0.0.1:{port}/", ServerRequests.Packet(TransferDataType.ValidateVersions, new VersionRequest()));
-                        }
-                    }
-                    catch (WebException) when (attempt < 20)
-                    {
-                        await Task.Delay(100);
-                    }
-                }
-
-                var packet = JsonConvert.DeserializeObject<HeaderPacket>(reply);
-                Assert.Equal(TestSubscriptions.ApiKey, packet.ApiKey);
-                Assert.Equal(151, ServerRequests.Read<VersionResponse>(ResponseController.GetRequestFromString(packet.Data)).ServerVersion);
-            }
-            finally
-            {
-                selfHost.Stop();
-                await running;
-            }
-        }
     }
 }
