@@ -61,7 +61,7 @@ namespace Backend.Tests.Server
                 var deadline = DateTime.UtcNow.AddSeconds(120);
                 while (!LogSince(logged).Contains("Could not subscribe as server: This server is not approved for the subscription " + TestSubscriptions.ApiKey))
                 {
-                    Assert.True(DateTime.UtcNow < deadline && !start.IsFaulted, "No refusal logged: " + LogSince(logged));
+                    Assert.True(DateTime.UtcNow < deadline && !start.IsFaulted && !cloud.HasExited, "No refusal logged: " + LogSince(logged));
                     Thread.Sleep(500);
                 }
 
@@ -88,7 +88,11 @@ namespace Backend.Tests.Server
             finally
             {
                 main.Stop();
-                cloud.Kill();
+                if (!cloud.HasExited)
+                {
+                    cloud.Kill();
+                }
+
                 for (var i = 0; i < overrides.Length; i++)
                 {
                     if (saved[i] == null)
