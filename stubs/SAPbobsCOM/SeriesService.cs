@@ -1,6 +1,9 @@
-// Stand-in for SAP's DI API (SAPbobsCOM), in memory: the numbering series service. The stand-in's company
-// holds no numbering series: a document has none, and asking for its default series fails with the reason.
+// Stand-in for SAP's DI API (SAPbobsCOM): the numbering series service. As the DI API does, it reads the series
+// from the company database (NNM1, defaults in ONNM), here the HANA stand-in; a document type without a default
+// series fails with the reason.
+using System;
 using System.Collections.Generic;
+using Sap.Data.Hana;
 
 namespace SAPbobsCOM
 {
@@ -31,13 +34,49 @@ namespace SAPbobsCOM
 
         public SeriesCollection GetDocumentSeries(DocumentTypeParams documentTypeParams)
         {
-            return new SeriesCollection(new List<SeriesParams>());
+            var series = new List<SeriesParams>();
+            foreach (var row in Read("SELECT \"Series\", \"SeriesName\", \"GroupCode\" FROM \"NNM1\" WHERE \"ObjectCode\" = ? AND \"DocSubType\" = ? ORDER BY \"Series\"", documentTypeParams))
+            {
+                series.Add(new SeriesParams(Convert.ToInt32(row[0]), Convert.ToString(row[1]), (BoSeriesGroupEnum)Convert.ToInt32(row[2])));
+            }
+
+            return new SeriesCollection(series);
         }
 
         public SeriesParams GetDefaultSeries(DocumentTypeParams documentTypeParams)
         {
+            foreach (var row in Read("SELECT \"DfltSeries\" FROM \"ONNM\" WHERE \"ObjectCode\" = ? AND \"DocSubType\" = ?", documentTypeParams))
+            {
+                return new SeriesParams(Convert.ToInt32(row[0]), null, 0);
+            }
+
             throw _company.Fail(Company.NotFound, "Document " + documentTypeParams.Document + " "
                 + documentTypeParams.DocumentSubType + ": no numbering series found");
+        }
+
+        // The rows for the document type (its sub type "--" when none is given) from the company database.
+        private List<object[]> Read(string sql, DocumentTypeParams documentTypeParams)
+        {
+            var rows = new List<object[]>();
+            using (var connection = new HanaConnection("Server=" + _company.Server + ";UserID=" + _company.DbUserName
+                + ";Password=" + _company.DbPassword + ";CurrentSchema=" + _company.CompanyDB))
+            {
+                connection.Open();
+                var command = new HanaCommand(sql, connection);
+                command.Parameters.Add(new HanaParameter("ObjectCode", documentTypeParams.Document));
+                command.Parameters.Add(new HanaParameter("DocSubType", documentTypeParams.DocumentSubType ?? "--"));
+                using (var reader = command.ExecuteReader())
+                {
+                    while (reader.Read())
+                    {
+                        var row = new object[reader.FieldCount];
+                        reader.GetValues(row);
+                        rows.Add(row);
+                    }
+                }
+            }
+
+            return rows;
         }
     }
 
@@ -49,6 +88,13 @@ namespace SAPbobsCOM
 
     public class SeriesParams
     {
+        internal SeriesParams(int series, string name, BoSeriesGroupEnum groupCode)
+        {
+            Series = series;
+            Name = name;
+            GroupCode = groupCode;
+        }
+
         public int Series { get; }
         public string Name { get; }
         public BoSeriesGroupEnum GroupCode { get; }
