@@ -128,7 +128,7 @@ namespace Common.Model
         ServerSetupRequest = 65,
         ReadDocumentRequest = 66,
         CreateDocumentRequest = 67,
-        UpdateDocumentRequest = 68,
+        UpdateDocumentRequest = UpdateDocument,
         ServiceCallStatusesRequest = 71,
         B1EmployeesTechnicians = 72,
         B1CompetitorsRequest = 76,
