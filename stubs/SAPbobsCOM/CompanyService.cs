@@ -1,6 +1,8 @@
 // Stand-in for SAP's DI API (SAPbobsCOM), in memory: the company service, which hands out the business
-// services. The stand-in holds no items and no prices, so GetItemPrice fails with the reason.
+// services. The stand-in holds no items and no prices: GetItemPrice reads them from the company database
+// (HANA, through the Sap.Data.Hana stand-in), as the DI API reads its company's tables.
 using System;
+using Sap.Data.Hana;
 
 namespace SAPbobsCOM
 {
@@ -37,8 +39,34 @@ namespace SAPbobsCOM
             }
         }
 
+        // The price of the business partner's price list for the quantity (the caller's "full price for all quantity
+        // without discount"), with the discount of the partner's special price for the item (OSPP), if any.
         public ItemPriceReturnParams GetItemPrice(ItemPriceParams itemPriceParams)
         {
+            const string Sql = "SELECT T1.\"Price\", T1.\"Currency\", COALESCE(T2.\"Discount\", 0) FROM \"OCRD\" T0 " +
+                "JOIN \"ITM1\" T1 ON T1.\"PriceList\" = T0.\"ListNum\" LEFT JOIN \"OSPP\" T2 ON T2.\"CardCode\" = T0.\"CardCode\" " +
+                "AND T2.\"ItemCode\" = T1.\"ItemCode\" WHERE T0.\"CardCode\" = ? AND T1.\"ItemCode\" = ?";
+            if (_company.DbServerType == BoDataServerTypes.dst_HANADB)
+            {
+                using (var connection = new HanaConnection("Server=" + _company.Server + ";UserID=" + _company.DbUserName + ";Password=" +
+                                                           _company.DbPassword + ";CurrentSchema=" + _company.CompanyDB))
+                using (var command = new HanaCommand(Sql, connection))
+                {
+                    command.Parameters.Add(new HanaParameter(null, itemPriceParams.CardCode));
+                    command.Parameters.Add(new HanaParameter(null, itemPriceParams.ItemCode));
+
+                    connection.Open();
+                    using (var reader = command.ExecuteReader())
+                    {
+                        if (reader.Read())
+                        {
+                            return new ItemPriceReturnParams(reader.GetString(1), Convert.ToDouble(reader.GetValue(2)),
+                                Convert.ToDouble(reader.GetValue(0)) * itemPriceParams.InventoryQuantity);
+                        }
+                    }
+                }
+            }
+
             throw _company.Fail(Company.NotFound, "Item '" + itemPriceParams.ItemCode + "': no matching record found");
         }
 
@@ -58,6 +86,13 @@ namespace SAPbobsCOM
 
     public class ItemPriceReturnParams
     {
+        internal ItemPriceReturnParams(string currency, double discount, double price)
+        {
+            Currency = currency;
+            Discount = discount;
+            Price = price;
+        }
+
         public string Currency { get; }
         public double Discount { get; }
         public double Price { get; }
