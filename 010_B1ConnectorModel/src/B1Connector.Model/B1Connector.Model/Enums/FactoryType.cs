@@ -10,6 +10,11 @@ namespace ServerComponent.Shared.Model
     public enum FactoryType
     {
         /// <summary>
+        /// No factory: an empty SapConnectionInformation, sent for DI calls without database access
+        /// </summary>
+        [EnumMember]
+        None = 0,
+        /// <summary>
         /// Tsql factory
         /// </summary>
         [EnumMember]

@@ -325,6 +325,10 @@ namespace ServerComponent.Worker.DiApi
                     case TransferDataType.UpdateServiceCall:
                         return DiInstanceController.UpdateServiceCall(connection, jsonObject);
 
+                    // settings call: the bitness of the DI API worker, no database access
+                    case TransferDataType.SettingsRequest:
+                        return new DiApiCallResult(Environment.Is64BitProcess ? 64 : 32);
+
                     default:
                         throw new ArgumentOutOfRangeException(nameof(transferDataType));
                 }
