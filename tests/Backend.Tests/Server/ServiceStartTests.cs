@@ -6,102 +6,114 @@ using System.Net.Sockets;
 using System.Threading;
 using System.Threading.Tasks;
 using Backend.Tests.Shared;
-using Backend.Tests.Worker;
 using Common.Model;
 using Connector.Web.Shared.Control;
 using Connector.Web.Shared.Model;
 using Newtonsoft.Json;
+using ServerComponent.Shared.Control;
 using ServerComponent.Worker;
 using Xunit;
 
 namespace Backend.Tests.Server
 {
     /// <summary>
-    /// The server's start (JOBS.md S1) as the service runs it: Main.Start with the DI worker running, the cloud
-    /// stand-in reached through the override files, and the self host on the advanced settings' HosterPort.
+    /// The server's start (JOBS.md S1): without a subscription Main.Start logs that it could not start; with one the
+    /// service (mono-service B1Connector.exe) starts the DI worker, reaches the cloud stand-in through the override
+    /// files, logs its refusal, and its self host answers on the advanced settings' HosterPort.
     /// </summary>
     [Collection("Subscription file")]
-    public class ServiceStartTests : IClassFixture<DiApiWorkerTests.RunningWorker>
+    public class ServiceStartTests
     {
         private static readonly string LogFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Eventlog", "Eventlog.txt");
 
         [Fact]
         public void WithoutASubscriptionTheServerLogsThatItCouldNotStart()
         {
-            var logged = LogLength();
+            var logged = LogLength(LogFile);
             using (new TestSubscriptions())
             {
                 new Main().Start();
             }
 
-            Assert.Contains("Could not start: CRM for Outlook Server as no subscription was found", LogSince(logged));
+            Assert.Contains("Could not start: CRM for Outlook Server as no subscription was found", LogSince(LogFile, logged));
         }
 
         [Fact]
-        public async Task WithASubscriptionTheServerConnectsToTheCloudIsRefusedAndListens()
+        public async Task WithASubscriptionTheServiceStartsTheWorkerConnectsToTheCloudIsRefusedAndListens()
         {
             var port = FreePort();
             var outputFolder = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, ".."));
+            var serviceLog = Path.Combine(outputFolder, "Eventlog", "Eventlog.txt");
             var common = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
             var overrides = new[] { Path.Combine(common, "OVERRIDDEN_CRMFO_CLOUD_URL.txt"), Path.Combine(common, "OVERRIDDEN_CRMFO_PORTAL_URL.txt") };
             var saved = Array.ConvertAll(overrides, x => File.Exists(x) ? File.ReadAllText(x) : null);
-            var cloud = Process.Start(new ProcessStartInfo("mono", "\"" + Path.Combine(outputFolder, "CloudStandIn.exe") + "\" --url http://127.0.0.1:" + port + "/")
+            var lockFile = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".lock");
+            var cloud = Process.Start(new ProcessStartInfo("mono", "\"" + Path.Combine(outputFolder, "CloudStandIn.exe") + "\" --url http://127.0.0.1:" + port + "/") { UseShellExecute = false });
+            Process service = null;
+            using (var subscriptions = new TestSubscriptions())
             {
-                UseShellExecute = false,
-                RedirectStandardOutput = true
-            });
-            var main = new Main();
-            try
-            {
-                File.WriteAllText(overrides[0], "http://127.0.0.1:" + port + "/");
-                File.WriteAllText(overrides[1], "http://127.0.0.1:" + port + "/portal/");
-                var logged = LogLength();
-
-                var start = Task.Run(() => main.Start());
-                var deadline = DateTime.UtcNow.AddSeconds(120);
-                while (!LogSince(logged).Contains("Could not subscribe as server: This server is not approved for the subscription " + TestSubscriptions.ApiKey))
+                try
                 {
-                    Assert.True(DateTime.UtcNow < deadline && !start.IsFaulted && !cloud.HasExited, "No refusal logged: " + LogSince(logged));
-                    Thread.Sleep(500);
-                }
+                    SubscriptionController.AddOrUpdateSubscriptionAndSave(TestSubscriptions.ApiKey, TestSubscriptions.HanaSubscription());
+                    File.WriteAllText(overrides[0], "http://127.0.0.1:" + port + "/");
+                    File.WriteAllText(overrides[1], "http://127.0.0.1:" + port + "/portal/");
+                    var logged = LogLength(serviceLog);
 
-                // The self host starts beside the subscription; it answers a version handshake.
-                string reply = null;
-                for (var attempt = 0; reply == null; attempt++)
-                {
-                    try
+                    // As its users run it: mono-service, which starts the DI worker beside it.
+                    service = Process.Start(new ProcessStartInfo("mono-service", "--no-daemon -l:" + lockFile + " B1Connector.exe") { WorkingDirectory = outputFolder, UseShellExecute = false });
+                    var deadline = DateTime.UtcNow.AddSeconds(150);
+                    while (!LogSince(serviceLog, logged).Contains("Could not subscribe as server: This server is not approved for the subscription " + TestSubscriptions.ApiKey))
                     {
-                        using (var client = new WebClient())
-                        {
-                            reply = client.UploadString("http://127.0.0.1:8733/", ServerRequests.Packet(TransferDataType.ValidateVersions, new VersionRequest()));
-                        }
-                    }
-                    catch (WebException) when (attempt < 20)
-                    {
+                        Assert.True(DateTime.UtcNow < deadline && !service.HasExited && !cloud.HasExited, "No refusal logged: " + LogSince(serviceLog, logged));
                         await Task.Delay(500);
                     }
-                }
 
-                var packet = JsonConvert.DeserializeObject<HeaderPacket>(reply);
-                Assert.Equal(151, ServerRequests.Read<VersionResponse>(ResponseController.GetRequestFromString(packet.Data)).ServerVersion);
-            }
-            finally
-            {
-                main.Stop();
-                if (!cloud.HasExited)
-                {
-                    cloud.Kill();
-                }
+                    Assert.Contains("SAP connection OK", LogSince(serviceLog, logged));
 
-                for (var i = 0; i < overrides.Length; i++)
-                {
-                    if (saved[i] == null)
+                    // The self host starts beside the subscription; it answers a version handshake.
+                    string reply = null;
+                    for (var attempt = 0; reply == null; attempt++)
                     {
-                        File.Delete(overrides[i]);
+                        try
+                        {
+                            using (var client = new WebClient())
+                            {
+                                reply = client.UploadString("http://127.0.0.1:8733/", ServerRequests.Packet(TransferDataType.ValidateVersions, new VersionRequest()));
+                            }
+                        }
+                        catch (WebException) when (attempt < 20)
+                        {
+                            await Task.Delay(500);
+                        }
                     }
-                    else
+
+                    var packet = JsonConvert.DeserializeObject<HeaderPacket>(reply);
+                    Assert.Equal(151, ServerRequests.Read<VersionResponse>(ResponseController.GetRequestFromString(packet.Data)).ServerVersion);
+                }
+                finally
+                {
+                    foreach (var process in new[] { service, cloud })
                     {
-                        File.WriteAllText(overrides[i], saved[i]);
+                        if (process != null && !process.HasExited)
+                        {
+                            process.Kill();
+                            process.WaitForExit();
+                        }
+                    }
+
+                    // The worker ends itself within about a second once the service is gone.
+                    Thread.Sleep(3000);
+                    File.Delete(lockFile);
+                    for (var i = 0; i < overrides.Length; i++)
+                    {
+                        if (saved[i] == null)
+                        {
+                            File.Delete(overrides[i]);
+                        }
+                        else
+                        {
+                            File.WriteAllText(overrides[i], saved[i]);
+                        }
                     }
                 }
             }
@@ -116,14 +128,14 @@ namespace Backend.Tests.Server
             return port;
         }
 
-        private static long LogLength()
+        private static long LogLength(string logFile)
         {
-            return File.Exists(LogFile) ? new FileInfo(LogFile).Length : 0;
+            return File.Exists(logFile) ? new FileInfo(logFile).Length : 0;
         }
 
-        private static string LogSince(long length)
+        private static string LogSince(string logFile, long length)
         {
-            using (var stream = new FileStream(LogFile, FileMode.Open, FileAccess.Read, FileShare.ReadWrite | FileShare.Delete))
+            using (var stream = new FileStream(logFile, FileMode.Open, FileAccess.Read, FileShare.ReadWrite | FileShare.Delete))
             {
                 stream.Seek(Math.Min(length, stream.Length), SeekOrigin.Begin);
                 return new StreamReader(stream).ReadToEnd();
