@@ -1,6 +1,7 @@
 namespace ServerComponent.Worker.Elderix.DiService
 {
     using System;
+    using System.IO;
     using System.ServiceModel;
     using System.Threading.Tasks;
     using System.Xml;
@@ -45,6 +46,20 @@ namespace ServerComponent.Worker.Elderix.DiService
 
         private T Call<T>(Func<IDiService, T> call, bool withinOpenTimeout = false)
         {
+            try
+            {
+                return CallOnce(call, withinOpenTimeout);
+            }
+            catch (IOException exception) when (exception.StackTrace.Contains("CreateClient"))
+            {
+                // Under Mono the worker's pipe now and then resets a new connection before it has read the
+                // request (in the connection's preamble): the request did not reach the worker, so send it again.
+                return CallOnce(call, withinOpenTimeout);
+            }
+        }
+
+        private T CallOnce<T>(Func<IDiService, T> call, bool withinOpenTimeout)
+        {
             // A factory per call: under Mono, aborting a channel also disposes its factory.
             var factory = new ChannelFactory<IDiService>(Endpoint.Binding, Endpoint.Address);
             var channel = factory.CreateChannel();
@@ -58,6 +73,8 @@ namespace ServerComponent.Worker.Elderix.DiService
                     var task = Task.Run(() => call(channel));
                     if (Task.WaitAny(new Task[] { task }, Endpoint.Binding.OpenTimeout) < 0)
                     {
+                        communicationObject.Abort();
+                        factory.Abort();
                         throw new EndpointNotFoundException("No DI worker answered on " + Address);
                     }
 
@@ -68,18 +85,34 @@ namespace ServerComponent.Worker.Elderix.DiService
                     result = call(channel);
                 }
 
-                communicationObject.Close();
                 return result;
             }
             finally
             {
-                if (communicationObject.State != CommunicationState.Closed)
-                {
-                    communicationObject.Abort();
-                }
-
-                factory.Abort();
+                // Closed, not aborted, also after a fault: under Mono an aborted pipe can reset the worker's next one.
+                Release(communicationObject);
+                Release(factory);
             }
+        }
+
+        private static void Release(ICommunicationObject communicationObject)
+        {
+            try
+            {
+                if (communicationObject.State == CommunicationState.Opened)
+                {
+                    communicationObject.Close();
+                    return;
+                }
+            }
+            catch (CommunicationException)
+            {
+            }
+            catch (TimeoutException)
+            {
+            }
+
+            communicationObject.Abort();
         }
 
         private void Call(Action<IDiService> call)
