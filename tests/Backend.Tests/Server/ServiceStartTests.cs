@@ -135,6 +135,11 @@ namespace Backend.Tests.Server
 
         private static string LogSince(string logFile, long length)
         {
+            if (!File.Exists(logFile))
+            {
+                return string.Empty;
+            }
+
             using (var stream = new FileStream(logFile, FileMode.Open, FileAccess.Read, FileShare.ReadWrite | FileShare.Delete))
             {
                 stream.Seek(Math.Min(length, stream.Length), SeekOrigin.Begin);
