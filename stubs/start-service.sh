@@ -2,7 +2,8 @@
 # Starts the service B1Connector.exe (built into bin/) with the stand-ins it needs here: PostgreSQL with the
 # seed of stubs/hana (the HANA server), the cloud stand-in on loopback (bin/CloudStandIn.exe; hub and portal),
 # the two override files that point the program at it, and, where none exists, a subscription file for the
-# company schema SBODEMOUS. Then runs the service in the foreground (mono-service --no-daemon); Ctrl+C stops both.
+# company schema SBODEMOUS. Then runs the service in the foreground (mono-service --no-daemon); when it ends
+# (pkill -9 -f mono-service.exe) the cloud stand-in is stopped too.
 set -euo pipefail
 root="$(cd "$(dirname "$0")/.." && pwd)"
 share=/usr/share   # Mono's common application data folder
