@@ -1,15 +1,20 @@
 // Stand-in for SAP's DI API (SAPbobsCOM), in memory: employees with their absence lines. The project's
-// code never adds an employee, so GetByKey finds none and Update fails with the reason.
+// code never adds an employee: GetByKey takes an employee of the company database (OHEM, through the
+// Sap.Data.Hana stand-in) into memory the first time, as the DI API reads its company's employees.
 using System;
+using System.Globalization;
+using Sap.Data.Hana;
 
 namespace SAPbobsCOM
 {
     public class EmployeesInfo
     {
         private readonly ObjectCore _core;
+        private readonly Company _company;
 
         internal EmployeesInfo(Company company)
         {
+            _company = company;
             _core = new ObjectCore(company, "EmployeesInfo");
             _core.BeforeSave = (store, record) => ObjectCore.NumberLines(record.LinesOf("AbsenceInfo"), "LineNum", 1);
             AbsenceInfo = new EmployeeAbsenceInfo(() => _core.Record);
@@ -17,7 +22,33 @@ namespace SAPbobsCOM
 
         public EmployeeAbsenceInfo AbsenceInfo { get; }
 
-        public bool GetByKey(int employeeId) => _core.GetByKey(employeeId);
+        public bool GetByKey(int employeeId) => _core.GetByKey(employeeId) || (IsCompanyEmployee(employeeId) && TakeIn(employeeId));
+
+        private bool IsCompanyEmployee(int employeeId)
+        {
+            using (var connection = new HanaConnection("Server=" + _company.Server + ";UserID=" + _company.DbUserName
+                + ";Password=" + _company.DbPassword + ";CurrentSchema=" + _company.CompanyDB))
+            {
+                connection.Open();
+                var command = new HanaCommand("SELECT COUNT(*) FROM \"OHEM\" WHERE \"empID\" = ?", connection);
+                command.Parameters.Add(new HanaParameter("empID", employeeId));
+                using (var reader = command.ExecuteReader())
+                {
+                    return reader.Read() && Convert.ToInt32(reader.GetValue(0)) > 0;
+                }
+            }
+        }
+
+        private bool TakeIn(int employeeId)
+        {
+            var store = _company.Store;
+            lock (store.Lock)
+            {
+                store.Table("EmployeesInfo")[employeeId.ToString(CultureInfo.InvariantCulture)] = new Record();
+            }
+
+            return _core.GetByKey(employeeId);
+        }
         public int Update() => _core.Update();
     }
 

@@ -81,7 +81,7 @@ namespace Backend.Tests.Server
         // The stand-in holds no employees (the program never adds one), so the worker's Update of the employee
         // fails and the reply carries the DI API's reason, as SAP answers for an employee that does not exist.
         [Fact]
-        public void AnAbsenceOfAnEmployeeTheDiApiDoesNotHoldAnswersItsError()
+        public void AnAbsenceIsAddedAndUpdatedForAnEmployeeOfTheCompanyOnly()
         {
             var absence = new AbsenceInformation
             {
@@ -91,13 +91,13 @@ namespace Backend.Tests.Server
 
             var added = ServerRequests.Send(TransferDataType.AddAbsenceRequest, new AbsenceAddRequest(Database, absence));
             var updated = ServerRequests.Send(TransferDataType.UpdateAbsenceRequest, new AbsenceUpdateRequest(Database, absence));
+            absence.EmployeeId = 99;
+            var unknown = ServerRequests.Send(TransferDataType.AddAbsenceRequest, new AbsenceAddRequest(Database, absence));
 
-            foreach (var response in new[] { added, updated })
-            {
-                Assert.Equal(ResponseStatus.Error, response.ResponseStatus);
-                Assert.Contains("EmployeesInfo", response.ErrorMessage);
-                Assert.Equal(Database, response.ErrorDatabase);
-            }
+            Assert.Equal(ResponseStatus.Success, added.ResponseStatus);
+            Assert.Equal(ResponseStatus.Success, updated.ResponseStatus);
+            Assert.Equal(ResponseStatus.Error, unknown.ResponseStatus);
+            Assert.Contains("EmployeesInfo", unknown.ErrorMessage);
         }
 
         [Fact]
