@@ -37,6 +37,14 @@ namespace SAPbobsCOM
         public string Password { get; set; }
         public BoSuppLangs language { get; set; }
 
+        // The company database (HANA, through the Sap.Data.Hana stand-in), for what the DI API reads from the company's tables.
+        internal Sap.Data.Hana.HanaConnection OpenCompanyDatabase()
+        {
+            var connection = new Sap.Data.Hana.HanaConnection("Server=" + Server + ";UserID=" + DbUserName + ";Password=" + DbPassword + ";CurrentSchema=" + CompanyDB);
+            connection.Open();
+            return connection;
+        }
+
         public bool Connected
         {
             get { return Store != null; }

@@ -48,14 +48,12 @@ namespace SAPbobsCOM
                 "AND T2.\"ItemCode\" = T1.\"ItemCode\" WHERE T0.\"CardCode\" = ? AND T1.\"ItemCode\" = ?";
             if (_company.DbServerType == BoDataServerTypes.dst_HANADB)
             {
-                using (var connection = new HanaConnection("Server=" + _company.Server + ";UserID=" + _company.DbUserName + ";Password=" +
-                                                           _company.DbPassword + ";CurrentSchema=" + _company.CompanyDB))
+                using (var connection = _company.OpenCompanyDatabase())
                 using (var command = new HanaCommand(Sql, connection))
                 {
                     command.Parameters.Add(new HanaParameter(null, itemPriceParams.CardCode));
                     command.Parameters.Add(new HanaParameter(null, itemPriceParams.ItemCode));
 
-                    connection.Open();
                     using (var reader = command.ExecuteReader())
                     {
                         if (reader.Read())

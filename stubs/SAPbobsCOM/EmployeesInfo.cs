@@ -26,10 +26,8 @@ namespace SAPbobsCOM
 
         private bool IsCompanyEmployee(int employeeId)
         {
-            using (var connection = new HanaConnection("Server=" + _company.Server + ";UserID=" + _company.DbUserName
-                + ";Password=" + _company.DbPassword + ";CurrentSchema=" + _company.CompanyDB))
+            using (var connection = _company.OpenCompanyDatabase())
             {
-                connection.Open();
                 var command = new HanaCommand("SELECT COUNT(*) FROM \"OHEM\" WHERE \"empID\" = ?", connection);
                 command.Parameters.Add(new HanaParameter("empID", employeeId));
                 using (var reader = command.ExecuteReader())

@@ -58,10 +58,8 @@ namespace SAPbobsCOM
         private List<object[]> Read(string sql, DocumentTypeParams documentTypeParams)
         {
             var rows = new List<object[]>();
-            using (var connection = new HanaConnection("Server=" + _company.Server + ";UserID=" + _company.DbUserName
-                + ";Password=" + _company.DbPassword + ";CurrentSchema=" + _company.CompanyDB))
+            using (var connection = _company.OpenCompanyDatabase())
             {
-                connection.Open();
                 var command = new HanaCommand(sql, connection);
                 command.Parameters.Add(new HanaParameter("ObjectCode", documentTypeParams.Document));
                 command.Parameters.Add(new HanaParameter("DocSubType", documentTypeParams.DocumentSubType ?? "--"));
