@@ -27,10 +27,11 @@ if [ ! -f "$share/CRMFO_SUBSCRIPTIONS.json" ]; then
     "DatabaseType": 9, "UseProxy": false, "ProxyAddress": "", "ProxyPort": 0, "DatabaseTrustedSecurity": false,
     "FactoryType": 2,
     "SapDatabases": [ { "Database": "SBODEMOUS", "Company": "OEC Computers US", "Username": "manager", "Password": "secret" } ],
-    "AttachmentProvider": null
+    "AttachmentProvider": { "$type": "AttachmentStorage.FolderAttachmentProvider, AttachmentStorage", "Folder": "/var/tmp/crmfo-attachments" }
   }
 }
 JSON
+  mkdir -p /var/tmp/crmfo-attachments
 fi
 
 cd "$root/bin"
