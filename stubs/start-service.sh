@@ -33,5 +33,9 @@ if [ ! -f "$share/CRMFO_SUBSCRIPTIONS.json" ]; then
 JSON
 fi
 
+# mono-service does not start while its lock file exists; a reload (the service ends with code 10) or a stop
+# leaves it behind, so remove it when the process it names is gone.
+lock=/tmp/B1Connector.lock
+if [ -f "$lock" ] && ! kill -0 "$(cat "$lock")" 2>/dev/null; then rm -f "$lock"; fi
 cd "$root/bin"
-mono-service --no-daemon -l:/tmp/B1Connector.lock B1Connector.exe
+mono-service --no-daemon -l:$lock B1Connector.exe

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Net;
@@ -70,7 +71,11 @@ namespace Backend.Tests.Server
 
                     Assert.Contains("SAP connection OK", LogSince(serviceLog, logged));
 
-                    // The self host starts beside the subscription; it answers a version handshake.
+                    // The self host starts beside the subscription; it hands back each answer, one a line: a
+                    // dashboard request answers once per feature.
+                    var features = new FeatureRequest("SBODEMOUS", new List<Feature> { new Feature(FeatureType.GeneralFeature, "activities", FeatureAsEnum.MyOpenActivities),
+                        new Feature(FeatureType.GeneralFeature, "kpi", FeatureAsEnum.SalesKpi) }, new FeatureRequestFilter(), new FeatureRequestTodoItemSettings(DateTime.Today));
+                    var logins = new List<LoginInformation> { new LoginInformation("manager", "", "SBODEMOUS", TestSubscriptions.ApiKey) };
                     string reply = null;
                     for (var attempt = 0; reply == null; attempt++)
                     {
@@ -78,7 +83,7 @@ namespace Backend.Tests.Server
                         {
                             using (var client = new WebClient())
                             {
-                                reply = client.UploadString("http://127.0.0.1:8733/", ServerRequests.Packet(TransferDataType.ValidateVersions, new VersionRequest()));
+                                reply = client.UploadString("http://127.0.0.1:8733/", ServerRequests.Packet(TransferDataType.FeatureRequest, features, logins: logins));
                             }
                         }
                         catch (WebException) when (attempt < 20)
@@ -87,8 +92,8 @@ namespace Backend.Tests.Server
                         }
                     }
 
-                    var packet = JsonConvert.DeserializeObject<HeaderPacket>(reply);
-                    Assert.Equal(151, ServerRequests.Read<VersionResponse>(ResponseController.GetRequestFromString(packet.Data)).ServerVersion);
+                    var answers = Array.ConvertAll(reply.TrimEnd('\n').Split('\n'), line => ServerRequests.Read<FeatureResponse>(ResponseController.GetRequestFromString(JsonConvert.DeserializeObject<HeaderPacket>(line).Data)));
+                    Assert.Equal(new[] { FeatureAsEnum.MyOpenActivities, FeatureAsEnum.SalesKpi }, Array.ConvertAll(answers, answer => answer.Feature));
                 }
                 finally
                 {

@@ -17,6 +17,9 @@ namespace ServerComponent.Worker.Elderix.DiService
     {
         public const string Address = "net.pipe://localhost/CRMForOutlookDiService";
 
+        // The DI API takes one call at a time; under Mono a second connection to the worker's pipe meanwhile is reset.
+        private static readonly object OneCallAtATime = new object();
+
         public DiServiceClient()
             : base(CreateBinding(), new EndpointAddress(Address))
         {
@@ -46,15 +49,18 @@ namespace ServerComponent.Worker.Elderix.DiService
 
         private T Call<T>(Func<IDiService, T> call, bool withinOpenTimeout = false)
         {
-            try
+            lock (OneCallAtATime)
             {
-                return CallOnce(call, withinOpenTimeout);
-            }
-            catch (IOException exception) when (exception.StackTrace.Contains("CreateClient"))
-            {
-                // Under Mono the worker's pipe now and then resets a new connection before it has read the
-                // request (in the connection's preamble): the request did not reach the worker, so send it again.
-                return CallOnce(call, withinOpenTimeout);
+                try
+                {
+                    return CallOnce(call, withinOpenTimeout);
+                }
+                catch (IOException exception) when (exception.StackTrace.Contains("CreateClient"))
+                {
+                    // Under Mono the worker's pipe now and then resets a new connection before it has read the
+                    // request (in the connection's preamble): the request did not reach the worker, so send it again.
+                    return CallOnce(call, withinOpenTimeout);
+                }
             }
         }
 

@@ -12,6 +12,7 @@ using Common.Model;
 using Microsoft.Practices.ServiceLocation;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Serialization;
+using ServerComponent.Shared.Control;
 using ServerComponent.Shared.Model;
 using ServerComponent.Shared.Model.Faults;
 using ServerComponent.Worker.Elderix.DiService;
@@ -221,7 +222,7 @@ namespace ServerComponent.Worker.Control
         {
             try
             {
-                var processes = Process.GetProcessesByName(DiApiWorkerClientName);
+                var processes = MonoProcesses.GetProcessesByName(DiApiWorkerClientName);
 
                 if (processes.Length > 0)
                 {
@@ -263,7 +264,7 @@ namespace ServerComponent.Worker.Control
         {
             lock (Lock)
             {
-                var processes = Process.GetProcessesByName(DiApiWorkerClientName);
+                var processes = MonoProcesses.GetProcessesByName(DiApiWorkerClientName);
 
                 if (processes.Length == 0)
                 {

@@ -7,6 +7,7 @@ namespace ServerComponent.Worker.DiApi.Control
     using Common.Logging;
 
     using Microsoft.Practices.ServiceLocation;
+    using ServerComponent.Shared.Control;
 
     internal static class ProcessMonitor
     {

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.IO;
 using System.Net;
 using System.Text;
@@ -13,11 +14,14 @@ namespace ServerComponent.Worker.SelfHoster
 {
     /// <summary>
     /// The local-LAN self host: clients on the LAN POST a HeaderPacket (JSON, as the cloud delivers it) to
-    /// http://+:{HosterPort}/ and get the answering HeaderPacket (JSON) back in the response.
+    /// http://+:{HosterPort}/ and get every answering HeaderPacket back as it comes, one JSON a line (chunked).
     /// </summary>
     public class SelfHostController
     {
-        private static readonly TimeSpan AnswerTimeout = TimeSpan.FromMinutes(5);
+        // The server does not say when a request is done (some answers come from background tasks): the answers
+        // end when none comes within the quiet time after it has handled the request and after the last answer.
+        private static readonly TimeSpan AnswerTimeout = TimeSpan.FromSeconds(60);
+        private static readonly TimeSpan QuietTime = TimeSpan.FromSeconds(2);
         private readonly HttpListener _listener = new HttpListener();
 
         public SelfHostController(int port)
@@ -63,17 +67,23 @@ namespace ServerComponent.Worker.SelfHoster
                 {
                     data = reader.ReadToEnd();
                 }
-                var answer = new TaskCompletionSource<HeaderPacket>();
-                new ServerDataController(packet => answer.TrySetResult(packet), Main.ProductName).HandleDataReceived(data);
-                if (!answer.Task.Wait(AnswerTimeout))
+                var answers = new BlockingCollection<HeaderPacket>();
+                var handling = Task.Run(() => new ServerDataController(answers.Add, Main.ProductName).HandleDataReceived(data));
+                HeaderPacket answer;
+                if (!TakeAnswer(answers, handling, AnswerTimeout, out answer))
                 {
                     context.Response.StatusCode = (int)HttpStatusCode.GatewayTimeout;
                     return;
                 }
-                var bytes = Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(answer.Task.Result));
-                context.Response.ContentType = "application/json; charset=utf-8";
-                context.Response.ContentLength64 = bytes.Length;
-                context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+                context.Response.ContentType = "application/x-ndjson; charset=utf-8";
+                context.Response.SendChunked = true;
+                do
+                {
+                    var bytes = Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(answer) + "\n");
+                    context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+                    context.Response.OutputStream.Flush();
+                }
+                while (TakeAnswer(answers, handling, QuietTime, out answer));
             }
             catch (Exception ex)
             {
@@ -84,6 +94,26 @@ namespace ServerComponent.Worker.SelfHoster
             {
                 context.Response.Close();
             }
+        }
+
+        /// <summary>The next answer, waiting while the request is handled and then for at most <paramref name="wait"/>.</summary>
+        private static bool TakeAnswer(BlockingCollection<HeaderPacket> answers, Task handling, TimeSpan wait, out HeaderPacket answer)
+        {
+            var deadline = DateTime.UtcNow + wait;
+            while (!answers.TryTake(out answer, 100))
+            {
+                // Wait throws what the handling threw.
+                if (!handling.Wait(0))
+                {
+                    deadline = DateTime.UtcNow + wait;
+                }
+                else if (DateTime.UtcNow > deadline)
+                {
+                    return false;
+                }
+            }
+
+            return true;
         }
     }
 }

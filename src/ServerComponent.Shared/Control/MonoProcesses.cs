@@ -1,20 +1,29 @@
 // Own code: under Mono on Linux a program run by the runtime ("mono B1Connector.exe", "mono-service ... B1Connector.exe")
 // is a process of the runtime: Process.GetProcessesByName names it after /proc/<pid>/exe ("mono-sgen"), so it never
-// finds "B1Connector". This finds such a process by its command line instead. On Windows it finds nothing, and the
-// caller's Process.GetProcessesByName stays the only check there.
+// finds "B1Connector". This finds such a process by its command line instead. On Windows it finds nothing beyond
+// Process.GetProcessesByName. The service finds its DI worker with it, the worker the service.
 using System;
+using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 
-namespace ServerComponent.Worker.DiApi.Control
+namespace ServerComponent.Shared.Control
 {
-    internal static class MonoProcesses
+    public static class MonoProcesses
     {
-        /// <summary>Whether a process of the Mono runtime runs the program <paramref name="processName"/>.exe.</summary>
-        internal static bool IsRunning(string processName)
+        /// <summary>Whether a process runs the program <paramref name="processName"/>.exe (as GetProcessesByName finds it).</summary>
+        public static bool IsRunning(string processName)
         {
+            return GetProcessesByName(processName).Length > 0;
+        }
+
+        /// <summary>Process.GetProcessesByName, and the processes of the Mono runtime that run <paramref name="processName"/>.exe.</summary>
+        public static Process[] GetProcessesByName(string processName)
+        {
+            var processes = new List<Process>(Process.GetProcessesByName(processName));
             if (Environment.OSVersion.Platform != PlatformID.Unix || !Directory.Exists("/proc"))
             {
-                return false;
+                return processes.ToArray();
             }
 
             var programFile = processName + ".exe";
@@ -46,12 +55,21 @@ namespace ServerComponent.Worker.DiApi.Control
                 {
                     if (string.Equals(Path.GetFileName(arguments[i]), programFile, StringComparison.OrdinalIgnoreCase))
                     {
-                        return true;
+                        try
+                        {
+                            processes.Add(Process.GetProcessById(pid));
+                        }
+                        catch (ArgumentException)
+                        {
+                            // The process ended meanwhile.
+                        }
+
+                        break;
                     }
                 }
             }
 
-            return false;
+            return processes.ToArray();
         }
     }
 }
