@@ -2,7 +2,8 @@
 // and get a JSON reply {"IsValid":..,"ErrorMessage":..} (UTF-8); anything else is 404.
 //   api/Login            {"Username","Password","ApiKey"}                    valid only for --user/--password and a non-empty ApiKey
 //   api/ServerVersion    {"ApiKey","Version"}                                recorded and printed, always valid
-//   api/LicenseActivity  {"ApiKey","Version","IpAddress","MachineName"}      printed (a report), always valid
+//   api/LicenseActivity  {"ApiKey","Version","IpAddress","MachineName"}      printed (a report), never valid (a licence
+//                                                                            server stand-in refuses every licence)
 //   api/Databases        {"Username","Password","ApiKey","Databases":[{"Database","Company"}]}  valid as for Login
 
 using System;
@@ -89,8 +90,8 @@ namespace CloudStandIn
                 case "api/licenseactivity":
                 {
                     Program.Log("portal: LicenseActivity ApiKey " + apiKey + ", version " + Field(body, "Version") +
-                                ", ip " + Field(body, "IpAddress") + ", machine " + Field(body, "MachineName"));
-                    Reply(context, 200, true, string.Empty);
+                                ", ip " + Field(body, "IpAddress") + ", machine " + Field(body, "MachineName") + " -> refused");
+                    Reply(context, 200, false, "No licence is approved for the subscription " + apiKey + " (cloud stand-in)");
                     return;
                 }
 

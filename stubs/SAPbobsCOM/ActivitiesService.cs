@@ -1,5 +1,5 @@
 // Stand-in for SAP's DI API (SAPbobsCOM), in memory: the activities service. AddActivity gives the
-// company's next activity code; GetActivity, UpdateActivity and DeleteActivity work only on activities
+// company's next activity code (past those of OCLG); GetActivity, UpdateActivity and DeleteActivity work only on activities
 // that were added in this process, and otherwise throw with the reason, as the DI API's services do.
 using System;
 using System.Collections.Generic;
@@ -38,7 +38,7 @@ namespace SAPbobsCOM
             var store = _company.Store;
             lock (store.Lock)
             {
-                var code = store.NextNumber(Table);
+                var code = store.NextNumber(Table, () => _company.HighestKey("OCLG", "ClgCode"));
                 data.Set(code, "ActivityCode");
                 store.Table(Table)[Key(code)] = data.Clone();
                 return new ActivityParams { ActivityCode = code };

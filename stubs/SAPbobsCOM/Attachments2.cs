@@ -1,5 +1,5 @@
 // Stand-in for SAP's DI API (SAPbobsCOM), in memory: attachment entries, keyed by the company's next
-// attachment entry, with their file lines.
+// attachment entry (past those of ATC1), with their file lines.
 using System;
 
 namespace SAPbobsCOM
@@ -17,7 +17,7 @@ namespace SAPbobsCOM
         public Attachments2_Lines Lines { get; }
 
         public bool GetByKey(int absoluteEntry) => _core.GetByKey(absoluteEntry);
-        public int Add() => _core.AddNumbered("AbsoluteEntry");
+        public int Add() => _core.AddNumbered("AbsoluteEntry", "ATC1", "AbsEntry");
         public int Update() => _core.Update();
     }
 

@@ -1,5 +1,5 @@
 // Stand-in for SAP's DI API (SAPbobsCOM), in memory: business partners, keyed by their card code, with
-// their contact employees (each saved contact gets the company's next internal code) and addresses.
+// their contact employees (each saved contact gets the company's next internal code, past those of OCPR) and addresses.
 using System;
 
 namespace SAPbobsCOM
@@ -60,13 +60,13 @@ namespace SAPbobsCOM
 
         public int Update() => _core.Update();
 
-        private static void NumberContacts(CompanyStore store, Record record)
+        private void NumberContacts(CompanyStore store, Record record)
         {
             foreach (var contact in record.LinesOf("ContactEmployees"))
             {
                 if (!contact.Values.ContainsKey("InternalCode"))
                 {
-                    contact.Values["InternalCode"] = store.NextNumber("ContactEmployees");
+                    contact.Values["InternalCode"] = store.NextNumber("ContactEmployees", () => _company.HighestKey("OCPR", "CntctCode"));
                 }
             }
         }

@@ -1,7 +1,11 @@
 // Stand-in for SAP's DI API (SAPbobsCOM), in memory: the company connection. There is no SAP server:
-// Connect succeeds when the server, the company database, the user name and the password are set, and
-// the business objects live in memory per server and company database.
+// Connect succeeds when the server, the company database, the user name and the password are set, the
+// company database is on the server's company list (SBOCOMMON) and the user is one of the company's users
+// (OUSR). Passwords are not checked (SAP's sign-in is not rebuilt): any password that is set is taken.
+// The business objects live in memory per server and company database.
+using System;
 using System.Runtime.InteropServices;
+using Sap.Data.Hana;
 
 namespace SAPbobsCOM
 {
@@ -27,7 +31,6 @@ namespace SAPbobsCOM
         internal string NewObjectKey = string.Empty;
 
         public string Server { get; set; }
-        public string LicenseServer { get; set; }
         public BoDataServerTypes DbServerType { get; set; }
         public string CompanyDB { get; set; }
         public bool UseTrusted { get; set; }
@@ -45,21 +48,45 @@ namespace SAPbobsCOM
             return connection;
         }
 
+        // The first value that a query on the company database gives (null for no row or a null value).
+        internal object ReadValue(string sql, params object[] values)
+        {
+            using (var connection = OpenCompanyDatabase())
+            using (var command = new HanaCommand(sql, connection))
+            {
+                foreach (var value in values)
+                {
+                    command.Parameters.Add(new HanaParameter(null, value));
+                }
+
+                using (var reader = command.ExecuteReader())
+                {
+                    return reader.Read() && !reader.IsDBNull(0) ? reader.GetValue(0) : null;
+                }
+            }
+        }
+
+        // The highest key of a company table (0 when it holds no row): new objects are keyed past it.
+        internal int HighestKey(string table, string keyColumn)
+        {
+            return Convert.ToInt32(ReadValue("SELECT MAX(\"" + keyColumn + "\") FROM \"" + table + "\""));
+        }
+
         public bool Connected
         {
             get { return Store != null; }
         }
 
-        // The stand-in's company has no name of its own beyond its database.
+        // The company's name, as its administration table (OADM) holds it.
         public string CompanyName
         {
-            get { return Connected ? CompanyDB : string.Empty; }
+            get { return Connected ? Convert.ToString(ReadValue("SELECT \"CompnyName\" FROM \"OADM\"")) : string.Empty; }
         }
 
-        // No attachments folder is set up in the stand-in's company.
+        // The company's attachments folder, as its general settings (OADP) hold it.
         public string AttachMentPath
         {
-            get { return string.Empty; }
+            get { return Connected ? Convert.ToString(ReadValue("SELECT \"AttachPath\" FROM \"OADP\"")) : string.Empty; }
         }
 
         public bool InTransaction
@@ -80,6 +107,16 @@ namespace SAPbobsCOM
             }
 
             if (string.IsNullOrEmpty(UserName) || string.IsNullOrEmpty(Password))
+            {
+                return SetError(WrongUserOrPassword, "Enter a valid user name and password");
+            }
+
+            if (Convert.ToInt32(ReadValue("SELECT COUNT(*) FROM \"SBOCOMMON\".\"SRGC\" WHERE \"dbName\" = ?", CompanyDB)) == 0)
+            {
+                return SetError(ServerNotFound, "Connection to the company failed: the server's company list does not hold '" + CompanyDB + "'");
+            }
+
+            if (Convert.ToInt32(ReadValue("SELECT COUNT(*) FROM \"OUSR\" WHERE \"USER_CODE\" = ?", UserName)) == 0)
             {
                 return SetError(WrongUserOrPassword, "Enter a valid user name and password");
             }
@@ -140,7 +177,7 @@ namespace SAPbobsCOM
                 case BoObjectTypes.oUserFields:
                     return new UserFieldsMD(this);
                 case BoObjectTypes.BoBridge:
-                    return new SBObob();
+                    return new SBObob(this);
             }
 
             if (Documents.IsDocumentType((int)objectType))

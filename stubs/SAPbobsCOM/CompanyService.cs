@@ -70,7 +70,7 @@ namespace SAPbobsCOM
 
         public PathAdmin GetPathAdmin()
         {
-            return new PathAdmin();
+            return new PathAdmin(_company);
         }
     }
 
@@ -96,9 +96,16 @@ namespace SAPbobsCOM
         public double Price { get; }
     }
 
-    // No attachments folder is set up in the stand-in's company.
+    // The company's folders: its attachments folder as the company database holds it.
     public class PathAdmin
     {
-        public string AttachmentsFolderPath => string.Empty;
+        private readonly Company _company;
+
+        internal PathAdmin(Company company)
+        {
+            _company = company;
+        }
+
+        public string AttachmentsFolderPath => _company.AttachMentPath;
     }
 }

@@ -1,5 +1,6 @@
 // Stand-in for SAP's DI API (SAPbobsCOM), in memory: what one company holds for the life of the process,
 // keyed by server and company database. A transaction takes a copy that a rollback puts back.
+using System;
 using System.Collections.Generic;
 
 namespace SAPbobsCOM
@@ -41,10 +42,15 @@ namespace SAPbobsCOM
             return table;
         }
 
-        internal int NextNumber(string counter)
+        // The counter's next number; a counter's first number follows the highest the company database holds.
+        internal int NextNumber(string counter, Func<int> highestHeld)
         {
             int last;
-            _counters.TryGetValue(counter, out last);
+            if (!_counters.TryGetValue(counter, out last))
+            {
+                last = highestHeld();
+            }
+
             _counters[counter] = last + 1;
             return last + 1;
         }

@@ -1,6 +1,6 @@
 // Stand-in for SAP's DI API (SAPbobsCOM), in memory: marketing documents (quotations, orders, invoices,
-// ...), kept per object type and keyed by the next document entry of that type; lines are numbered
-// from 0 when saved.
+// ...), kept per object type and keyed by the next document entry of that type (past those of the type's
+// table in the company database); lines are numbered from 0 when saved.
 using System;
 using System.Collections.Generic;
 
@@ -8,24 +8,29 @@ namespace SAPbobsCOM
 {
     public class Documents
     {
-        // SAP's object type numbers of the documents, as the project's ObjectType enum gives them.
-        private static readonly HashSet<int> DocumentTypes = new HashSet<int>
+        // SAP's object type numbers of the documents, as the project's ObjectType enum gives them, and their
+        // tables, as the project's ObjectTypeToTableHelper names them.
+        private static readonly Dictionary<int, string> DocumentTables = new Dictionary<int, string>
         {
-            13, 14, 15, 16, 17, 18, 19, 20, 21, 22, 23, 203, 204, 540000006, 1470000113
+            { 13, "OINV" }, { 14, "ORIN" }, { 15, "ODLN" }, { 16, "ORDN" }, { 17, "ORDR" }, { 18, "OPCH" }, { 19, "ORPC" },
+            { 20, "OPDN" }, { 21, "ORPD" }, { 22, "OPOR" }, { 23, "OQUT" }, { 203, "ODPI" }, { 204, "ODPO" },
+            { 540000006, "OPQT" }, { 1470000113, "OPRQ" }
         };
 
         private readonly ObjectCore _core;
+        private readonly string _companyTable;
 
         internal Documents(Company company, int objectType)
         {
             _core = new ObjectCore(company, "Documents" + objectType);
+            _companyTable = DocumentTables[objectType];
             _core.BeforeSave = (store, record) => ObjectCore.NumberLines(record.LinesOf("Lines"), "LineNum", 0);
             Lines = new Document_Lines(() => _core.Record);
             AddressExtension = new AddressExtension(() => _core.Record);
             UserFields = new UserFields(() => _core.Record);
         }
 
-        internal static bool IsDocumentType(int objectType) => DocumentTypes.Contains(objectType);
+        internal static bool IsDocumentType(int objectType) => DocumentTables.ContainsKey(objectType);
 
         private Record Data => _core.Record;
 
@@ -51,7 +56,7 @@ namespace SAPbobsCOM
         public UserFields UserFields { get; }
 
         public bool GetByKey(int docEntry) => _core.GetByKey(docEntry);
-        public int Add() => _core.AddNumbered("DocEntry");
+        public int Add() => _core.AddNumbered("DocEntry", _companyTable, "DocEntry");
         public int Update() => _core.Update();
     }
 

@@ -73,14 +73,15 @@ namespace SAPbobsCOM
             return _company.SetError(0, string.Empty);
         }
 
-        // Adds with the next number of the object's own counter, written into the named value.
-        internal int AddNumbered(string keyName)
+        // Adds with the next number of the object's own counter, past the highest key of the company's table
+        // (its key column), written into the named value.
+        internal int AddNumbered(string keyName, string companyTable, string companyKey)
         {
             string key;
             var store = _company.Store;
             lock (store.Lock)
             {
-                var number = store.NextNumber(_table);
+                var number = store.NextNumber(_table, () => _company.HighestKey(companyTable, companyKey));
                 Record.Values[keyName] = number;
                 key = number.ToString(CultureInfo.InvariantCulture);
                 Save(store, key);

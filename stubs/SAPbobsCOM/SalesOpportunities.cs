@@ -1,5 +1,5 @@
 // Stand-in for SAP's DI API (SAPbobsCOM), in memory: sales opportunities, keyed by the company's next
-// opportunity number, with their stage lines and interests.
+// opportunity number (past those of OOPR), with their stage lines and interests.
 using System;
 
 namespace SAPbobsCOM
@@ -35,7 +35,7 @@ namespace SAPbobsCOM
         public UserFields UserFields { get; }
 
         public bool GetByKey(int sequentialNo) => _core.GetByKey(sequentialNo);
-        public int Add() => _core.AddNumbered("SequentialNo");
+        public int Add() => _core.AddNumbered("SequentialNo", "OOPR", "OpprId");
         public int Update() => _core.Update();
     }
 

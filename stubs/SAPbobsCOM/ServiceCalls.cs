@@ -1,5 +1,5 @@
 // Stand-in for SAP's DI API (SAPbobsCOM), in memory: service calls, keyed by the company's next service
-// call number, with their linked activities and solutions.
+// call number (past those of OSCL), with their linked activities and solutions.
 using System;
 
 namespace SAPbobsCOM
@@ -40,7 +40,7 @@ namespace SAPbobsCOM
         public UserFields UserFields { get; }
 
         public bool GetByKey(int serviceCallId) => _core.GetByKey(serviceCallId);
-        public int Add() => _core.AddNumbered("ServiceCallID");
+        public int Add() => _core.AddNumbered("ServiceCallID", "OSCL", "callID");
         public int Update() => _core.Update();
     }
 

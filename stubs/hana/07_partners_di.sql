@@ -10,6 +10,11 @@ INSERT INTO "NNM1" ("ObjectCode", "Series", "SeriesName", "InitialNum", "NextNum
 VALUES ('2', 4, 'Vend', 70000, 70012, 79999, 'V', NULL, 6, 'N', 'S')
 ON CONFLICT DO NOTHING;
 
+-- A customer series of series group 2 (see 11_permissions.sql)
+INSERT INTO "NNM1" ("ObjectCode", "Series", "SeriesName", "InitialNum", "NextNumber", "LastNum", "BeginStr", "EndStr", "NumSize", "IsManual", "DocSubType", "GroupCode")
+VALUES ('2', 5, 'KeyAcc', 40000, 40000, 49999, 'K', NULL, 6, 'N', 'C', 2)
+ON CONFLICT DO NOTHING;
+
 CREATE TABLE IF NOT EXISTS "ONNM" (
     "ObjectCode" varchar(20),
     "DocSubType" varchar(2) DEFAULT '--',

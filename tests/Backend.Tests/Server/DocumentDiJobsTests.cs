@@ -107,12 +107,13 @@ namespace Backend.Tests.Server
             quotation.Lines.Add(new SapDocumentLine { ItemCode = "A00002", Quantity = 1, UnitPrice = 300, Udfs = quotation.Lines[0].Udfs });
             var updated = Get<Response>(TransferDataType.UpdateDocumentRequest, new UpdateDocumentRequest(Database, quotation));
 
-            // The first quotation this worker adds is DocEntry 1; its number is the one the company database holds for it.
-            Assert.Equal("1", added.Code);
-            Assert.Equal("101", added.DisplayCode);
+            // The first quotation this worker adds follows the company's own (DocEntry 1 and 2); the company database
+            // holds no number for it (the DI stand-in keeps it in memory), so it takes none of another document.
+            Assert.Equal("3", added.Code);
+            Assert.Equal("0", added.DisplayCode);
             Assert.Equal(ObjectType.SalesQuotation, added.ObjectType);
-            Assert.Equal("1", updated.Code);
-            Assert.Equal("101", updated.DisplayCode);
+            Assert.Equal("3", updated.Code);
+            Assert.Equal("0", updated.DisplayCode);
         }
 
         [Fact]

@@ -172,6 +172,8 @@ namespace Backend.Tests.Server
             Assert.Equal(Database, series.DataBase);
             Assert.Equal(2, series.DefaultNumberingSeriesForBpType[DocumentType.BusinessPartner]);
             Assert.Contains(series.NumberingSeries, x => x.SeriesNumber == 2 && x.SeriesName == "Cust" && !x.IsManual);
+            // The DI user (manager) holds series group 2's permission in full: the worker leaves its series out.
+            Assert.DoesNotContain(series.NumberingSeries, x => x.SeriesNumber == 5);
         }
 
         [Fact]
@@ -181,6 +183,12 @@ namespace Backend.Tests.Server
 
             var result = ServerRequests.Read<TestUserInformationResponse>(response);
             Assert.True(result.Sucess, result.ToString());
+
+            // A user the company does not hold (OUSR) gets the DI API's logon error.
+            var unknown = ServerRequests.Read<TestUserInformationResponse>(ServerRequests.Send(TransferDataType.TestUserInformation,
+                new TestUserInformationRequest("nobody", "secret", Database)));
+            Assert.False(unknown.Sucess);
+            Assert.Equal("-4008", unknown.ErrorCode);
         }
 
         [Fact]

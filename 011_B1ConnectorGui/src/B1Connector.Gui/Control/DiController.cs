@@ -67,6 +67,8 @@ namespace ServerComponent.Wizard.Control
                 {
                     Server = information.Server,
                     DbServerType = (BoDataServerTypes)serverType,
+                    DbUserName = information.Username,
+                    DbPassword = information.Password,
                     language = BoSuppLangs.ln_English,
                     CompanyDB = database,
                     UserName = sapUser,
