@@ -14,10 +14,8 @@ namespace Common.Model
         Bill_To = BillTo,
         Ship = ShipTo,
         Shipping = ShipTo,
-        DefaultShip = ShipTo,
         Bill = BillTo,
         Billing = BillTo,
-        DefaultBill = BillTo,
         Both = 4,
         Other = 5,
         Unknown = -1,
@@ -69,8 +67,6 @@ namespace Common.Model
         User = 0,
         Employee = 1,
         B1User = User,
-        SalesEmployee = User,
-        EmployeeInfo = Employee,
         BusinessPartnerAsContact = Employee,
     }
 }

@@ -1,12 +1,9 @@
 namespace Common.Model
 {
     /// <summary>
-    /// The priority of an activity as SAP stores it (OCLG.Priority).
+    /// The priority of an activity as SAP stores it (OCLG.Priority: 0 low, 1 normal, 2 high).
     /// </summary>
     public enum CalendarPriority
     {
-        Low = 0,
-        Normal = 1,
-        High = 2
     }
 }

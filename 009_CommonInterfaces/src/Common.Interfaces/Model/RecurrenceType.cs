@@ -14,10 +14,6 @@ namespace Common.Interfaces.Model
         YearNth = AnnualNth,
         MonthNthDay = Monthly,
         YearNthDay = Annually,
-        MonthlyByMonthDay = Monthly,
-        MonthlyByWeekDay = MonthNth,
-        YearlyByMonthDay = Annually,
-        YearlyByWeekDay = AnnualNth,
         MonthExtended = MonthNth,
         YearExtended = AnnualNth,
     }

@@ -3,8 +3,6 @@ namespace Common.Model
     public enum RequestType
     {
         SingleDataBaseRequest = 1,
-        MultiDataBaseRequest = 2,
-        SingleDatabase = SingleDataBaseRequest,
-        MultipleDatabases = MultiDataBaseRequest,
+        MultiDataBaseRequest = 2
     }
 }

@@ -7,8 +7,6 @@ namespace Common.Model
         Undefined = 2,
         NA = Undefined,
         NotApplicable = Undefined,
-        NotSet = Undefined,
-        NotSpecified = Undefined,
         Unknown = Undefined,
         Other = 3,
     }
