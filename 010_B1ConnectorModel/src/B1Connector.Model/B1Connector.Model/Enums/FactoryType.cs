@@ -29,13 +29,8 @@ namespace ServerComponent.Shared.Model
         Mssql = Tsql,
         MsSql2012 = Tsql,
         Sql = Tsql,
-        SqlServer = Tsql,
         SqlServer2012 = Tsql,
         Sap = Tsql,
-        InMemory = Tsql,
-        Postgres = Tsql,
-        Company = Tsql,
-        HANADatabase = Hana,
         Hana2012 = Hana,
         SapHana = Hana,
     }
