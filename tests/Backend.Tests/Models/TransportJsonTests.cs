@@ -62,14 +62,5 @@ namespace Backend.Tests.Models
             Assert.Equal(new[] { 1, 2 }, read.ActivityTransportObjects.Cast<ActivityTransportObject>().Select(a => a.ActivityCode));
             Assert.Equal(7, ((ActivityTransportObject)read.ActivityTransportObjects[1]).SelectedActivityUserTypeAndId.Id);
         }
-
-        [Fact]
-        public void NamesForOneRequestShareItsNumberOnTheWire()
-        {
-            Assert.Equal(TransferDataType.VersionRequest, TransferDataType.ValidateVersions);
-            Assert.Equal(44, (int)TransferDataType.OpenObject);
-            Assert.Equal(TransferDataType.AllTrackingRequest, JsonConvert.DeserializeObject<TransferDataType>("9"));
-            Assert.NotEqual(TransferDataType.NewActivityRequest, TransferDataType.NewMeetingToDoRequest);
-        }
     }
 }

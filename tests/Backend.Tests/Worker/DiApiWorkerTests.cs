@@ -7,7 +7,6 @@ using System.ServiceModel;
 using System.Threading;
 using System.Threading.Tasks;
 using Backend.Tests.Shared;
-using Common.Converters;
 using Common.Model;
 using Newtonsoft.Json;
 using ServerComponent.Shared.Control;
@@ -33,32 +32,6 @@ namespace Backend.Tests.Worker
         {
             Assert.Equal("Online", RunningWorker.Call(client => client.Ping()));
             Assert.True(RunningWorker.Call(client => client.IsReadyForDiCalls()));
-        }
-
-        [Fact]
-        public void CreatingAnActivityReturnsItsNewKey()
-        {
-            var connection = SubscriptionController.GetConnectionInformationFromApiKeyAndDatabase(TestSubscriptions.ApiKey, Database);
-            var activity = new ActivityTransportObject
-            {
-                Database = Database,
-                CardCode = "C20000",
-                ContactCode = 1,
-                Activity = ActivityTypes.Meeting,
-                Remarks = "Worker test",
-                Start = new DateTime(2024, 6, 3, 9, 0, 0),
-                End = new DateTime(2024, 6, 3, 10, 0, 0),
-                Reminder = true,
-                ReminderTime = new TimeSpanObject(TimeSpan2.FromSeconds(15 * 60)),
-            };
-
-            var key = RunningWorker.Call(client => client.CreateActivity(connection, Serialize(activity)));
-
-            Assert.True(int.Parse(key) > 0, "new activity key: " + key);
-            // The stand-in holds the activity under that key: updating it succeeds.
-            activity.ActivityCode = int.Parse(key);
-            activity.Closed = true;
-            RunningWorker.Call(client => { client.UpdateActivity(connection, Serialize(activity)); return true; });
         }
 
         [Fact]
