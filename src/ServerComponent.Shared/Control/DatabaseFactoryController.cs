@@ -49,7 +49,7 @@ namespace ServerComponent.Shared.Control
                 case FactoryType.Tsql:
                     return new DataLayerInstance(new AdoNetDataLayerProvider(Tsql.ConnectionController.CreateAdoConnectionString(databaseInformation, database)));
                 case FactoryType.Hana:
-                    var connectionInformation = new HanaDataLayerProviderConnectionInformation(databaseInformation.Server, database,
+                    var connectionInformation = new HanaDataLayerProviderConnectionInformation(databaseInformation.ServerUrl, database,
                         databaseInformation.Username, databaseInformation.Password);
                     return new DataLayerInstance(new HanaDataLayerProvider(connectionInformation, new QueryOption(QueryConversion.AlwaysFirst)));
                 default:

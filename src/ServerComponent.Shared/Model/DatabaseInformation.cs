@@ -7,7 +7,7 @@ namespace ServerComponent.Shared.Model
     {
         public string Username { get; set; }
         public string Password { get; set; }
-        public string Server { get; set; }
+        public string ServerUrl { get; set; }
         public bool IntegratedSecurity { get; set; }
         public FactoryType FactoryType { get; set; }
 
@@ -15,7 +15,7 @@ namespace ServerComponent.Shared.Model
         {
             Username = username;
             Password = password;
-            Server = server;
+            ServerUrl = server;
             IntegratedSecurity = integratedSecurity;
             FactoryType = factoryType;
         }

@@ -65,7 +65,7 @@ namespace ServerComponent.Wizard.Control
             {
                 return new CompanyClass
                 {
-                    Server = information.Server,
+                    Server = information.ServerUrl,
                     DbServerType = (BoDataServerTypes)serverType,
                     language = BoSuppLangs.ln_English,
                     CompanyDB = database,

@@ -12,7 +12,7 @@ namespace ServerComponent.Shared.Control.Tsql
         public static string CreateAdoConnectionString(DatabaseInformation databaseInformation, string database = null)
         {
             var connection = new StringBuilder();
-            connection.AppendFormat("Server={0};", databaseInformation.Server);
+            connection.AppendFormat("Server={0};", databaseInformation.ServerUrl);
             if (!string.IsNullOrEmpty(database))
             {
                 connection.AppendFormat("Database={0};", database);

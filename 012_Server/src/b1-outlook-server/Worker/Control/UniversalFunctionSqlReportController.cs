@@ -258,7 +258,7 @@ namespace ServerComponent.Worker.Control
                     }
                     else
                     {
-                        newDataLayerInstance = new DataLayerInstance(new HanaDataLayerProvider(new HanaDataLayerProviderConnectionInformation(databaseInformation.Server, request.DatabaseToWorkWith, databaseInformation.Username, databaseInformation.Password), new QueryOption(), null));
+                        newDataLayerInstance = new DataLayerInstance(new HanaDataLayerProvider(new HanaDataLayerProviderConnectionInformation(databaseInformation.ServerUrl, request.DatabaseToWorkWith, databaseInformation.Username, databaseInformation.Password), new QueryOption(), null));
                     }
 
                     using (var valueReader = newDataLayerInstance.GetRecords(valueSql.ToString(), QueryParsingOptions.WithNoLocks))
