@@ -1,14 +1,7 @@
-namespace ServerComponent.Shared.Control.CacheControllers { class TmpX {} }
+// Namespaces that first-commit files left out of the build name in a using and that no file of the tree holds
+// (B1Connector.Shared.*, Connector.Web.Shared.Constants): to compile beside such a file, should it be built, so that
+// its usings resolve. No project compiles this file now.
 namespace B1Connector.Shared.Control { class TmpX {} }
 namespace B1Connector.Shared.Interface { class TmpX {} }
-namespace B1Connector.Shared.Logging.DataAccess { class TmpX {} }
 namespace B1Connector.Shared.Model { class TmpX {} }
-namespace ServerComponent.Worker.Service { class TmpX {} }
-namespace ServerComponent.Worker.Utility { class TmpX {} }
-namespace ServerComponent.Worker.SelfHoster { class TmpX {} }
-namespace ServerComponent.Worker.Infrastructure.Shared.Configuration { class TmpX {} }
-namespace ServerComponent.Worker.ErpBusinessLogic { class TmpX {} }
-namespace Common.Exceptions { class TmpX {} }
 namespace Connector.Web.Shared.Constants { class TmpX {} }
-namespace Microsoft.Owin { class TmpX {} }
-namespace Microsoft.Owin.Hosting { class TmpX {} }
