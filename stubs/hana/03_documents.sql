@@ -173,6 +173,7 @@ CREATE TABLE IF NOT EXISTS "OOPR" (
     "CardName" varchar(100),
     "CprCode" integer,
     "SlpCode" integer DEFAULT -1,
+    "LastSlp" integer,
     "Owner" integer,
     "Name" varchar(100),
     "Status" varchar(1) DEFAULT 'O',
@@ -307,12 +308,12 @@ VALUES (1, 601, 24, 'C20000', 'Norm Thompson', '2024-05-08', '2024-05-08', 1, 50
 INSERT INTO "OVPM" ("DocEntry", "DocNum", "ObjType", "CardCode", "CardName", "DocDate", "CreateDate", "UserSign", "DocTotal", "Comments")
 VALUES (1, 701, 46, 'V10000', 'Acme Associates', '2024-04-20', '2024-04-20', 1, 324, 'Payment SO-889') ON CONFLICT DO NOTHING;
 
-INSERT INTO "OOPR" ("OpprId", "CardCode", "CardName", "CprCode", "SlpCode", "Owner", "Name", "Status", "OpenDate", "PredDate", "CloseDate",
+INSERT INTO "OOPR" ("OpprId", "CardCode", "CardName", "CprCode", "SlpCode", "LastSlp", "Owner", "Name", "Status", "OpenDate", "PredDate", "CloseDate",
                     "CloPrcnt", "StepLast", "IntRate", "PrcnProf", "SumProfL", "SumProfS", "MaxSumLoc", "MaxSumSys", "Memo", "Industry",
                     "Source", "UserSign")
-VALUES (1, 'C20000', 'Norm Thompson', 1, 1, 1, 'Printer upgrade', 'O', '2024-04-01', '2024-06-30', NULL, 60, 2, 2, 20, 1000, 1000,
+VALUES (1, 'C20000', 'Norm Thompson', 1, 1, 1, 1, 'Printer upgrade', 'O', '2024-04-01', '2024-06-30', NULL, 60, 2, 2, 20, 1000, 1000,
         5000, 5000, 'All floors', 1, 1, 1),
-       (2, 'C20000', 'Norm Thompson', 2, 1, 1, 'Service contract', 'W', '2024-02-10', '2024-03-31', '2024-03-20', 100, 3, 1, 25, 750, 750,
+       (2, 'C20000', 'Norm Thompson', 2, 1, 1, 1, 'Service contract', 'W', '2024-02-10', '2024-03-31', '2024-03-20', 100, 3, 1, 25, 750, 750,
         3000, 3000, NULL, 1, 2, 1)
 ON CONFLICT DO NOTHING;
 INSERT INTO "OPR1" ("OpprId", "Line", "SlpCode", "Step_Id", "ClosePrcnt", "MaxSumLoc", "MaxSumSys", "WtSumLoc", "WtSumSys", "OpenDate",

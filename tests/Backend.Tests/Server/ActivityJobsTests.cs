@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Backend.Tests.Shared;
+using Common.Converters;
 using Common.Interfaces;
 using Common.Interfaces.Model;
 using Common.Model;
@@ -43,6 +44,9 @@ namespace Backend.Tests.Server
             Assert.Equal(new DateTime(2024, 5, 10, 9, 0, 0), activity.Start);
             Assert.Equal(new DateTime(2024, 5, 10, 11, 0, 0), activity.End);
             Assert.Equal(UserType.Employee, activity.SelectedActivityUserTypeAndId.UserType);
+            // An email (OCLG.Action 'E') is read as the other readers and the worker take it.
+            var email = ServerRequests.Read<ExistingActivityResponse>(ServerRequests.Send(TransferDataType.ExistingActivityRequest, new ExistingActivityRequest(Database, 3)));
+            Assert.Equal(ActivityTypes.Email, ((ActivityTransportObject)email.ActivityTransportObjects.Single()).Activity);
         }
 
         [Fact]
@@ -65,6 +69,10 @@ namespace Backend.Tests.Server
             Assert.Equal("Norm Thompson", activity.CardName);
             Assert.Equal("978-555-0101", activity.Phone);
             Assert.Contains(activity.Udfs, udf => udf.Alias == "BOY_OUTLOOKID");
+            Assert.Equal(15, activity.ReminderTime.TotalMinutes);
+            template.ReminderTime = new TimeSpanObject(TimeSpan2.FromSeconds(30 * 60));
+            var reminder = ServerRequests.Read<GetActivityResponse>(ServerRequests.Send(TransferDataType.GetNewActivityRequest, new GetNewActivityRequest(template)));
+            Assert.Equal(30, ((ActivityTransportObject)reminder.TransportObject).ReminderTime.TotalMinutes);
         }
 
         [Fact]

@@ -77,6 +77,8 @@ namespace Backend.Tests.Server
             Assert.Equal("Printer upgrade", opportunity.OpportunityName);
             Assert.Equal(StatusType.InProgress, opportunity.Status);
             Assert.Equal(new[] { 1, 2, 0 }, opportunity.Stages.Cast<SalesOpportunityLine>().Select(x => x.StageId));
+            // The stages SAP holds come back marked existing (an update adds only the others); the empty last line is new.
+            Assert.Equal(new[] { 1, 1, 0 }, opportunity.Stages.Cast<SalesOpportunityLine>().Select(x => x.PreExistingLine));
             Assert.Equal(101, opportunity.Stages.Cast<SalesOpportunityLine>().ElementAt(1).DocumentNumber);
             Assert.True(((SalesOpportunityInterestRangeEntry)opportunity.B1InterestRanges[0]).IsPrimaryInterest);
             Assert.Equal("Norm Thompson", fresh.CardName);

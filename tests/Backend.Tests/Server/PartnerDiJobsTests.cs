@@ -68,6 +68,11 @@ namespace Backend.Tests.Server
 
             Assert.Equal(ResponseStatus.Error, again.ResponseStatus);
             Assert.Contains(cardCode + "' already exists", again.ErrorMessage);
+            // The template GetNewBusinessPartnerRequest answers, filled with a card code, is added as it is.
+            var template = (BusinessPartnerTransportObject)ServerRequests.Read<GetNewBusinessPartnerResponse>(ServerRequests.Send(TransferDataType.GetNewBusinessPartnerRequest,
+                new GetNewBusinessPartnerRequest(new BusinessPartnerTransportObject { Database = Database }))).TransportObject;
+            template.CardCode = cardCode + "T";
+            Assert.Equal(template.CardCode, ServerRequests.Read<NewBusinessPartnerResponse>(ServerRequests.Send(TransferDataType.NewBusinessPartnerRequest, new NewBusinessPartnerRequest(template))).Code);
         }
 
         [Fact]
@@ -82,6 +87,13 @@ namespace Backend.Tests.Server
             var updated = ServerRequests.Read<UpdateBusinessPartnerResponse>(response);
             Assert.Equal(cardCode, updated.Code);
             Assert.Equal(Database, updated.Database);
+            // A partner as R7 reads it (its addresses' types, no UDFs to write) is taken by the worker unchanged.
+            var read = ServerRequests.Read<BusinessPartnerInformationResponse>(ServerRequests.Send(TransferDataType.BusinessPartnerInformationRequest,
+                new BusinessPartnerInformationRequest(Database, "C20000"))).BusinessPartnerTransportObject;
+            read.CardCode = cardCode;
+            read.Contacts.ForEach(x => ((ContactPersonTransportObject)x).BusinessPartner = null); // the reply's $ref back to the partner
+            var again = ServerRequests.Send(TransferDataType.UpdateCompanyRequest, new BpUpdateRequest(read));
+            Assert.True(again.ResponseStatus == ResponseStatus.Success, again.ErrorMessage);
         }
 
         [Fact]
@@ -151,6 +163,9 @@ namespace Backend.Tests.Server
 
             Assert.Equal(ResponseStatus.Success, response.ResponseStatus);
             Assert.True(contact.ContactCode < 100, response.ErrorMessage);
+            var reply = ServerRequests.Read<ContactUpdateResponse>(response);
+            Assert.Equal(contact.ContactCode.ToString(), reply.Code);
+            Assert.Equal(Database, reply.Database);
         }
 
         [Fact]

@@ -122,6 +122,8 @@ namespace Backend.Tests.Server
             Assert.Equal(1, partner.ContactCode);
             Assert.Equal(new[] { 1, 2, 5 }, partner.Contacts.Select(x => x.ContactCode).OrderBy(x => x));
             Assert.Equal(new[] { "Bill to", "Ship to" }, partner.Address.Cast<Address>().Select(x => x.Name).OrderBy(x => x));
+            // The types R5 reads for the same rows, which the worker's address switch takes.
+            Assert.Equal(new[] { (int)AddressType.BillTo, (int)AddressType.ShipTo }, partner.Address.OrderBy(x => x.Name).Select(x => (int)x.Type));
             var template = new BusinessPartnerTransportObject { Database = Database };
             var created = ServerRequests.Read<GetNewBusinessPartnerResponse>(ServerRequests.Send(TransferDataType.GetNewBusinessPartnerRequest, new GetNewBusinessPartnerRequest(template)));
             Assert.Equal("$", created.TransportObject.Currency);
@@ -155,6 +157,8 @@ namespace Backend.Tests.Server
             Assert.Equal("/B1_SHF/Attachments/", info.AttachmentPath);
             Assert.Contains(info.Currencies, x => x.Code == "EUR");
             Assert.Contains(info.TaxCodes, x => x.Code == "NY" && x.Rate == 8.875m);
+            var region = info.BusinessPartnerUdfs.Single(x => x.Alias == "BOY_REGION");
+            Assert.Equal(new[] { "N", "S", "W" }, region.ValidValues.Keys.OrderBy(x => x));
             var values = ServerRequests.Read<BusinessPartnerValidValuesResponse>(partners).BusinesPartnerValidValues.Single();
             Assert.Contains(values.BusinessPartnerGroups, x => x.Name == "Customers");
             Assert.Contains(values.BusinessPartnerProperties.Cast<KeyNameValidValue>(), x => x.Key == 1 && x.Name == "Key account");
@@ -169,6 +173,8 @@ namespace Backend.Tests.Server
             var partners = ServerRequests.Send(TransferDataType.ChooseFromListRequest, new ChooseFromListRequest(Database, "norm", new ChooseFromListBusinessPartnerParameter(true, false, false)));
             var explorer = new DataExplorerListRequest(DataExplorerListType.Activities, Database, new DateTime(2024, 5, 1), new DateTime(2024, 5, 31), null, StatusEnum.OnlyOpened, null);
             var activities = ServerRequests.Send(TransferDataType.DataExplorerPickListRequest, explorer);
+            var opportunities = ServerRequests.Send(TransferDataType.DataExplorerPickListRequest,
+                new DataExplorerListRequest(DataExplorerListType.Opportunities, Database, new DateTime(2024, 6, 1), new DateTime(2024, 6, 30), null, StatusEnum.OnlyOpened, null));
 
             var partner = ServerRequests.Read<ChooseFromListResponse>(partners).BusinessPartners.Single();
             Assert.Equal("C20000", partner.PrimaryKey);
@@ -176,6 +182,9 @@ namespace Backend.Tests.Server
             var meeting = ServerRequests.Read<DataExplorerListResponse>(activities).ActivityData.Single(x => x.Number == 2);
             Assert.Equal("Jim Boswick", meeting.HandledBy);
             Assert.Equal(new DateTime(2024, 5, 10, 9, 0, 0), meeting.StartDateAndTime);
+            var opportunity = ServerRequests.Read<DataExplorerListResponse>(opportunities).OpportunityData.Single();
+            Assert.Equal("Printer upgrade", opportunity.Name);
+            Assert.Equal("Jim Boswick", opportunity.LastSalesEmployee);
         }
     }
 }

@@ -45,8 +45,9 @@ namespace Backend.Tests.Server
         [Fact]
         public void UdfValuesComeFromTheRelatedUserTable()
         {
+            // The type R34 reports for BOY_REGION: OUTB.ObjectType 0, a user table of no object (Code, Name).
             var response = ServerRequests.Send(TransferDataType.UdfRelatedTableValidValuesRequest,
-                new UdfRelatedTableValidValuesRequest("SBODEMOUS", "BOY_REGION", UdfRelateTableType.UserDefinedTable));
+                new UdfRelatedTableValidValuesRequest("SBODEMOUS", "BOY_REGION", UdfRelateTableType.NoObject));
 
             var values = ServerRequests.Read<Dictionary<string, string>>(response);
             Assert.Equal("North", values["N"]);

@@ -165,18 +165,18 @@ namespace ServerComponent.Worker.Control
 				foreach (IDataLayerReaderRow valueSources in reader.Rows)
 				{
 					var street = valueSources.GetValueAsString("AddressType");
-					var ship = valueSources.GetValueAsString("BillToDef");
-					var bill = valueSources.GetValueAsString("ShipToDef");
+					var ship = valueSources.GetValueAsString("ShipToDef");
+					var bill = valueSources.GetValueAsString("BillToDef");
 
 					var address = valueSources.GetValueAsString("Address");
 
-					var addressType = AddressType.Other;
+					var addressType = AddressType.ShipTo;
 					switch (street.ToUpperInvariant())
 					{
-						case "S":
+						case "B":
 							if (address == bill)
 							{
-								addressType = AddressType.Both;
+								addressType = AddressType.BillTo;
 							}
 							else
 							{
@@ -184,7 +184,7 @@ namespace ServerComponent.Worker.Control
 							}
 
 							break;
-						case "B":
+						case "S":
 							if (address != ship)
 							{
 								addressType = AddressType.Shipping;

@@ -53,7 +53,7 @@ namespace Common.Model
         public List<IUdfEx> UdfExs { get; set; }
         public Dictionary<int, bool> Properties { get; set; } = new Dictionary<int, bool>();
         [JsonConverter(typeof(ConcreteTypeConverter<IUdfUpdateRequest, UdfUpdateRequest>))]
-        public List<IUdfUpdateRequest> UdfUpdateRequests { get; set; }
+        public List<IUdfUpdateRequest> UdfUpdateRequests { get; set; } = new List<IUdfUpdateRequest>();
         [JsonConverter(typeof(ConcreteTypeConverter<IUdfValue, UdfValue>))]
         public List<IUdfValue> UdfValues { get; set; }
 

@@ -16,8 +16,8 @@ namespace ServerComponent.Worker.Control
             DiApiWorkerController.Instance.UpdateContactPerson(connectionInformation,
                 request.ContactPersonTransportObject);
 
-            return new ContactUpdateResponse(request.ContactPersonTransportObject.Database,
-                request.ContactPersonTransportObject.ContactCode.ToString());
+            return new ContactUpdateResponse(request.ContactPersonTransportObject.ContactCode.ToString(),
+                request.ContactPersonTransportObject.Database);
         }
     }
 }

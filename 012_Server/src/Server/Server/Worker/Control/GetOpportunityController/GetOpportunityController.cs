@@ -241,7 +241,7 @@ namespace ServerComponent.Worker.Control
                         remarks,
                         salesPersonId,
                         stageId,
-                        relatedActivities, udfsOnLevel);
+                        relatedActivities, udfsOnLevel) { PreExistingLine = 1 };
 
                     //Add Sales Stage Level to list
                     list.Add(stageLine);

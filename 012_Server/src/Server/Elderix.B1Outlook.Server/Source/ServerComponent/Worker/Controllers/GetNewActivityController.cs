@@ -68,7 +68,7 @@ namespace ServerComponent.Worker.Control
                     request.TransportObject.Content,
                     request.TransportObject.SelectedActivityUserTypeAndId,
                     request.TransportObject.Reminder,
-                    request.TransportObject.ReminderTime == null ? 15 : request.TransportObject.ReminderTime.TotalMinutes,
+                    request.TransportObject.ReminderTime == null ? 15 * 60 : request.TransportObject.ReminderTime.TotalMinutes * 60,
                     request.TransportObject.Closed,
                     request.TransportObject.RecurrencePattern == null ? RecurrenceType.None : request.TransportObject.RecurrencePattern.RecurrenceType,
                     request.TransportObject.PreviousActivityNumber,

@@ -123,7 +123,7 @@ namespace ServerComponent.Worker.Control
                         activityTypes = ActivityTypes.Task;
                         break;
                     case "E":
-                        activityTypes = ActivityTypes.Note;
+                        activityTypes = ActivityTypes.Email;
                         break;
                     case "P":
                         activityTypes = ActivityTypes.Campaign;
