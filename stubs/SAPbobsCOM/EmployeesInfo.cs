@@ -3,7 +3,6 @@
 // Sap.Data.Hana stand-in) into memory the first time, as the DI API reads its company's employees.
 using System;
 using System.Globalization;
-using Sap.Data.Hana;
 
 namespace SAPbobsCOM
 {
@@ -26,15 +25,7 @@ namespace SAPbobsCOM
 
         private bool IsCompanyEmployee(int employeeId)
         {
-            using (var connection = _company.OpenCompanyDatabase())
-            {
-                var command = new HanaCommand("SELECT COUNT(*) FROM \"OHEM\" WHERE \"empID\" = ?", connection);
-                command.Parameters.Add(new HanaParameter("empID", employeeId));
-                using (var reader = command.ExecuteReader())
-                {
-                    return reader.Read() && Convert.ToInt32(reader.GetValue(0)) > 0;
-                }
-            }
+            return Convert.ToInt32(_company.ReadValue("SELECT COUNT(*) FROM \"OHEM\" WHERE \"empID\" = ?", employeeId)) > 0;
         }
 
         private bool TakeIn(int employeeId)

@@ -11,12 +11,6 @@ namespace ServerComponent.Shared.Control
 {
     public static class MonoProcesses
     {
-        /// <summary>Whether a process runs the program <paramref name="processName"/>.exe (as GetProcessesByName finds it).</summary>
-        public static bool IsRunning(string processName)
-        {
-            return GetProcessesByName(processName).Length > 0;
-        }
-
         /// <summary>Process.GetProcessesByName, and the processes of the Mono runtime that run <paramref name="processName"/>.exe.</summary>
         public static Process[] GetProcessesByName(string processName)
         {

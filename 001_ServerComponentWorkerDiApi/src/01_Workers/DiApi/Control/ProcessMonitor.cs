@@ -18,8 +18,8 @@ namespace ServerComponent.Worker.DiApi.Control
                     {
                         while (true)
                         {
-                            var processesByName = Process.GetProcessesByName("B1Connector");
-                            if (processesByName.Length == 0 && !MonoProcesses.IsRunning("B1Connector"))
+                            var processesByName = MonoProcesses.GetProcessesByName("B1Connector");
+                            if (processesByName.Length == 0)
                             {
                                 Environment.Exit(0);
                             }
