@@ -3,7 +3,7 @@
 # seed of stubs/hana (the HANA server), the cloud stand-in on loopback (bin/CloudStandIn.exe; hub and portal),
 # the two override files that point the program at it, and, where none exists, a subscription file for the
 # company schema SBODEMOUS. Then runs the service in the foreground (mono-service --no-daemon); when it ends
-# (pkill -9 -f mono-service.exe) the cloud stand-in is stopped too.
+# (kill -9 "$(cat /tmp/B1Connector.lock)", the pid its lock file holds) the cloud stand-in is stopped too.
 set -euo pipefail
 root="$(cd "$(dirname "$0")/.." && pwd)"
 share=/usr/share   # Mono's common application data folder

@@ -1,6 +1,7 @@
 -- Stand-in for an SAP Business One company database on HANA, over PostgreSQL: the marketing documents (sales and
--- purchase quotations, orders, invoices, credit notes, deliveries, their lines and addresses), payments, items,
--- exchange rates, sales opportunities and their lookups, and the company version (CINF). Loaded by load.sh.
+-- purchase quotations, orders, invoices, credit notes, deliveries, returns, goods receipts and returns, down payments,
+-- purchase requests, their lines and addresses), production orders, projects, payments, items, exchange rates,
+-- sales opportunities and their lookups, and the company version (CINF). Loaded by load.sh.
 -- ObjType is an integer here (SAP's is text), as the program unions it with numeric object types.
 SET search_path = "SBODEMOUS";
 
@@ -133,6 +134,12 @@ CREATE TABLE IF NOT EXISTS "OPQT" (LIKE "OQUT" INCLUDING ALL);
 CREATE TABLE IF NOT EXISTS "OPOR" (LIKE "OQUT" INCLUDING ALL);
 CREATE TABLE IF NOT EXISTS "OPCH" (LIKE "OQUT" INCLUDING ALL);
 CREATE TABLE IF NOT EXISTS "ORPC" (LIKE "OQUT" INCLUDING ALL);
+CREATE TABLE IF NOT EXISTS "ORDN" (LIKE "OQUT" INCLUDING ALL);
+CREATE TABLE IF NOT EXISTS "OPDN" (LIKE "OQUT" INCLUDING ALL);
+CREATE TABLE IF NOT EXISTS "ORPD" (LIKE "OQUT" INCLUDING ALL);
+CREATE TABLE IF NOT EXISTS "ODPI" (LIKE "OQUT" INCLUDING ALL);
+CREATE TABLE IF NOT EXISTS "ODPO" (LIKE "OQUT" INCLUDING ALL);
+CREATE TABLE IF NOT EXISTS "OPRQ" (LIKE "OQUT" INCLUDING ALL);
 CREATE TABLE IF NOT EXISTS "RDR1" (LIKE "QUT1" INCLUDING ALL);
 CREATE TABLE IF NOT EXISTS "DLN1" (LIKE "QUT1" INCLUDING ALL);
 CREATE TABLE IF NOT EXISTS "INV1" (LIKE "QUT1" INCLUDING ALL);
@@ -141,6 +148,12 @@ CREATE TABLE IF NOT EXISTS "PQT1" (LIKE "QUT1" INCLUDING ALL);
 CREATE TABLE IF NOT EXISTS "POR1" (LIKE "QUT1" INCLUDING ALL);
 CREATE TABLE IF NOT EXISTS "PCH1" (LIKE "QUT1" INCLUDING ALL);
 CREATE TABLE IF NOT EXISTS "RPC1" (LIKE "QUT1" INCLUDING ALL);
+CREATE TABLE IF NOT EXISTS "RDN1" (LIKE "QUT1" INCLUDING ALL);
+CREATE TABLE IF NOT EXISTS "PDN1" (LIKE "QUT1" INCLUDING ALL);
+CREATE TABLE IF NOT EXISTS "RPD1" (LIKE "QUT1" INCLUDING ALL);
+CREATE TABLE IF NOT EXISTS "DPI1" (LIKE "QUT1" INCLUDING ALL);
+CREATE TABLE IF NOT EXISTS "DPO1" (LIKE "QUT1" INCLUDING ALL);
+CREATE TABLE IF NOT EXISTS "PRQ1" (LIKE "QUT1" INCLUDING ALL);
 CREATE TABLE IF NOT EXISTS "RDR12" (LIKE "QUT12" INCLUDING ALL);
 CREATE TABLE IF NOT EXISTS "DLN12" (LIKE "QUT12" INCLUDING ALL);
 CREATE TABLE IF NOT EXISTS "INV12" (LIKE "QUT12" INCLUDING ALL);
@@ -149,6 +162,27 @@ CREATE TABLE IF NOT EXISTS "PQT12" (LIKE "QUT12" INCLUDING ALL);
 CREATE TABLE IF NOT EXISTS "POR12" (LIKE "QUT12" INCLUDING ALL);
 CREATE TABLE IF NOT EXISTS "PCH12" (LIKE "QUT12" INCLUDING ALL);
 CREATE TABLE IF NOT EXISTS "RPC12" (LIKE "QUT12" INCLUDING ALL);
+CREATE TABLE IF NOT EXISTS "RDN12" (LIKE "QUT12" INCLUDING ALL);
+CREATE TABLE IF NOT EXISTS "PDN12" (LIKE "QUT12" INCLUDING ALL);
+CREATE TABLE IF NOT EXISTS "RPD12" (LIKE "QUT12" INCLUDING ALL);
+CREATE TABLE IF NOT EXISTS "DPI12" (LIKE "QUT12" INCLUDING ALL);
+CREATE TABLE IF NOT EXISTS "DPO12" (LIKE "QUT12" INCLUDING ALL);
+CREATE TABLE IF NOT EXISTS "PRQ12" (LIKE "QUT12" INCLUDING ALL);
+
+-- Production orders and projects (pick lists)
+CREATE TABLE IF NOT EXISTS "OWOR" (
+    "DocEntry" integer PRIMARY KEY,
+    "DocNum" integer,
+    "ItemCode" varchar(50),
+    "Status" varchar(1) DEFAULT 'P',
+    "DueDate" timestamp
+);
+
+CREATE TABLE IF NOT EXISTS "OPRJ" (
+    "PrjCode" varchar(20) PRIMARY KEY,
+    "PrjName" varchar(100),
+    "Active" varchar(1) DEFAULT 'Y'
+);
 
 -- Incoming and outgoing payments
 CREATE TABLE IF NOT EXISTS "ORCT" (
@@ -248,8 +282,8 @@ CREATE TABLE IF NOT EXISTS "OOSR" ("Num" integer PRIMARY KEY, "Descript" varchar
 CREATE TABLE IF NOT EXISTS "OOIN" ("Num" integer PRIMARY KEY, "Descript" varchar(30));
 CREATE TABLE IF NOT EXISTS "OOND" ("IndCode" integer PRIMARY KEY, "IndName" varchar(30), "IndDesc" varchar(50));
 
--- Rows: customer C20000 (quotations, an order, invoices this year and last, a credit note, a payment,
--- opportunities), supplier V10000 (a purchase order, a payment).
+-- Rows: customer C20000 (quotations, an order, invoices this year and last, a credit note, a return, a payment,
+-- opportunities), supplier V10000 (a purchase order, a payment), production orders and projects.
 INSERT INTO "OITM" ("ItemCode", "ItemName", "OnHand")
 VALUES ('A00001', 'IBM Infoprint 1312', 100), ('A00002', 'IBM Infoprint 1222', 40), ('A00003', 'HP Color Laser Jet 5', 12)
 ON CONFLICT DO NOTHING;
@@ -297,6 +331,17 @@ ON CONFLICT DO NOTHING;
 INSERT INTO "ORIN" ("DocEntry", "DocNum", "ObjType", "CardCode", "CardName", "DocDate", "CreateDate", "UserSign", "DocCur", "DocTotal", "VatSum")
 VALUES (1, 401, 14, 'C20000', 'Norm Thompson', date_trunc('year', now()::timestamp), date_trunc('year', now()::timestamp), 1, '$', 108, 8)
 ON CONFLICT DO NOTHING;
+
+INSERT INTO "ORDN" ("DocEntry", "DocNum", "ObjType", "CardCode", "CardName", "NumAtCard", "DocDate", "DocDueDate", "CreateDate", "UserSign",
+                    "SlpCode", "DocCur", "DocTotal", "VatSum")
+VALUES (1, 451, 16, 'C20000', 'Norm Thompson', 'PO-4711', '2024-05-20', '2024-05-20', '2024-05-20', 1, 1, '$', 324, 24)
+ON CONFLICT DO NOTHING;
+INSERT INTO "RDN1" ("DocEntry", "LineNum", "ItemCode", "Dscription", "Quantity", "Price", "PriceBefDi", "LineTotal", "Currency", "VatGroup",
+                    "VatPrcnt", "WhsCode")
+VALUES (1, 0, 'A00001', 'IBM Infoprint 1312', 1, 300, 300, 300, '$', 'EX', 8, '01') ON CONFLICT DO NOTHING;
+
+INSERT INTO "OWOR" VALUES (1, 801, 'A00001', 'P', '2024-07-01'), (2, 802, 'A00003', 'R', '2024-06-15') ON CONFLICT DO NOTHING;
+INSERT INTO "OPRJ" VALUES ('PRJ-OFFICE', 'New office fit-out', 'Y'), ('PRJ-2023', 'Warehouse move 2023', 'N') ON CONFLICT DO NOTHING;
 
 INSERT INTO "OPOR" ("DocEntry", "DocNum", "ObjType", "CardCode", "CardName", "NumAtCard", "DocDate", "DocDueDate", "CreateDate", "UserSign",
                     "SlpCode", "DocCur", "DocTotal", "VatSum")
