@@ -40,18 +40,26 @@ namespace Sap.Data.Hana
         {
         }
 
-        // A statement that PostgreSQL refuses for mixing strings and numbers (42804: CASE types cannot be matched,
-        // 42883: no such operator) runs once more with its CASEs as text, as HANA would convert them.
-        private T Run<T>(Func<NpgsqlCommand, T> run)
+        // A statement that PostgreSQL refuses for mixing strings and numbers (42804: CASE or UNION types cannot be
+        // matched, 42883: no such operator) runs again with the refused UNION column's quoted numbers as numbers, or
+        // once more with its CASEs as text, as HANA would convert them.
+        private T Run<T>(Func<NpgsqlCommand, T> run, string sql = null)
         {
+            sql = sql ?? CommandText;
+            var retried = sql;
             try
             {
-                return run(CreateNpgsqlCommand(CommandText));
+                return run(CreateNpgsqlCommand(sql));
+            }
+            catch (PostgresException exception) when (exception.SqlState == "42804" && exception.Position > 0 && exception.Statement != null &&
+                                                      (retried = PostgreSqlBridge.UnionColumnAsNumbers(sql, exception.Statement.SQL, exception.Position)) != sql)
+            {
+                return Run(run, retried);
             }
             catch (PostgresException exception) when ((exception.SqlState == "42804" || exception.SqlState == "42883") &&
-                                                      PostgreSqlBridge.CaseAsText(CommandText) != CommandText)
+                                                      PostgreSqlBridge.CaseAsText(sql) != sql)
             {
-                return run(CreateNpgsqlCommand(PostgreSqlBridge.CaseAsText(CommandText)));
+                return run(CreateNpgsqlCommand(PostgreSqlBridge.CaseAsText(sql)));
             }
         }
 

@@ -3,6 +3,7 @@
 // stubs/hana/functions.sql instead.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Text;
 using System.Text.RegularExpressions;
 
@@ -126,6 +127,62 @@ namespace Sap.Data.Hana
                     var simple = IsWord(tokens[NextSignificant(tokens, i + 1)], "WHEN") ? 0 : 1;
                     cases.Push(new[] { depth, simple, simple });
                     result.Append(simple == 1 ? " CAST((" : string.Empty);
+                }
+            }
+
+            return result.ToString();
+        }
+
+        /// <summary>
+        /// HANA converts the strings of a UNION column to numbers where another branch gives numbers; PostgreSQL types a
+        /// column whose first branches are quoted literals as text and refuses the numbers. The column of the item that
+        /// PostgreSQL refused (position, from 1, in refusedSql, the text it ran) has the quoted whole numbers that stand
+        /// as items of that column written as numbers, in every select list of sql. Used again on a refused statement.
+        /// </summary>
+        internal static string UnionColumnAsNumbers(string sql, string refusedSql, int position)
+        {
+            var tokens = Tokenize(refusedSql);
+            var index = 0;
+            for (var offset = 0; index < tokens.Count - 1 && offset + tokens[index].Length < position; index++)
+            {
+                offset += tokens[index].Length;
+            }
+
+            var column = 0;
+            for (int i = index - 1, depth = 0; i >= 0 && depth >= 0 && !(depth == 0 && IsWord(tokens[i], "SELECT")); i--)
+            {
+                depth += tokens[i] == ")" ? 1 : tokens[i] == "(" ? -1 : 0;
+                column += depth == 0 && tokens[i] == "," ? 1 : 0;
+            }
+
+            tokens = Tokenize(sql);
+            var result = new StringBuilder();
+            var lists = new Stack<int[]>(); // per open select list: paren depth, column, item begun (1)
+            var level = 0;
+            foreach (var token in tokens)
+            {
+                level += token == "(" ? 1 : token == ")" ? -1 : 0;
+                while (lists.Count > 0 && (lists.Peek()[0] > level || (lists.Peek()[0] == level && IsWord(token, "FROM"))))
+                {
+                    lists.Pop();
+                }
+
+                var list = lists.Count > 0 && lists.Peek()[0] == level ? lists.Peek() : null;
+                var number = token.Length > 2 && token[0] == '\'' && token[token.Length - 1] == '\'' &&
+                             long.TryParse(token.Substring(1, token.Length - 2), NumberStyles.AllowLeadingSign, CultureInfo.InvariantCulture, out _);
+                result.Append(list != null && list[1] == column && list[2] == 0 && number ? token.Substring(1, token.Length - 2) : token);
+                if (IsWord(token, "SELECT"))
+                {
+                    lists.Push(new[] { level, 0, 0 });
+                }
+                else if (list != null && token == ",")
+                {
+                    list[1]++;
+                    list[2] = 0;
+                }
+                else if (list != null && !char.IsWhiteSpace(token[0]))
+                {
+                    list[2] = 1;
                 }
             }
 

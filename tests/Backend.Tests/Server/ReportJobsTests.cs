@@ -33,7 +33,8 @@ namespace Backend.Tests.Server
         {
             ServerRequests.EnsureServiceLocator();
             var request = new FeatureRequest("SBODEMOUS", features.Select(feature => new Feature(FeatureType.GeneralFeature, feature.ToString(), feature)).ToList(),
-                new FeatureRequestFilter(), new FeatureRequestTodoItemSettings(DateTime.Today));
+                new FeatureRequestFilter { Activities = true, SalesOpportunities = true, ArQuotations = true, ApQuotations = true, ApOrders = true, ServiceCalls = true },
+                new FeatureRequestTodoItemSettings(DateTime.Today));
             var wrapper = new RequestWrapper((int)TransferDataType.FeatureRequest, Guid.NewGuid().ToString(), JsonConvert.SerializeObject(request));
             var login = new List<LoginInformation> { new LoginInformation(username, "", "SBODEMOUS", TestSubscriptions.ApiKey) };
             var packet = RequestController.GetServerRequest(TestSubscriptions.ApiKey, 151, "OUTLOOK", "client-1", "user", wrapper, login);
@@ -57,13 +58,16 @@ namespace Backend.Tests.Server
         [Fact]
         public void TheDashboardAnswersEachFeatureForTheSignedInUser()
         {
-            var answers = SendFeatures("manager", FeatureAsEnum.MyOpenActivities, FeatureAsEnum.SalesKpi);
+            var answers = SendFeatures("manager", FeatureAsEnum.MyOpenActivities, FeatureAsEnum.SalesKpi, FeatureAsEnum.MyTodoItems);
 
-            Assert.Equal(2, answers.Count);
+            Assert.Equal(3, answers.Count);
             var activities = ServerRequests.Read<FeatureResponse>(answers[0]);
             Assert.Equal(FeatureAsEnum.MyOpenActivities, activities.Feature);
             Assert.Contains(activities.MyOpenObjects, open => open.Description == "Call about order" && open.CardCode == "C20000");
             Assert.Equal(FeatureAsEnum.SalesKpi, ServerRequests.Read<FeatureResponse>(answers[1]).Feature);
+            // The to-do items of every filtered kind in one query: the open activities, opportunity, quotation and service call.
+            var todo = ServerRequests.Read<FeatureResponse>(answers[2]).MyTodoItems;
+            Assert.Equal(new[] { "33:1", "33:2", "97:1", "23:101", "191:1" }, todo.Select(item => (int)item.ObjectType + ":" + item.Number));
         }
 
         [Fact]
