@@ -283,7 +283,7 @@ CREATE TABLE IF NOT EXISTS "OOIN" ("Num" integer PRIMARY KEY, "Descript" varchar
 CREATE TABLE IF NOT EXISTS "OOND" ("IndCode" integer PRIMARY KEY, "IndName" varchar(30), "IndDesc" varchar(50));
 
 -- Rows: customer C20000 (quotations, an order, invoices this year and last, a credit note, a return, a payment,
--- opportunities), supplier V10000 (a purchase order, a payment), production orders and projects.
+-- opportunities), supplier V10000 (a purchase quotation, a purchase order, a payment), production orders and projects.
 INSERT INTO "OITM" ("ItemCode", "ItemName", "OnHand")
 VALUES ('A00001', 'IBM Infoprint 1312', 100), ('A00002', 'IBM Infoprint 1222', 40), ('A00003', 'HP Color Laser Jet 5', 12)
 ON CONFLICT DO NOTHING;
@@ -342,6 +342,17 @@ VALUES (1, 0, 'A00001', 'IBM Infoprint 1312', 1, 300, 300, 300, '$', 'EX', 8, '0
 
 INSERT INTO "OWOR" VALUES (1, 801, 'A00001', 'P', '2024-07-01'), (2, 802, 'A00003', 'R', '2024-06-15') ON CONFLICT DO NOTHING;
 INSERT INTO "OPRJ" VALUES ('PRJ-OFFICE', 'New office fit-out', 'Y'), ('PRJ-2023', 'Warehouse move 2023', 'N') ON CONFLICT DO NOTHING;
+
+INSERT INTO "OPQT" ("DocEntry", "DocNum", "ObjType", "DocStatus", "CardCode", "CardName", "CntctCode", "NumAtCard", "Series", "DocDate",
+                    "DocDueDate", "TaxDate", "CreateDate", "UserSign", "SlpCode", "OwnerCode", "Comments", "DocCur", "DocTotal", "DocTotalSy",
+                    "VatSum", "VatSumSy")
+VALUES (1, 491, 540000006, 'O', 'V10000', 'Acme Associates', 4, 'RFQ-77', 1, '2024-04-02', '2024-04-09', '2024-04-02', '2024-04-02', 1, -1, 1,
+        'Toner for the new printers', '$', 162, 162, 12, 12)
+ON CONFLICT DO NOTHING;
+INSERT INTO "PQT1" ("DocEntry", "LineNum", "ItemCode", "Dscription", "Quantity", "OpenQty", "Price", "PriceBefDi", "LineTotal", "Currency",
+                    "Rate", "VatGroup", "VatPrcnt", "WhsCode", "AcctCode", "ShipDate", "TargetType")
+VALUES (1, 0, 'A00003', 'HP Color Laser Jet 5', 1, 1, 150, 150, 150, '$', 150, 'EX', 8, '01', '_SYS00000000001', '2024-04-09', -1)
+ON CONFLICT DO NOTHING;
 
 INSERT INTO "OPOR" ("DocEntry", "DocNum", "ObjType", "CardCode", "CardName", "NumAtCard", "DocDate", "DocDueDate", "CreateDate", "UserSign",
                     "SlpCode", "DocCur", "DocTotal", "VatSum")

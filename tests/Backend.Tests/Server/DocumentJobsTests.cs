@@ -140,7 +140,7 @@ namespace Backend.Tests.Server
             var filter = new TimelineRequestFilter(true, true, true, true, true, true, true, false, false, true, true);
             var timeline = Get<TimelineResponse>(TransferDataType.TimelineRequestV2, new TimelineRequest("V10000", BusinessPartnerType.Supplier, Database, filter));
 
-            Assert.Equal(new[] { "46:701", "22:501" }, timeline.TimelineResponses.Select(x => (int)x.ObjectType + ":" + x.Number));
+            Assert.Equal(new[] { "46:701", "22:501", "540000006:491" }, timeline.TimelineResponses.Select(x => (int)x.ObjectType + ":" + x.Number));
         }
     }
 }

@@ -12,7 +12,7 @@ using Xunit;
 namespace Backend.Tests.Server
 {
     // Tracking emails, identifying a sender, reading business partners and contacts, company data and pick lists
-    // (seed rows in stubs/hana/02_sbodemous.sql and 05_partners.sql).
+    // (seed rows in stubs/hana/02_sbodemous.sql, 03_documents.sql and 05_partners.sql).
     [Collection("Subscription file")]
     public class PartnerJobsTests : IDisposable
     {
@@ -175,6 +175,8 @@ namespace Backend.Tests.Server
             var activities = ServerRequests.Send(TransferDataType.DataExplorerPickListRequest, explorer);
             var opportunities = ServerRequests.Send(TransferDataType.DataExplorerPickListRequest,
                 new DataExplorerListRequest(DataExplorerListType.Opportunities, Database, new DateTime(2024, 6, 1), new DateTime(2024, 6, 30), null, StatusEnum.OnlyOpened, null));
+            var creditMemos = ServerRequests.Send(TransferDataType.ChooseFromListRequest, new ChooseFromListRequest(Database, "", new ChooseFromListDocumentParameter(DocumentObjectType.SalesCreditMemo, false)));
+            var purchaseQuotations = ServerRequests.Send(TransferDataType.ChooseFromListRequest, new ChooseFromListRequest(Database, "", new ChooseFromListDocumentParameter(DocumentObjectType.PurchaseQuotation, false)));
 
             var partner = ServerRequests.Read<ChooseFromListResponse>(partners).BusinessPartners.Single();
             Assert.Equal("C20000", partner.PrimaryKey);
@@ -185,6 +187,8 @@ namespace Backend.Tests.Server
             var opportunity = ServerRequests.Read<DataExplorerListResponse>(opportunities).OpportunityData.Single();
             Assert.Equal("Printer upgrade", opportunity.Name);
             Assert.Equal("Jim Boswick", opportunity.LastSalesEmployee);
+            Assert.Equal(401, ServerRequests.Read<ChooseFromListResponse>(creditMemos).Documents.Single().DocNum);
+            Assert.Equal(491, ServerRequests.Read<ChooseFromListResponse>(purchaseQuotations).Documents.Single().DocNum);
         }
     }
 }

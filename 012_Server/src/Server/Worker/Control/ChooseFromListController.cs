@@ -581,10 +581,10 @@ namespace ServerComponent.Worker.Control
                     tableName = "ODLN";
                     break;
                 case DocumentObjectType.SalesCreditMemo:
-                    tableName = "ORDN";
+                    tableName = "ORIN";
                     break;
                 case DocumentObjectType.SalesReturn:
-                    tableName = "ORIN";
+                    tableName = "ORDN";
                     break;
                 case DocumentObjectType.SalesDownPayment:
                     tableName = "ODPI";

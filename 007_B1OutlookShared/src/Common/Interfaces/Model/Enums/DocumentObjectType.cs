@@ -28,7 +28,7 @@ namespace Common.Model
         SalesQuote = SalesQuotation,
         SalesReturn = Return,
         SalesPurchaseRequest = PurchaseRequest,
-        SalesBlanktQuote = 1250000025,
+        SalesBlanktQuote = PurchaseQuotation,
         UnKnown = None,
         Invoice = SalesInvoice,
         Quotation = SalesQuotation,
