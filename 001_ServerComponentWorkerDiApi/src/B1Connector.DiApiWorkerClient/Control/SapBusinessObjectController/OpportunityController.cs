@@ -33,6 +33,7 @@ namespace ServerComponent.Worker.DiApi.Control.SapBusinessObjectController
                 this.SetDataOwnerShipField(transportObject);
                 this.AddActivityToFirstOpportunityLine(transportObject,opprId);
                 this.AddAdditionalLines(transportObject, opprId);
+                this.UpdateSalesOpportunitySetOpportunityStatus(transportObject);
 
                 if (this._company.InTransaction)
                 {
@@ -302,12 +303,6 @@ namespace ServerComponent.Worker.DiApi.Control.SapBusinessObjectController
                     {
                         case StatusType.Future:
                             so_NewOpportunity.Status = BoSoOsStatus.sos_Open;
-                            break;
-                        case StatusType.Lost:
-                            so_NewOpportunity.Status = BoSoOsStatus.sos_Missed;
-                            break;
-                        case StatusType.Sold:
-                            so_NewOpportunity.Status = BoSoOsStatus.sos_Sold;
                             break;
                     }
 
