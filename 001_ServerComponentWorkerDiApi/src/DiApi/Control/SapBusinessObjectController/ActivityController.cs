@@ -188,6 +188,7 @@ namespace ServerComponent.Worker.DiApi.Control.SapBusinessObjectController
                 {
                     case ReminderType.Days:
                         activity.ReminderType = BoDurations.du_Days;
+                        activity.ReminderPeriod = TimeSpan.FromTicks(transportObject.ReminderTime.Ticks).TotalDays;
                         break;
                     case ReminderType.Minutes:
                         activity.ReminderType = BoDurations.du_Minuts;
@@ -247,7 +248,10 @@ namespace ServerComponent.Worker.DiApi.Control.SapBusinessObjectController
                 {
                     throw new Exception(_company.GetLastErrorDescription());
                 }
-                activity.AttachmentEntry = Int32.Parse(_company.GetNewObjectKey());
+                if (activity.AttachmentEntry == 0)
+                {
+                    activity.AttachmentEntry = Int32.Parse(_company.GetNewObjectKey());
+                }
             }
             if (transportObject.RecurrencePattern != null &&
                 transportObject.RecurrencePattern.RecurrenceType != RecurrenceType.None)
