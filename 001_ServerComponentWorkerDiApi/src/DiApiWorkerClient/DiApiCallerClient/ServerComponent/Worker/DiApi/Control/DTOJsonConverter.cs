@@ -30,11 +30,11 @@ namespace ServerComponent.Worker.DiApi.Control
 
             if (objectType.FullName == SAP_FULLNAME)
             {
-                return serializer.Deserialize(reader, typeof(SapDocument));
+                return PopulateNew(jsonObject, new SapDocument(), serializer);
             }
             else if (objectType.FullName == SAPORDER_FULLNAME)
             {
-                return serializer.Deserialize(reader, typeof(SApOrderDocument));
+                return PopulateNew(jsonObject, new SApOrderDocument(), serializer);
             }
             else if (objectType.FullName == "Common.Model.ISapDocument" && FieldExists("ObjectType", jsonObject) )
             {
@@ -51,9 +51,23 @@ namespace ServerComponent.Worker.DiApi.Control
             throw new NotSupportedException(string.Format("Type {0} unexpected.", objectType));
         }
 
+        public override bool CanWrite
+        {
+            get { return false; }
+        }
+
         public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
         {
             serializer.Serialize(writer, value);
+        }
+
+        private static object PopulateNew(JObject jsonObject, object target, JsonSerializer serializer)
+        {
+            using (JsonReader objectReader = jsonObject.CreateReader())
+            {
+                serializer.Populate(objectReader, target);
+            }
+            return target;
         }
 
         private bool FieldExists(string fieldName, JObject jObject)
