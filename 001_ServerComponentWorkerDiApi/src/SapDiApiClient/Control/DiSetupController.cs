@@ -49,7 +49,7 @@ namespace B1Connector.DiApiWorkerClient.Control
                 DiInstanceController.StartTimer();
                 DiInstanceController.SetProcessSize();
                 IsReadyForDiCalls = true;
-            });
+            }).ContinueWith(t => Log.WriteDefaultLogEntry($"Worker client startup failed - Error: {t.Exception}"), TaskContinuationOptions.OnlyOnFaulted);
         }
 
         private static bool TryConnection(Subscription subscription, SapDatabaseModel database)
