@@ -184,6 +184,21 @@ namespace ServerComponent.Worker.DiApi.Control.SapBusinessObjectController
             {
                 businessObject = GetBusinessObject();
 
+                foreach (ContactPersonTransportObject contact in transportObject.Contacts.Cast<ContactPersonTransportObject>().Where(c => c.ContactCode == 0))
+                {
+                    if (string.IsNullOrWhiteSpace(contact.CardCode))
+                    {
+                        contact.CardCode = transportObject.CardCode;
+                    }
+
+                    if (contact.UdfUpdateRequests == null)
+                    {
+                        contact.UdfUpdateRequests = new List<IUdfUpdateRequest>();
+                    }
+
+                    contact.ContactCode = _contactPersonController.Create(contact).GetNewPrimaryKeyAsInteger();
+                }
+
                 businessObject.GetByKey(transportObject.CardCode);
 
                 SetHeader(transportObject, businessObject);
@@ -365,6 +380,20 @@ namespace ServerComponent.Worker.DiApi.Control.SapBusinessObjectController
                                 {
                                     throw new Exception(_company.GetLastErrorDescription());
                                 }
+                            }
+                            else
+                            {
+                                attachmentToUpdate.Lines.FileName = attachment.Filename;
+                                attachmentToUpdate.Lines.SourcePath = _company.AttachMentPath.Remove(_company.AttachMentPath.Length - 1);
+                                attachmentToUpdate.Lines.FileExtension = attachment.FileExtension;
+                                attachmentToUpdate.Lines.Override = BoYesNoEnum.tYES;
+
+                                if (attachmentToUpdate.Add() != 0)
+                                {
+                                    throw new Exception(_company.GetLastErrorDescription());
+                                }
+
+                                businessObject.AttachmentEntry = int.Parse(_company.GetNewObjectKey());
                             }
                         }
                     }
