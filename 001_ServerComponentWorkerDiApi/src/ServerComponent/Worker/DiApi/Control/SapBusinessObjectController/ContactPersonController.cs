@@ -93,6 +93,7 @@ namespace ServerComponent.Worker.DiApi.Control.SapBusinessObjectController
             finally
             {
                 if (System.Runtime.InteropServices.Marshal.IsComObject(employee)) System.Runtime.InteropServices.Marshal.FinalReleaseComObject(employee);
+                if (System.Runtime.InteropServices.Marshal.IsComObject(businessObject)) System.Runtime.InteropServices.Marshal.FinalReleaseComObject(businessObject);
             }
         }
 
@@ -173,6 +174,7 @@ namespace ServerComponent.Worker.DiApi.Control.SapBusinessObjectController
             finally
             {
                 if (System.Runtime.InteropServices.Marshal.IsComObject(employee)) System.Runtime.InteropServices.Marshal.FinalReleaseComObject(employee);
+                if (System.Runtime.InteropServices.Marshal.IsComObject(businessObject)) System.Runtime.InteropServices.Marshal.FinalReleaseComObject(businessObject);
             }
 
             return new DiApiCallResult();
