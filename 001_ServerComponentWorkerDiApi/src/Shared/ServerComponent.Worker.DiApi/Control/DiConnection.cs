@@ -59,8 +59,9 @@ namespace ServerComponent.Worker.DiApi.Control
 
         private void VerifyConnection()
         {
-            if (_company == null)
+            if (_company == null || !_company.Connected)
             {
+                Close();
                 ConnectCompany();
             }
 
