@@ -28,6 +28,8 @@ namespace Elderix.TSQLToHANA.Action
                     switch (paramater.ToLowerInvariant())
                     {
                         case "day":
+                        case "dd":
+                        case "d":
                             asm.AddToken("DAYS_BETWEEN");
                             asm.AddToken("(");
                             HandleArgsExpression(asm, l);
@@ -36,6 +38,8 @@ namespace Elderix.TSQLToHANA.Action
                             break;
 
                         case "second":
+                        case "ss":
+                        case "s":
                             asm.AddToken("SECONDS_BETWEEN");
                             asm.AddToken("(");
                             HandleArgsExpression(asm, l);
