@@ -18,13 +18,21 @@ namespace Elderix.TSQLToHANA.Action
             asm.InsertDoBeginIfNotInserted();
 
             asm.Begin(this);
-            asm.AddToken("DECLARE");
-            asm.AddSpace();
-            var item = _statement.vars.get_Items(0) as _TMssql_declare_var;
-            asm.AddToken(item._var_name.SourceCode.Replace("@", ""));
-            asm.AddSpace();
-            asm.Add(new DataTypeConverter(item._datatype));
-            asm.AddSpace();
+            for (int i = 0; i < _statement.vars.Count(); i++)
+            {
+                if (i > 0)
+                {
+                    asm.AddToken(";");
+                    asm.AddSpace();
+                }
+                asm.AddToken("DECLARE");
+                asm.AddSpace();
+                var item = _statement.vars.get_Items(i) as _TMssql_declare_var;
+                asm.AddToken(item._var_name.SourceCode.Replace("@", ""));
+                asm.AddSpace();
+                asm.Add(new DataTypeConverter(item._datatype));
+                asm.AddSpace();
+            }
             asm.End(this);
 
             asm.InsertEndIfNotInserted();
