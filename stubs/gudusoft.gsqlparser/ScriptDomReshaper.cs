@@ -122,7 +122,8 @@ namespace gudusoft.gsqlparser
         {
             var specification = insert.InsertSpecification;
             var values = specification.InsertSource as ValuesInsertSource;
-            if (values == null || values.IsDefaultValues || insert.WithCtesAndXmlNamespaces != null ||
+            var select = specification.InsertSource as SelectInsertSource;
+            if (values == null && select == null || values?.IsDefaultValues == true || insert.WithCtesAndXmlNamespaces != null ||
                 specification.OutputClause != null || specification.OutputIntoClause != null)
                 throw Unsupported(insert);
 
@@ -133,7 +134,10 @@ namespace gudusoft.gsqlparser
             Table(specification.Target, statement.Tables, new TLzJoin(), null);
             foreach (var column in specification.Columns)
                 statement.Fields.Items.Add(new TLzField(Text(column), TLzFieldType.pfExpr) { FieldExpr = Expr(column) });
-            statement.MultiValueListText = Text(values.RowValues[0], values.RowValues[values.RowValues.Count - 1]);
+            if (select != null)
+                statement.SubQuery = Select(select.Select, Text(select.Select));
+            else
+                statement.MultiValueListText = Text(values.RowValues[0], values.RowValues[values.RowValues.Count - 1]);
 
             _owner = owner;
             return statement;

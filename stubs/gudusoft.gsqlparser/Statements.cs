@@ -62,6 +62,9 @@ namespace gudusoft.gsqlparser
 
         // The original text of the row values: "(a, b), (c, d)".
         public string MultiValueListText { get; internal set; }
+
+        // The query of an INSERT ... SELECT, else null.
+        public TCustomSqlStatement SubQuery { get; internal set; }
     }
 
     public class TUpdateSqlStatement : TCustomSqlStatement

@@ -31,9 +31,16 @@ namespace Elderix.TSQLToHANA.Action
                 asm.AddSpace();
             }
 
-            asm.AddToken("VALUES");
-            asm.AddSpace();
-            asm.AddToken(_statement.MultiValueListText);
+            if (_statement.SubQuery != null)
+            {
+                asm.Add(new SelectClause(_statement.SubQuery as TSelectSqlStatement));
+            }
+            else
+            {
+                asm.AddToken("VALUES");
+                asm.AddSpace();
+                asm.AddToken(_statement.MultiValueListText);
+            }
             asm.DecreaseIndentation();
             asm.End(this);
         }
