@@ -27,13 +27,24 @@ namespace Elderix.TSQLToHANA.Expressions
                     asm.Add("COUNT");
                     asm.Add("(");
 
-                    switch (_function._stArgPrefix.AsPrettyText)
+                    var argPrefix = _function._stArgPrefix == null ? string.Empty : _function._stArgPrefix.AsPrettyText.Trim().ToUpperInvariant();
+
+                    switch (argPrefix)
                     {
                         case "*":
                             asm.Add("*");
                             break;
+                        case "DISTINCT":
+                        case "ALL":
+                            asm.Add(argPrefix);
+                            asm.AddSpace();
+                            HandleArgsExpression(asm, _function);
+                            break;
+                        case "":
+                            HandleArgsExpression(asm, _function);
+                            break;
                         default:
-                            throw new Exception("Does not support: " + _function._stArgPrefix.AsPrettyText + " in COUNT()");
+                            throw new Exception("Does not support: " + argPrefix + " in COUNT()");
                     }
 
                     asm.Add(")");
