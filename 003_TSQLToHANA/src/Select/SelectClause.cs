@@ -73,7 +73,7 @@ namespace Elderix.TSQLToHANA.Action
                     HandleOrderByClause(asm);
                     break;
                 default:
-                    break;
+                    throw new Exception("You used " + _statement.SelectSetType + ". This is not supported");
             }
 
             asm.End(this);
