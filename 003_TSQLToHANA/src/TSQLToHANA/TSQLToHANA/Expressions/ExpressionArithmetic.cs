@@ -70,7 +70,7 @@ namespace Elderix.TSQLToHANA.Expressions
             if (expression.lexpr is TLzCustomExpression lexpr)
                 if (lexpr.oper == TLzOpType.pfoArithmetic)
                 {
-                    var newExpression = new ExpressionArithmetic(lexpr.lexpr as TLzCustomExpression);
+                    var newExpression = new ExpressionArithmetic(lexpr);
 
                     var isLeftTypeInt = newExpression.IsLeftTypeInt();
                     var isRightTypeInt = newExpression.IsRightTypeInt();
@@ -90,7 +90,7 @@ namespace Elderix.TSQLToHANA.Expressions
                 {
                     if (rexpr.oper == TLzOpType.pfoArithmetic)
                     {
-                        var newExpression = new ExpressionArithmetic(rexpr.rexpr as TLzCustomExpression);
+                        var newExpression = new ExpressionArithmetic(rexpr);
 
                         var isLeftTypeInt = newExpression.IsLeftTypeInt();
                         var isRightTypeInt = newExpression.IsRightTypeInt();
