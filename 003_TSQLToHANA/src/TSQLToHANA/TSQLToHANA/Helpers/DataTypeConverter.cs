@@ -32,7 +32,7 @@ namespace Elderix.TSQLToHANA.Helpers
                 asm.AddToken("INTEGER");
                 break;
             case TLzFieldDataType.pfdType_bigint:
-                asm.AddToken("INTEGER");
+                asm.AddToken("BIGINT");
                 break;
             case TLzFieldDataType.pfdType_decimal:
                 asm.AddToken("DECIMAL");
