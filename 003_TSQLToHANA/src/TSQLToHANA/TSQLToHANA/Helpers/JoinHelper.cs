@@ -18,7 +18,7 @@ namespace Elderix.TSQLToHANA.Helpers
             case TSelectJoinType.jtRightOuterExact:
                 return "RIGHT OUTER JOIN";
             case TSelectJoinType.jtFull:
-                return "JOIN";
+                return "FULL OUTER JOIN";
             case TSelectJoinType.jtCross:
                 return "CROSS JOIN";
             case TSelectJoinType.jtNone:
