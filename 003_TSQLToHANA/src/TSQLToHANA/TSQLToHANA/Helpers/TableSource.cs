@@ -52,6 +52,7 @@ namespace Elderix.TSQLToHANA.Helpers
                         asm.AddSpace();
                         asm.Add(new Expression(oj.JoinQual));
                     }
+                    i++;
                 }
                 else
                 {
