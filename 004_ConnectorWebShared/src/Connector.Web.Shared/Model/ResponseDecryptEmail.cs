@@ -2,9 +2,9 @@ namespace Connector.Web.Shared.Model
 {
     public class ResponseDecryptEmail
     {
-        public string Email { get; private set; }
-        public ResponseStatus Status { get; private set; }
-        public string Error { get; private set; }
+        public string Email { get; set; }
+        public ResponseStatus Status { get; set; }
+        public string Error { get; set; }
 
         public ResponseDecryptEmail(string email, ResponseStatus status, string error)
         {
