@@ -143,7 +143,7 @@ namespace Common.Model
             unchecked
             {
                 var hashCode = Subject != null ? Subject.GetHashCode() : 1;
-                hashCode = (hashCode * 397) ^ (Content != null ? Content.GetHashCode() : 1);
+                hashCode = (hashCode * 397) ^ (Content != null ? Content.Replace("\r", "").Replace("\n", "").GetHashCode() : 1);
                 hashCode = (hashCode * 397) ^ StartTime.GetHashCode();
                 hashCode = (hashCode * 397) ^ EndTime.GetHashCode();
                 hashCode = (hashCode * 397) ^ IsRecurring.GetHashCode();
