@@ -49,8 +49,7 @@ namespace Common.Control.CalendarControllers
             }
 
             public int GetHashCode(AppointmentId obj) {
-                return (obj.EntryId              != null ? obj.EntryId.GetHashCode()       : 1) * 397 ^
-                       (obj.GlobalAppointmentId != null ? obj.GlobalAppointmentId.GetHashCode() : 1);
+                return 0;
             }
         }
 
