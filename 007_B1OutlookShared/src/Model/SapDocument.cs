@@ -234,7 +234,7 @@ namespace Common.Model {
             if (DocumentCurrencyRate == decimal.Zero && SystemCurrencyRate == decimal.Zero) {
                 if (LocalCurrency == SystemCurrency) {
                     return LocalCurrency == DocumentCurrency
-                        ? CurrencyValidationResult.NeedDocumentCurrencyRateAndSystemCurrencyRate
+                        ? CurrencyValidationResult.MissingRatesNotRelevant
                         : CurrencyValidationResult.NeedDocumentCurrencyRate;
                 }
 
