@@ -24,7 +24,7 @@ namespace Common.Model
         public List<IUdfValue> UdfValues { get; set; }
 
         public AbsenceInformation(int lineId, int approvedByEmpId, string database, int employeeId, string firstName, DateTime fromDate, 
-            string lastName, string middleName, string reason, DateTime toDate, List<IUdfUpdateRequest> udfUpdateRequests, List<IUdfValue> udfValues)
+            string lastName, string middleName, string reason, DateTime toDate, List<IUdfUpdateRequest> udfUpdateRequests, List<IUdfValue> udfValues) : this()
         {
             LineId = lineId;
             ApprovedByEmpId = approvedByEmpId;
