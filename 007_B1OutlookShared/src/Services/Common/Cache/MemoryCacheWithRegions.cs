@@ -41,7 +41,8 @@ namespace Common.Cache
         {
             lock (RegionCounts)
             {
-                policy.ChangeMonitors.Add(new SignaledChangeMonitor(regionName ?? _defaultRegion));
+                var monitor = new SignaledChangeMonitor(regionName ?? _defaultRegion);
+                policy.ChangeMonitors.Add(monitor);
 
                 if (!RegionCounts.ContainsKey(regionName ?? _defaultRegion))
                 {
@@ -49,7 +50,12 @@ namespace Common.Cache
                 }
                 RegionCounts[regionName ?? _defaultRegion]++;
 
-                return base.AddOrGetExisting(CreateKeyWithRegion(key, regionName), value, policy);
+                var existing = base.AddOrGetExisting(CreateKeyWithRegion(key, regionName), value, policy);
+                if (existing != null)
+                {
+                    monitor.Dispose();
+                }
+                return existing;
             }
         }
 
@@ -121,6 +127,13 @@ namespace Common.Cache
             protected override void Dispose(bool disposing)
             {
                 Signaled -= OnSignalRaised;
+                lock (RegionCounts)
+                {
+                    if (RegionCounts.ContainsKey(_name))
+                    {
+                        RegionCounts[_name]--;
+                    }
+                }
             }
 
             private void OnSignalRaised(object sender, SignaledChangeEventArgs e)
@@ -131,11 +144,6 @@ namespace Common.Cache
                         string.Compare(e.Name, _name, StringComparison.OrdinalIgnoreCase) == 0)
                     {
                         OnChanged(null);
-
-                        if (RegionCounts.ContainsKey(_name))
-                        {
-                            RegionCounts[_name]--;
-                        }
                     }
                 }
             }
