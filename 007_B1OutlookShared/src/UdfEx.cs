@@ -160,7 +160,9 @@ namespace Common.Model
 
         public IUdfEx Clone()
         {
-            return JsonConvert.DeserializeObject<UdfEx>(JsonConvert.SerializeObject(this));
+            var clone = JsonConvert.DeserializeObject<UdfEx>(JsonConvert.SerializeObject(this));
+            clone.Value = Value;
+            return clone;
         }
     }
 }
