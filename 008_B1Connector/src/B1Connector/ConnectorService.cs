@@ -66,7 +66,10 @@ namespace B1Connector
             try
             {
                 MShutdownEvent.Set();
-                MThread.Abort();
+                if (!MThread.Join(TimeSpan.FromSeconds(30)))
+                {
+                    MThread.Abort();
+                }
             }
             catch (Exception ex)
             {
