@@ -47,6 +47,22 @@ namespace B1Connector.Interface.Model
         protected MetadataExecption(SerializationInfo info, StreamingContext context)
             : base(info, context)
         {
+            ErrorCode = info.GetInt32("ErrorCode");
+            Description = info.GetString("Description");
+            MetadataObject = info.GetString("MetadataObject");
+        }
+
+        /// <summary>
+        /// Writes the exception data when the exception is sent to a service
+        /// </summary>
+        /// <param name="info">SerializationInfo</param>
+        /// <param name="context">StreamingContext</param>
+        public override void GetObjectData(SerializationInfo info, StreamingContext context)
+        {
+            base.GetObjectData(info, context);
+            info.AddValue("ErrorCode", ErrorCode);
+            info.AddValue("Description", Description);
+            info.AddValue("MetadataObject", MetadataObject);
         }
     }
 }
