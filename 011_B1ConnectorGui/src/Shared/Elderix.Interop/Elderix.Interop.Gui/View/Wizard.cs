@@ -515,10 +515,10 @@ namespace ServerComponent.Wizard.View
         {
             if (e.Column.FieldName == ColumnUsername || e.Column.FieldName == ColumnPassword)
             {
-                var password = gridView2.GetRowCellValue(e.RowHandle, ColumnPassword).ToString();
-                var username = gridView2.GetRowCellValue(e.RowHandle, ColumnUsername).ToString();
-                var databasename = gridView2.GetRowCellValue(e.RowHandle, ColumnDatabase).ToString();
-                var companyName = gridView2.GetRowCellValue(e.RowHandle, ColumnCompany).ToString();
+                var password = gridView2.GetRowCellValue(e.RowHandle, ColumnPassword)?.ToString();
+                var username = gridView2.GetRowCellValue(e.RowHandle, ColumnUsername)?.ToString();
+                var databasename = gridView2.GetRowCellValue(e.RowHandle, ColumnDatabase)?.ToString();
+                var companyName = gridView2.GetRowCellValue(e.RowHandle, ColumnCompany)?.ToString();
 
                 if (!string.IsNullOrEmpty(password) && !string.IsNullOrEmpty(username))
                 {
