@@ -27,7 +27,7 @@ namespace ServerComponent.Worker.Control
             {
                 SqlBuilder sqlSelect = _sqlHelper.InitializeSqlBuilder();
                 sqlSelect.AppendFormat("SELECT DISTINCT T0.reason AS Reason");
-                sqlSelect.AppendFormat("FROM [{0}].dbo.HEM1 T0 JOIN [{0}].dbo.OHEM T1 ON T0.empID = T1.empID", database);
+                sqlSelect.AppendFormat("FROM [{0}].dbo.HEM1 T0 JOIN [{0}].dbo.OHEM T1 ON T0.empID = T1.empID", database.Replace("]", "]]"));
                 sqlSelect.AppendFormat("WHERE T1.termDate IS NULL AND ISNULL(T0.reason, '') <> ''");
 
                 DataLayerCommand dataLayerCommand = new DataLayerCommand(sqlSelect.ToString());
