@@ -28,7 +28,7 @@ namespace ServerComponent.Worker.Control
                 SqlBuilder sqlSelect = _sqlHelper.InitializeSqlBuilder();
                 sqlSelect.AppendFormat("SELECT T0.Code, ");
                 sqlSelect.AppendFormat("T0.Name");
-                sqlSelect.AppendFormat("FROM [{0}].dbo.OCLT T0", database);
+                sqlSelect.AppendFormat("FROM [{0}].dbo.OCLT T0", database.Replace("]", "]]"));
                 sqlSelect.AppendFormat("ORDER BY T0.Name");
 
                 DataLayerCommand dataLayerCommand = new DataLayerCommand(sqlSelect.ToString());
