@@ -38,6 +38,8 @@ namespace ServerComponent.Worker.Control
                 return true;
 
             byte[] fileBytes = GetAttachmentFromDisk(request);
+            if (fileBytes == null)
+                return false;
 
             return await _provider.UploadFileAsync(request.AttachmentInfo.FullFilename, fileBytes);
         }
@@ -84,7 +86,7 @@ namespace ServerComponent.Worker.Control
                 if (!dataLayerRecord.HasRow)
                 {
                     ServiceLocator.Current.GetInstance<ILogController>().LogMessage($"Failed to get attachment row. SQL used: {mySelect}", LogEntryType.Error);
-                    return new byte[0];
+                    return null;
                 }
 
                 string path = dataLayerRecord.GetValueAsString("trgtPath");
