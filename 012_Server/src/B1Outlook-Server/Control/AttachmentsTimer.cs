@@ -36,7 +36,10 @@ namespace ServerComponent.Worker.Control
 
         internal void AddFile(string apikey, IAttachmentModel model)
         {
-            _waitingUploads.Add(model, apikey);
+            lock (_waitingUploads)
+            {
+                _waitingUploads.Add(model, apikey);
+            }
         }
 
         private async void AttachmentsTimerTick(object sender, object e)
@@ -58,7 +61,11 @@ namespace ServerComponent.Worker.Control
 
         private async Task UploadPendingFiles()
         {
-            Dictionary<IAttachmentModel, string> waitingUploadCopy = new Dictionary<IAttachmentModel, string>(_waitingUploads);
+            Dictionary<IAttachmentModel, string> waitingUploadCopy;
+            lock (_waitingUploads)
+            {
+                waitingUploadCopy = new Dictionary<IAttachmentModel, string>(_waitingUploads);
+            }
 
             foreach (KeyValuePair<IAttachmentModel, string> model in waitingUploadCopy)
             {
@@ -67,7 +74,10 @@ namespace ServerComponent.Worker.Control
                     bool isSuccess = await new AttachmentsController(model.Value).DownloadAttachment(model.Key);
                     if (isSuccess)
                     {
-                        _waitingUploads.Remove(model.Key);
+                        lock (_waitingUploads)
+                        {
+                            _waitingUploads.Remove(model.Key);
+                        }
                         ServiceLocator.Current.GetInstance<ILogController>().LogMessage("Attachment download successful: " + model.Key.FullFilename, LogEntryType.Debug);
                         return;
                     }
@@ -79,12 +89,12 @@ namespace ServerComponent.Worker.Control
                 catch (IOException e)
                 {
                     ServiceLocator.Current.GetInstance<ILogController>().LogMessage("Attachment download failed: " + e, LogEntryType.Warning);
-                    return;
+                    continue;
                 }
                 catch (Exception e)
                 {
                     ServiceLocator.Current.GetInstance<ILogController>().LogMessage("Attachment download failed: " + e, LogEntryType.Warning);
-                    return;
+                    continue;
                 }
             }
         }
