@@ -29,7 +29,7 @@ namespace ServerComponent.Worker.Control
                 sqlSelect.AppendFormat("SELECT T0.USER_CODE AS Code,");
                 sqlSelect.AppendFormat("T0.U_NAME AS Name, ");
                 sqlSelect.AppendFormat("T0.USERID AS Id");
-                sqlSelect.AppendFormat("FROM [{0}].dbo.OUSR T0", database);
+                sqlSelect.AppendFormat("FROM [{0}].dbo.OUSR T0", database.Replace("]", "]]"));
                 sqlSelect.AppendFormat("WHERE GROUPS <> 99");                
                 DataLayerCommand dataLayerCommand = new DataLayerCommand(sqlSelect.ToString());
 
