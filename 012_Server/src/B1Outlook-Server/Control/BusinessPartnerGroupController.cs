@@ -32,7 +32,7 @@ namespace ServerComponent.Worker.Control
 
                 SqlBuilder sqlSelect = _sqlHelper.InitializeSqlBuilder();
                 sqlSelect.AppendFormat("SELECT T0.GroupCode, T0.GroupName, T0.GroupType");
-                sqlSelect.AppendFormat("FROM [{0}].dbo.OCRG T0", database);
+                sqlSelect.AppendFormat("FROM [{0}].dbo.OCRG T0", database.Replace("]", "]]"));
                 DataLayerCommand dataLayerCommand = new DataLayerCommand(sqlSelect.ToString());
                 using (IDataLayerReader dataLayerReader = _dataLayerInstance.GetRecords(dataLayerCommand))
                 {
