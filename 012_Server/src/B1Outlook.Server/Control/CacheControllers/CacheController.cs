@@ -17,7 +17,12 @@ namespace B1Outlook.Server.Control.CacheControllers
             DateTime currentTime = DateTime.Now;
 
             Model.CacheResult<Object> response;
-            if (_openObjectCache.TryGetValue(keyword, out response)
+            bool found;
+            lock (_openObjectCache)
+            {
+                found = _openObjectCache.TryGetValue(keyword, out response);
+            }
+            if (found
                 && currentTime.Subtract(response.TimeStamp) <= TimeSpan.FromSeconds(CachingDurationInSeconds))
             {
                 return response.Cache;
