@@ -33,7 +33,7 @@ namespace B1Outlook.Server.Control.CacheControllers
                         break;
                 }
             }
-            return buildString.ToString();
+            return GetKeywordFromDatabaseAndCardCodeAndFilter(dataBase, cardCode, buildString.ToString());
         }
     }
 }
