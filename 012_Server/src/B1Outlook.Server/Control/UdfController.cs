@@ -122,9 +122,9 @@ namespace B1Outlook.Server.Control
 
             var sqlBuilder = new SqlBuilder();
 
-            if (type == FactoryType.Hana1)
+            if (type != FactoryType.Hana1)
             {
-                sqlBuilder.AppendFormat("SET TRANSACTION ISOLATION LEVEL READ UNCOMMITTED");
+                sqlBuilder.AppendFormat("SET TRANSACTION ISOLATION LEVEL READ UNCOMMITTED; ");
             }
 
             var database = EscapeIdentifier(request.Database);
@@ -200,7 +200,7 @@ namespace B1Outlook.Server.Control
                         case UdfRelateTableType.MasterDataTable:
                             if (forceHanaSyntax)
                                 additionalSelectStatements +=
-                                    String.Format("(SELECT MAX(TS0.\"Name\") FROM \"{0}\".\"@{1}\" TS0 WHERE TS0.\"Code\" = {2}.{3}) AS {4}, ",
+                                    String.Format("(SELECT MAX(TS0.\"Name\") FROM \"{0}\".\"@{1}\" TS0 WHERE TS0.\"Code\" = {2}.\"{3}\") AS \"{4}\", ",
                                         escapedDatabase,
                                         relatedTable, tableAlias, name, newAlais);
                             else
@@ -213,7 +213,7 @@ namespace B1Outlook.Server.Control
                             if (forceHanaSyntax)
                                 additionalSelectStatements +=
                                     String.Format(
-                                        "(SELECT MAX(TS0.\"LineId\") AS Name FROM \"{0}\".\"@{1}\" TS0 WHERE TS0.\"Code\" = {2}.{3}) AS {4}, ",
+                                        "(SELECT MAX(TS0.\"LineId\") AS Name FROM \"{0}\".\"@{1}\" TS0 WHERE TS0.\"Code\" = {2}.\"{3}\") AS \"{4}\", ",
                                         escapedDatabase,
                                         relatedTable, tableAlias, name, newAlais);
                             else
@@ -227,7 +227,7 @@ namespace B1Outlook.Server.Control
                             if (forceHanaSyntax)
                                 additionalSelectStatements +=
                                     String.Format(
-                                        "(SELECT MAX(TS0.\"DocNum\") AS Name FROM \"{0}\".\"@{1}\" TS0 WHERE TS0.\"DocEntry\" = {2}.{3}) AS {4}, ",
+                                        "(SELECT MAX(TS0.\"DocNum\") AS Name FROM \"{0}\".\"@{1}\" TS0 WHERE TS0.\"DocEntry\" = {2}.\"{3}\") AS \"{4}\", ",
                                         escapedDatabase,
                                         relatedTable, tableAlias, name, newAlais);
                             else
@@ -241,7 +241,7 @@ namespace B1Outlook.Server.Control
                             if (forceHanaSyntax)
                                 additionalSelectStatements +=
                                     String.Format(
-                                        "(SELECT MAX(TS0.\"LineId\") AS Name FROM \"{0}\".\"@{1}\"TS0 WHERE TS0.\"DocEntry\" = {2}.{3}) AS {4}, ",
+                                        "(SELECT MAX(TS0.\"LineId\") AS Name FROM \"{0}\".\"@{1}\"TS0 WHERE TS0.\"DocEntry\" = {2}.\"{3}\") AS \"{4}\", ",
                                         escapedDatabase,
                                         relatedTable, tableAlias, name, newAlais);
                             else
