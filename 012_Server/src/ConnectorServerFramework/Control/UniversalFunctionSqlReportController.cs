@@ -230,7 +230,7 @@ namespace B1Outlook.Server.Control
             sql.AppendFormat("U_BOY_CL,");
             sql.AppendFormat("U_BOY_SCL,");
             sql.AppendFormat("U_BOY_FIXCOLCNT");
-            sql.AppendFormat("FROM [{0}].dbo.[@BOY_41_FUNCTIONS] WHERE Code = @Code", request.Database);
+            sql.AppendFormat("FROM [{0}].dbo.[@BOY_41_FUNCTIONS] WHERE Code = @Code", request.Database?.Replace("]", "]]"));
 
             var dataLayerCommand = new DataLayerCommand(sql.ToString());
             dataLayerCommand.AddParameter("@Code", request.ReportCode);
