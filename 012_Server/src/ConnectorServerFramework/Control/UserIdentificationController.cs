@@ -31,8 +31,8 @@ namespace B1Outlook.Server.Control
             }
 
             sql.AppendFormat("SELECT T0.USERID AS UserId, ISNULL(T1.empID, 0) AS EmployeeId, ISnull(T1.salesPrson,0) AS SalesPersonId");
-            sql.AppendFormat("FROM [{0}].dbo.OUSR T0", database);
-            sql.AppendFormat("JOIN [{0}].dbo.OHEM T1 ON T1.userId = T0.USERID", database);
+            sql.AppendFormat("FROM [{0}].dbo.OUSR T0", database.Replace("]", "]]"));
+            sql.AppendFormat("JOIN [{0}].dbo.OHEM T1 ON T1.userId = T0.USERID", database.Replace("]", "]]"));
             sql.AppendFormat("WHERE T0.USER_CODE = @UserCode");
 
             var dataLayer = DatabaseFactoryController.GetDataLayer(apiKey);
