@@ -155,6 +155,7 @@ namespace B1Outlook.Server.Control
             {
                 if (CheckIfShouldClientProcess(exception))
                 {
+                    KillClientProcessAndStartItAgain();
                     Log.WriteDefaultLogEntry("Sending client request again as the first call failed due to DI exception!");
                     return func();
                 }
