@@ -65,7 +65,8 @@ namespace B1Outlook.Server.Control
                     sqlBuilder.AppendFormat("WHERE T1.termDate IS NULL AND (T0.fromDate BETWEEN GETDATE() and DATEADD(dd, 7, GETDATE())  ");
                     sqlBuilder.AppendFormat("or T0.fromDate BETWEEN DATEADD(dd, -4, GETDATE()) and GETDATE() ");
                     sqlBuilder.AppendFormat("or T0.toDate BETWEEN GETDATE() and DATEADD(dd, 7, GETDATE()) ");
-                    sqlBuilder.AppendFormat("or T0.toDate BETWEEN DATEADD(dd, -4, GETDATE()) and GETDATE())");
+                    sqlBuilder.AppendFormat("or T0.toDate BETWEEN DATEADD(dd, -4, GETDATE()) and GETDATE() ");
+                    sqlBuilder.AppendFormat("or (T0.fromDate <= GETDATE() and T0.toDate >= GETDATE()))");
                     break;
                 case B1Connector.Interface.Model.FactoryType.Hana:
                     udfSql = UdfController.GetUdfSqlForDbAndTable(dataLayer, database, "HEM1", udfs, true);
@@ -90,6 +91,7 @@ namespace B1Outlook.Server.Control
                     sqlBuilder.AppendFormat("\tOR T0.\"{0}\" BETWEEN ADD_DAYS(NOW(), -4) AND NOW()", "fromDate");
                     sqlBuilder.AppendFormat("\tOR T0.\"{0}\" BETWEEN NOW() AND ADD_DAYS(NOW(), 7)", "toDate");
                     sqlBuilder.AppendFormat("\tOR T0.\"{0}\" BETWEEN ADD_DAYS(NOW(), -4)  AND NOW()", "toDate");
+                    sqlBuilder.AppendFormat("\tOR (T0.\"{0}\" <= NOW() AND T0.\"{1}\" >= NOW())", "fromDate", "toDate");
                     sqlBuilder.AppendFormat(")");
                     break;
             }
