@@ -66,7 +66,7 @@ namespace B1Outlook.Server.Control
             }
 
             //Ar Invoices
-            if (request.BpType == BusinessPartnerType.Customer && filter.ApInvoices)
+            if (request.BpType == BusinessPartnerType.Customer && filter.ArInvoices)
             {
                 GetDocumentSql(request, sql, "OINV");
             }
@@ -207,7 +207,7 @@ namespace B1Outlook.Server.Control
             }
 
             //Ar Invoices
-            if (request.BpType == BusinessPartnerType.Customer && filter.ApInvoices)
+            if (request.BpType == BusinessPartnerType.Customer && filter.ArInvoices)
             {
                 SqlBuilder sqlArInvoices = new SqlBuilder();
 
@@ -301,7 +301,7 @@ namespace B1Outlook.Server.Control
             sql.AppendFormat("JOIN [{0}].dbo.OUSR T1 ON T0.userSign = T1.INTERNAL_K", EscapeDatabaseName(request.Database));
             sql.AppendFormat("JOIN [{0}].dbo.OSCS T2 ON T0.status = T2.statusID", EscapeDatabaseName(request.Database));
             sql.AppendFormat("WHERE T0.customer = @CardCode");
-            sql.AppendFormat("ORDER BY T0.createDate");
+            sql.AppendFormat("ORDER BY T0.createDate DESC");
         }
 
         private static void GetOutgoingPaymentSql(TimelineRequest request, SqlBuilder sql)
