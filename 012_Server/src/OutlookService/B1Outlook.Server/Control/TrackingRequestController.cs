@@ -216,17 +216,21 @@ namespace B1Outlook.Server.Control
             // if database not set
             if (string.IsNullOrEmpty(trackingRequest.Database))
             {
+                // remember whether bpcode was passed by the caller
+                var bpCodeGiven = !string.IsNullOrEmpty(trackingRequest.BpCode);
+                var tracked = false;
+
                 // find db by email 
                 foreach (var database in SubscriptionController.GetSubscriptionFromApiKey(headerPacket.ApiKey).SapDatabases)
                 {
-                    // if bpcode not set
-                    if (string.IsNullOrEmpty(trackingRequest.BpCode))
+                    // if not tracked yet
+                    if (!tracked)
                     {
                         // collect bpcode
                         var myContactDetails = ContactController.GetContactCodeAndBpCardCodeFromEmail(headerPacket.ApiKey, database.Database, trackingRequest.ContactEmail);
 
-                        // skip database if contact not found
-                        if (myContactDetails == null) continue;
+                        // skip database if contact not found, or found for another bpcode than the one passed
+                        if (myContactDetails == null || bpCodeGiven && myContactDetails.CardCode != trackingRequest.BpCode) continue;
 
                         // assign 
                         trackingRequest.BpCode = myContactDetails.CardCode;
@@ -234,6 +238,7 @@ namespace B1Outlook.Server.Control
                         
                         // track on DB
                         AddTracking(headerPacket, trackingRequest, database.Database);
+                        tracked = true;
                     }
                 }
             }

@@ -143,7 +143,7 @@ namespace ServerComponent.Worker.Control
                     {
                         InternalContactPersonController contactPersonController = new(_dataLayerInstance);
                         ContactDetails? contactDetails = contactPersonController.GetContactCodeAndBpCardCodeFromEmail(sapDatabaseModel.Database, trackingRequest.ContactEmail);
-                        if (contactDetails != null)
+                        if (contactDetails != null && (string.IsNullOrEmpty(trackingRequest.BpCode) || contactDetails.CardCode == trackingRequest.BpCode))
                         {
                             trackingRequest.BpCode = contactDetails.CardCode;
                             trackingRequest.ContactCode = contactDetails.ContactCode;
