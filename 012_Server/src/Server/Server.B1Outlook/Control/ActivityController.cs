@@ -171,7 +171,7 @@ namespace B1Outlook.Server.Control
             sb.AppendFormat("T0.DocEntry AS LinkedDocEntry, ");
             sb.AppendFormat("T1.CardName AS CardName");
             sb.AppendFormat("FROM [{0}].dbo.OCLG T0", EscapeIdentifier(request.Database));
-            sb.AppendFormat("JOIN [{0}].dbo.OCRD T1 ON T0.CardCode = T1.CardCode", EscapeIdentifier(request.Database));
+            sb.AppendFormat("LEFT JOIN [{0}].dbo.OCRD T1 ON T0.CardCode = T1.CardCode", EscapeIdentifier(request.Database));
             sb.AppendFormat("WHERE T0.ClgCode = @Number");
 
             var command = new SBO.DataAccess.DataLayerCommand(sb.ToString());
@@ -199,8 +199,8 @@ namespace B1Outlook.Server.Control
                     case "C": Activity = Activity.Call; break;
                     case "M": Activity = Activity.Meeting; break;
                     case "T": Activity = Activity.Task; break;
-                    case "E": Activity = Activity.Campaign; break;
-                    case "P": Activity = Activity.Note; break;
+                    case "E": Activity = Activity.Note; break;
+                    case "P": Activity = Activity.Campaign; break;
                     case "N": Activity = Activity.Other; break;
                 }
 
