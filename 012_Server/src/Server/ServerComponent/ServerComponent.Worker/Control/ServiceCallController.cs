@@ -58,7 +58,7 @@ namespace ServerComponent.Worker.Control
             if (factoryType == FactoryType.InMemory)
                 sqlBuilder.AppendFormat("SET TRANSACTION ISOLATION LEVEL READ UNCOMMITTED");
 
-            sqlBuilder.AppendFormat("SELECT T0.customer AS CardCode,");
+            sqlBuilder.AppendFormat("SELECT DISTINCT T0.customer AS CardCode,");
             sqlBuilder.AppendFormat("T0.custmrName AS CardName,");
             sqlBuilder.AppendFormat("T0.objType AS ObjType,");
             sqlBuilder.AppendFormat("T0.callID AS PrimaryKey,");
