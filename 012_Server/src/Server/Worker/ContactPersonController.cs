@@ -128,7 +128,7 @@ namespace ServerComponent.Worker.Control
             var udfSql = _udfController.GetUdfSqlForDbAndTable(new UdfsRequest(request.DatabaseToWorkWith, "OCPR"), udfDictionary, false, "T0");
 
             var sql = new SqlBuilder();
-            if (factoryType == FactoryType.HANADatabase)
+            if (factoryType != FactoryType.HANADatabase)
             {
                 sql.AppendFormat(@"SET TRANSACTION ISOLATION LEVEL READ UNCOMMITTED");
             }
