@@ -126,6 +126,7 @@ namespace ServerComponent.Worker.Control
                 foreach (IDataLayerReaderRow row in recordSet.Rows)
                 {
                     
+                    foundContact = null;
                     var cardCode = row.GetValueAsString("CardCode");
                     var name = row.GetValueAsString("CardName");
 
