@@ -21,6 +21,7 @@ namespace ServerComponent.Worker.Control.CacheControllers
             var utcNow = DateTime.Now;
             CacheResult<object> openObjectsResponse;
 
+            lock (_openObjectCache)
             if (_openObjectCache.TryGetValue(keyword, out openObjectsResponse) && utcNow.Subtract(openObjectsResponse.TimeStamp) <= TimeSpan.FromSeconds(CachingDurationInSeconds))
             {
                 return openObjectsResponse.Cache;
@@ -61,6 +62,7 @@ namespace ServerComponent.Worker.Control.CacheControllers
             var utcNow = DateTime.Now;
             CacheResult<object> timelineResponse;
 
+            lock (_timelineResponseCache)
             if (_timelineResponseCache.TryGetValue(keyword, out timelineResponse) && utcNow.Subtract(timelineResponse.TimeStamp) <= TimeSpan.FromSeconds(CachingDurationInSeconds))
             {
                 return timelineResponse.Cache;
@@ -100,6 +102,7 @@ namespace ServerComponent.Worker.Control.CacheControllers
             var utcNow = DateTime.Now;
             CacheResult<object> timelineResponse;
 
+            lock (_allTrackedCache)
             if (_allTrackedCache.TryGetValue(keyword, out timelineResponse) && utcNow.Subtract(timelineResponse.TimeStamp) <= TimeSpan.FromSeconds(CachingDurationInSeconds))
             {
                 return timelineResponse.Cache;
@@ -140,6 +143,7 @@ namespace ServerComponent.Worker.Control.CacheControllers
             var utcNow = DateTime.Now;
             CacheResult<object> performanceDataResponse;
 
+            lock (_performanceDataResponseCache)
             if (_performanceDataResponseCache.TryGetValue(keyword, out performanceDataResponse) && utcNow.Subtract(performanceDataResponse.TimeStamp) <= TimeSpan.FromSeconds(CachingDurationInSeconds))
             {
                 return performanceDataResponse.Cache;
