@@ -139,7 +139,7 @@ namespace ServerComponent.Worker.Control
                 IEnumerable<SapDatabaseModel> sapDatabases = SubscriptionController.GetSubscriptionFromApiKey(headerPacket.ApiKey).SapDatabases;
                 foreach (SapDatabaseModel sapDatabaseModel in sapDatabases)
                 {
-                    if (string.IsNullOrEmpty(trackingRequest.BpCode))
+                    if (string.IsNullOrEmpty(trackingRequest.DatabaseToWorkWith))
                     {
                         InternalContactPersonController contactPersonController = new(_dataLayerInstance);
                         ContactDetails? contactDetails = contactPersonController.GetContactCodeAndBpCardCodeFromEmail(sapDatabaseModel.Database, trackingRequest.ContactEmail);
