@@ -13,9 +13,12 @@ namespace ServerComponent.Worker.Control
 
         public static Int32 GetSapServerVersion(String apiKey)
         {
-            if (CachedVersion.ContainsKey(apiKey))
+            lock (CachedVersion)
             {
-                return CachedVersion[apiKey];
+                if (CachedVersion.ContainsKey(apiKey))
+                {
+                    return CachedVersion[apiKey];
+                }
             }
 
             lock (CachedVersion)
