@@ -49,7 +49,7 @@ namespace ServerComponent.Worker.Control
             var quotedDatabase = QuoteDatabaseName(database);
 
             var myOpenActivitiesQuery = new SqlBuilder();
-            if (dbFactoryType == FactoryType.Hana)
+            if (dbFactoryType != FactoryType.Hana)
             {
                 myOpenActivitiesQuery.AppendFormat("SET TRANSACTION ISOLATION LEVEL READ UNCOMMITTED");
             }
@@ -557,6 +557,10 @@ namespace ServerComponent.Worker.Control
                 if (reminderTypeString.ToUpperInvariant() == "M")
                 {
                     reminderType = ReminderType.Minutes;
+                }
+                else if (reminderTypeString.ToUpperInvariant() == "D")
+                {
+                    reminderType = ReminderType.Days;
                 }
 
                 var reminderTime = dataLayerRecord.GetValueAsDouble("ReminderTime");
