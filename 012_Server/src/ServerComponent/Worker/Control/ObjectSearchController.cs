@@ -231,7 +231,7 @@ namespace ServerComponent.Worker.Control
             sb.AppendFormat("T0.CardName,");
             sb.AppendFormat("T0.CardType");
             sb.AppendFormat("FROM [{0}].dbo.OCRD T0",quotedDatabase);
-            sb.AppendFormat("WHERE UPPER(T0.CardCode) LIKE UPPER(N'%'+@SearchTerm+N'%') OR UPPER(T0.CardName) LIKE UPPER(N'%'+@SearchTerm+N'%') ");
+            sb.AppendFormat("WHERE (UPPER(T0.CardCode) LIKE UPPER(N'%'+@SearchTerm+N'%') OR UPPER(T0.CardName) LIKE UPPER(N'%'+@SearchTerm+N'%')) ");
             sb.AppendFormat("AND T0.validFor = 'Y' ");
             var dl = DatabaseFactoryController.GetDataLayer(apikey);
             var command = new DataLayerCommand(sb.ToString());
