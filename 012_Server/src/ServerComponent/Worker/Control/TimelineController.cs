@@ -385,7 +385,7 @@ namespace ServerComponent.Worker.Control
             sql.AppendFormat("JOIN [{0}].dbo.OUSR T1 ON T0.userSign = T1.INTERNAL_K", EscapeIdentifier(request.DatabaseToWorkWith));
             sql.AppendFormat("JOIN [{0}].dbo.OSCS T2 ON T0.status = T2.statusID", EscapeIdentifier(request.DatabaseToWorkWith));
             sql.AppendFormat("WHERE T0.customer = @CardCode");
-            sql.AppendFormat("ORDER BY T0.createDate");
+            sql.AppendFormat("ORDER BY T0.createDate DESC");
         }
 
         private static void GetOutgoingPaymentSql(TimelineRequest request, SqlBuilder sql)
