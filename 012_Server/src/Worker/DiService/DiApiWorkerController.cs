@@ -170,6 +170,7 @@ namespace ServerComponent.Worker.Control
 
                 if (CheckIfShouldClientProcess(e))
                 {
+                    KillClientProcessAndStartItAgain();
                     ServiceLocator.Current.GetInstance<ILogController>().LogMessage($"Sending client request again as the first call failed due to DI exception!");
                     return func();
                 }
