@@ -16,6 +16,7 @@ namespace ServerComponent.Worker.Control
     {
         private readonly IDataLayerInstance _dataLayerInstance;
         private bool? _permissionFeatureCache;
+        private string _permissionFeatureDatabase;
         private readonly SqlHelper _sqlHelper;
         private readonly Dictionary<string, bool> _cache = new Dictionary<string, bool>();
         private DateTime _lastCacheDate = DateTime.MinValue;
@@ -49,13 +50,14 @@ namespace ServerComponent.Worker.Control
 
         public bool DoesPermissionAndLayoutOptionsExist(string database)
         {
-            if (_permissionFeatureCache.HasValue)
+            if (_permissionFeatureCache.HasValue && _permissionFeatureDatabase == database)
                 return _permissionFeatureCache.Value;
 
             var sql = _sqlHelper.InitializeSqlBuilder();
             sql.AppendFormat("SELECT COUNT(*) FROM [{0}].dbo.CUFD WHERE TableID = '@BOY_41_FUNCTIONS' AND AliasID = 'BOY_REPGRP1'", database);
             var result = _dataLayerInstance.GetValueAsInteger(sql.ToString()) != 0;
             _permissionFeatureCache = result;
+            _permissionFeatureDatabase = database;
             return result;
         }
     }
