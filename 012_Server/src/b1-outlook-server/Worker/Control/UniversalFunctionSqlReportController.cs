@@ -88,7 +88,7 @@ namespace ServerComponent.Worker.Control
             }
             sql.AppendFormat($"ISNULL(U_BOY_TIT, Name) AS U_BOY_TIT,");
             sql.AppendFormat($"U_BOY_SQL");
-            sql.AppendFormat("FROM [{0}].dbo.[@BOY_41_FUNCTIONS]", request.DatabaseToWorkWith);
+            sql.AppendFormat("FROM [{0}].dbo.[@BOY_41_FUNCTIONS]", request.DatabaseToWorkWith?.Replace("]", "]]"));
             sql.AppendFormat("WHERE U_BOY_FUNC = '{0}'", "00000003");
             sql.AppendFormat("AND U_BOY_SQL IS NOT NULL");
 
@@ -178,7 +178,7 @@ namespace ServerComponent.Worker.Control
             sql.AppendFormat($"U_BOY_CL,");
             sql.AppendFormat($"U_BOY_SCL,");
             sql.AppendFormat($"U_BOY_FIXCOLCNT");
-            sql.AppendFormat("FROM [{0}].dbo.[@BOY_41_FUNCTIONS] WHERE Code = @Code", request.DatabaseToWorkWith);
+            sql.AppendFormat("FROM [{0}].dbo.[@BOY_41_FUNCTIONS] WHERE Code = @Code", request.DatabaseToWorkWith?.Replace("]", "]]"));
             
             var cmd = new DataLayerCommand(sql.ToString());
             cmd.AddParameter("@Code", request.ReportCode);
@@ -239,7 +239,7 @@ namespace ServerComponent.Worker.Control
                 sqlString = Regex.Replace(sqlString, @"\$\[OCRD.CardCode.STRING\]", cardCodeValue, RegexOptions.IgnoreCase);
                 sqlString = Regex.Replace(sqlString, @"\$\[OCRD.CardCode\]", cardCodeValue, RegexOptions.IgnoreCase);
                 sqlString = Regex.Replace(sqlString, @"\$\[USERNAME\]", "'" + request.SapUsername?.Replace("'", "''") + "'", RegexOptions.IgnoreCase);
-                var usercode = _dataLayerInstance.GetValueAsInteger("SELECT INTERNAL_K FROM [" + request.DatabaseToWorkWith + "].dbo.OUSR WHERE USER_CODE = N'" + StringHelper.PrepareAsSqlValue(request.SapUsername) + "'");
+                var usercode = _dataLayerInstance.GetValueAsInteger("SELECT INTERNAL_K FROM [" + request.DatabaseToWorkWith?.Replace("]", "]]") + "].dbo.OUSR WHERE USER_CODE = N'" + StringHelper.PrepareAsSqlValue(request.SapUsername) + "'");
                 sqlString = Regex.Replace(sqlString, @"\$\[USER\]", usercode.ToString(CultureInfo.InvariantCulture), RegexOptions.IgnoreCase);
                 valueSql.AppendFormat(sqlString);
 
@@ -254,7 +254,7 @@ namespace ServerComponent.Worker.Control
                     IDataLayerInstance newDataLayerInstance;
                     if (!_dataLayerInstance.Provider.IsHanaConnection)
                     {
-                        newDataLayerInstance = new DataLayerInstance(new AdoNetDataLayerProvider(ConnectionController.CreateAdoConnectionString(databaseInformation) + ";Database=" + request.DatabaseToWorkWith));
+                        newDataLayerInstance = new DataLayerInstance(new AdoNetDataLayerProvider(ConnectionController.CreateAdoConnectionString(databaseInformation) + ";Database=\"" + request.DatabaseToWorkWith?.Replace("\"", "\"\"") + "\""));
                     }
                     else
                     {
