@@ -689,6 +689,7 @@ namespace B1Connector.Di.Control
         {
             try
             {
+                VerifyConnection();
                 UserTablesMD userTablesMd = null;
 
                 try
@@ -1161,6 +1162,7 @@ namespace B1Connector.Di.Control
                     employee.GetByKey(employeeId);
 
                     var currentAbsences = employee.AbsenceInfo;
+                    bool found = false;
 
                     for (int i = 0; i < currentAbsences.Count; i++)
                     {
@@ -1169,8 +1171,14 @@ namespace B1Connector.Di.Control
                         // This will exit loop upon found line
                         if(currentAbsences.LineNum == absenceInfo.LineId)
                         {
+                            found = true;
                             break;
                         }
+                    }
+
+                    if (!found)
+                    {
+                        throw new Exception("Could not find absence with line id: " + absenceInfo.LineId);
                     }
 
                     currentAbsences.EmployeeID = employeeId;
