@@ -7,6 +7,8 @@ namespace B1Connector.Di.Control.AutoNumberingControllers
     public class UserPermissionController
     {
         private static List<string> _cachedList;
+        private static string _cachedUsername;
+        private static readonly object _cacheLock = new object();
 
         public UserPermissionController(SBObob innerSboBob)
         {
@@ -90,7 +92,15 @@ namespace B1Connector.Di.Control.AutoNumberingControllers
 
         public List<string> GetUserPermissionsNoAllowed(string username)
         {
-            return _cachedList ?? (_cachedList = LoadUserPermissions(username));
+            lock (_cacheLock)
+            {
+                if (_cachedList == null || _cachedUsername != username)
+                {
+                    _cachedList = LoadUserPermissions(username);
+                    _cachedUsername = username;
+                }
+                return _cachedList;
+            }
         }
     }
 }
