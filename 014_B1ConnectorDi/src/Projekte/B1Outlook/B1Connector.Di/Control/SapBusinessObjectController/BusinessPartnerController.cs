@@ -134,7 +134,7 @@ namespace B1Connector.Di.Control.SapBusinessObjectController
                         contactEmps.Position = cPTO.Position;
                     }
 
-                    contactEmps.Gender = cPTO.Gender;
+                    contactEmps.Gender = cPTO.Gender == Gender.Male ? BoGenderTypes.gt_Male : cPTO.Gender == Gender.Female ? BoGenderTypes.gt_Female : BoGenderTypes.gt_Undefined;
                     contactEmps.Phone1 = cPTO.Phone1;
                     contactEmps.Phone2 = cPTO.Phone2;
                     contactEmps.Fax = cPTO.Fax;
