@@ -135,7 +135,7 @@ namespace Elderix.Utilities.v45.Diagnostics
 
         private void LogToDb(string message, string type, string source, int threadId)
         {
-            _logToDb.BeginInvoke(message, type, source, threadId, null, null);
+            _logToDb.BeginInvoke(message, type, source, threadId, ar => ExecuteAction(() => _logToDb.EndInvoke(ar)), null);
         }
 
         private void LogToFile(Exception exception)
