@@ -24,7 +24,7 @@ namespace Elderix.Utilities.v45.DataAnnotations
 
             if (value == null)
             {
-                return base.IsValid(null, validationContext);
+                return Equals(otherProperty.GetValue(validationContext.ObjectInstance, null), Condition) ? base.IsValid(null, validationContext) : ValidationResult.Success;
             }
 
             var otherPropertyValue = otherProperty.GetValue(validationContext.ObjectInstance, null);
