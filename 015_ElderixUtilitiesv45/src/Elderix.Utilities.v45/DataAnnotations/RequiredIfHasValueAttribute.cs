@@ -30,7 +30,7 @@ namespace Elderix.Utilities.v45.DataAnnotations
             }
              
             var otherPropertyValue = otherProperty.GetValue(validationContext.ObjectInstance, null);
-            var otherPropertyValueAsString = otherPropertyValue as string;
+            var otherPropertyValueAsString = otherPropertyValue?.ToString();
             var hasValue = otherPropertyValue != null && !string.IsNullOrWhiteSpace(otherPropertyValueAsString); 
             if (hasValue && AllowEmptyStrings)
             {
