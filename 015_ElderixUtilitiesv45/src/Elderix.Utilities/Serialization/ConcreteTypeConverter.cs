@@ -38,7 +38,7 @@ namespace Elderix.Utilities.Serialization
 
         public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
         {
-            if (!typeof(List<TInterface>).IsAssignableFrom(objectType))
+            if (!objectType.IsAssignableFrom(typeof(List<TInterface>)))
             {
                 return serializer.Deserialize<TConcrete>(reader);
             }
