@@ -36,8 +36,11 @@ namespace Elderix.Utilities.v45.Cache.MemoryCacheWithRegions
                                                            .ToString("N",
                                                                      CultureInfo.InvariantCulture);
 
-            public SignaledChangeMonitor(string name = null)
+            public SignaledChangeMonitor(string name = null) : this(null, name) { }
+
+            public SignaledChangeMonitor(ConcurrentDictionary<string, long> counts, string name)
             {
+                _counts = counts;
                 _name = name;
                 Signaled += OnSignalRaised;
                 InitializationComplete();
@@ -55,13 +58,15 @@ namespace Elderix.Utilities.v45.Cache.MemoryCacheWithRegions
                     == 0)
                 {
                     OnChanged(null);
-                    RegionCounts.AddOrUpdate(_name, 0, (s, l) => l - 1);
+                    _counts?.AddOrUpdate(_name, 0, (s, l) => l - 1);
                 }
             }
 
             private static event EventHandler<SignaledChangeEventArgs> Signaled;
 
             private readonly string _name;
+
+            private readonly ConcurrentDictionary<string, long> _counts;
         }
 
         #region :: Properties ::
@@ -115,8 +120,9 @@ namespace Elderix.Utilities.v45.Cache.MemoryCacheWithRegions
 
         public string[] GetKeys(string regionName = null)
         {
-            return this.Where(kvp => kvp.Key.StartsWith($"region={regionName};") && !kvp.Key.EndsWith("_Policy"))
-                       .Select(kvp => kvp.Key)
+            string prefix = $"region={regionName ?? DefaultRegion};key=";
+            return this.Where(kvp => kvp.Key.StartsWith(prefix) && !kvp.Key.EndsWith("_Policy"))
+                       .Select(kvp => kvp.Key.Substring(prefix.Length))
                        .ToArray();
         }
 
@@ -153,18 +159,24 @@ namespace Elderix.Utilities.v45.Cache.MemoryCacheWithRegions
             CacheItemPolicy policy,
             string regionName = null)
         {
-            policy.ChangeMonitors.Add(new SignaledChangeMonitor(regionName ?? DefaultRegion));
-            CacheItemPolicy clonedPolicy = CloneCacheItemPolicy(policy);
-            clonedPolicy.ChangeMonitors.Add(new SignaledChangeMonitor(regionName ?? DefaultRegion));
-
-            RegionCounts.AddOrUpdate(regionName ?? DefaultRegion, 2, (s, l) => l + 2);
+            CacheItemPolicy itemPolicy = CloneCacheItemPolicy(policy);
+            foreach (ChangeMonitor monitor in policy.ChangeMonitors)
+            {
+                itemPolicy.ChangeMonitors.Add(monitor);
+            }
 
             if (Get(key, regionName) == null)
             {
+                itemPolicy.ChangeMonitors.Add(new SignaledChangeMonitor(RegionCounts, regionName ?? DefaultRegion));
+                CacheItemPolicy clonedPolicy = CloneCacheItemPolicy(policy);
+                clonedPolicy.ChangeMonitors.Add(new SignaledChangeMonitor(RegionCounts, regionName ?? DefaultRegion));
+
+                RegionCounts.AddOrUpdate(regionName ?? DefaultRegion, 2, (s, l) => l + 2);
+
                 base.Set($"{CreateKeyWithRegion(key, regionName ?? DefaultRegion)}_Policy", policy, clonedPolicy);
             }
 
-            return base.AddOrGetExisting(CreateKeyWithRegion(key, regionName ?? DefaultRegion), value, policy);
+            return base.AddOrGetExisting(CreateKeyWithRegion(key, regionName ?? DefaultRegion), value, itemPolicy);
         }
 
         public void ClearCache(string regionName = null) { SignaledChangeMonitor.Signal(regionName ?? DefaultRegion); }
@@ -179,7 +191,10 @@ namespace Elderix.Utilities.v45.Cache.MemoryCacheWithRegions
 
         public IEnumerator<KeyValuePair<string, object>> GetEnumerator(string regionName)
         {
-            return this.Where(kvp => kvp.Key.StartsWith($"region={regionName};") && !kvp.Key.EndsWith("_Policy")).GetEnumerator();
+            string prefix = $"region={regionName ?? DefaultRegion};key=";
+            return this.Where(kvp => kvp.Key.StartsWith(prefix) && !kvp.Key.EndsWith("_Policy"))
+                       .Select(kvp => new KeyValuePair<string, object>(kvp.Key.Substring(prefix.Length), kvp.Value))
+                       .GetEnumerator();
         }
 
         public override object Get(string key, string regionName = null)
@@ -208,7 +223,20 @@ namespace Elderix.Utilities.v45.Cache.MemoryCacheWithRegions
         }
 
         public override object Remove(string key, string regionName = null)
-        { return base.Remove(CreateKeyWithRegion(key, regionName ?? DefaultRegion)); }
+        {
+            object removed = base.Remove(CreateKeyWithRegion(key, regionName ?? DefaultRegion));
+            if (removed != null)
+            {
+                RegionCounts.AddOrUpdate(regionName ?? DefaultRegion, 0, (s, l) => l - 1);
+            }
+
+            if (base.Remove($"{CreateKeyWithRegion(key, regionName ?? DefaultRegion)}_Policy") != null)
+            {
+                RegionCounts.AddOrUpdate(regionName ?? DefaultRegion, 0, (s, l) => l - 1);
+            }
+
+            return removed;
+        }
 
         public override void Set(
             string key,
@@ -216,18 +244,27 @@ namespace Elderix.Utilities.v45.Cache.MemoryCacheWithRegions
             CacheItemPolicy policy,
             string regionName = null)
         {
-            policy.ChangeMonitors.Add(new SignaledChangeMonitor(regionName ?? DefaultRegion));
+            CacheItemPolicy itemPolicy = CloneCacheItemPolicy(policy);
+            foreach (ChangeMonitor monitor in policy.ChangeMonitors)
+            {
+                itemPolicy.ChangeMonitors.Add(monitor);
+            }
+
+            itemPolicy.ChangeMonitors.Add(new SignaledChangeMonitor(RegionCounts, regionName ?? DefaultRegion));
             CacheItemPolicy clonedPolicy = CloneCacheItemPolicy(policy);
-            clonedPolicy.ChangeMonitors.Add(new SignaledChangeMonitor(regionName ?? DefaultRegion));
+            clonedPolicy.ChangeMonitors.Add(new SignaledChangeMonitor(RegionCounts, regionName ?? DefaultRegion));
 
-            RegionCounts.AddOrUpdate(regionName ?? DefaultRegion, 2, (s, l) => l + 2);
+            if (!Contains(key, regionName))
+            {
+                RegionCounts.AddOrUpdate(regionName ?? DefaultRegion, 2, (s, l) => l + 2);
+            }
 
-            base.Set(CreateKeyWithRegion(key, regionName ?? DefaultRegion), value, policy);
+            base.Set(CreateKeyWithRegion(key, regionName ?? DefaultRegion), value, itemPolicy);
             base.Set($"{CreateKeyWithRegion(key, regionName ?? DefaultRegion)}_Policy", policy, clonedPolicy);
         }
 
         private CacheItemPolicy _defaultPolicy;
-        private static readonly ConcurrentDictionary<string, long> RegionCounts = new ConcurrentDictionary<string, long>();
+        private readonly ConcurrentDictionary<string, long> RegionCounts = new ConcurrentDictionary<string, long>();
         long IElderixCache.Trim(int percent) => Trim(percent);
     }
 }
