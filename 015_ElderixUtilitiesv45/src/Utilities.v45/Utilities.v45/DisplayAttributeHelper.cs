@@ -155,7 +155,7 @@ namespace Elderix.Utilities.v45
             var memberExpressions = splitted.Take(splitted.Length - 1).ToArray();
             var propertyName = splitted.Last();
 
-            Expression prevExpression = null;
+            Expression prevExpression = expression.Parameters[0];
 
             foreach (var memberExpression in memberExpressions)
             {
