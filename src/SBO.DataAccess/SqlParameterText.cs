@@ -106,6 +106,10 @@ namespace SBO.DataAccess
                     return "'" + date.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture) + "'";
                 case bool flag:
                     return flag ? "1" : "0";
+                case Guid _:
+                    return "'" + Convert.ToString(value, CultureInfo.InvariantCulture).Replace("'", "''") + "'";
+                case Enum enumValue:
+                    return enumValue.ToString("D");
                 case IFormattable formattable:
                     return formattable.ToString(null, CultureInfo.InvariantCulture);
                 default:
