@@ -54,7 +54,7 @@ namespace ServerComponent.Worker.DiApi.Control
                     DiInstanceController.StartTimer();
                     DiInstanceController.SetProcessSize();
                     IsReadyForDiCalls = true;
-                });
+                }).ContinueWith(t => ServiceLocator.Current.GetInstance<ILogController>().LogMessage("Worker client startup failed - Error: " + t.Exception), TaskContinuationOptions.OnlyOnFaulted);
         }
 
         private static bool TryConnection(Subscription subscription, SapDatabaseModel database)
