@@ -811,6 +811,7 @@ namespace ServerComponent.Worker.DiApi.Control
         {
             try
             {
+                VerifyConnection();
                 UserTablesMD tbl = null;
 
                 try
