@@ -38,7 +38,7 @@ namespace ServerComponent.Worker.Control
                     return _cache[database];
 
                 var sql = _sqlHelper.InitializeSqlBuilder();
-                sql.AppendFormat("SELECT COUNT(*) FROM [{0}].dbo.OUTB WHERE TableName = 'BOY_41_FUNCTIONS'", database);
+                sql.AppendFormat("SELECT COUNT(*) FROM [{0}].dbo.OUTB WHERE TableName = 'BOY_41_FUNCTIONS'", database?.Replace("]", "]]"));
                 var result = _dataLayerInstance.GetValueAsInteger(sql.ToString()) != 0;
 
                 _cache.Add(database, result);
@@ -54,7 +54,7 @@ namespace ServerComponent.Worker.Control
                 return _permissionFeatureCache.Value;
 
             var sql = _sqlHelper.InitializeSqlBuilder();
-            sql.AppendFormat("SELECT COUNT(*) FROM [{0}].dbo.CUFD WHERE TableID = '@BOY_41_FUNCTIONS' AND AliasID = 'BOY_REPGRP1'", database);
+            sql.AppendFormat("SELECT COUNT(*) FROM [{0}].dbo.CUFD WHERE TableID = '@BOY_41_FUNCTIONS' AND AliasID = 'BOY_REPGRP1'", database?.Replace("]", "]]"));
             var result = _dataLayerInstance.GetValueAsInteger(sql.ToString()) != 0;
             _permissionFeatureCache = result;
             _permissionFeatureDatabase = database;
