@@ -77,7 +77,7 @@ namespace ServerComponent.Worker.Control
         {
             SqlBuilder mySelect = _sqlHelper.InitializeSqlBuilder();
             mySelect.AppendFormat("SELECT *");
-            mySelect.AppendFormat("FROM [{0}].dbo.[ATC1] T0", request.DatabaseToWorkWith);
+            mySelect.AppendFormat("FROM [{0}].dbo.[ATC1] T0", request.DatabaseToWorkWith?.Replace("]", "]]"));
             mySelect.AppendFormat("WHERE T0.AbsEntry = {0} AND T0.Line = {1}", request.AttachmentInfo.AbsEntry, request.AttachmentInfo.Line);
 
             DataLayerCommand dataLayerCommand = new DataLayerCommand(mySelect.ToString());
