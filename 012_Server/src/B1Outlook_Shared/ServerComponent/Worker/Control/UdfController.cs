@@ -277,7 +277,7 @@ namespace ServerComponent.Worker.Control
                         case UdfRelateTableType.General:
                             if (forceHanaSyntax)
                             {
-                                customFieldsSQL += $@"(SELECT MAX(TS0.""Name"") FROM ""{database}"".""@{relatedTable}"" TS0 WHERE TS0.""Code"" = {tableAlias}.{key}) AS {relatedValueKey}, ";
+                                customFieldsSQL += $@"(SELECT MAX(TS0.""Name"") FROM ""{database}"".""@{relatedTable}"" TS0 WHERE TS0.""Code"" = {tableAlias}.""{key}"") AS ""{relatedValueKey}"", ";
                             }
                             else
                             {
@@ -289,7 +289,7 @@ namespace ServerComponent.Worker.Control
                         case UdfRelateTableType.GeneralRow:
                             if (forceHanaSyntax)
                             {
-                                customFieldsSQL += $@"(SELECT MAX(TS0.""LineId"") AS Name FROM ""{database}"".""@{relatedTable}"" TS0 WHERE TS0.""Code"" = {tableAlias}.{key}) AS {relatedValueKey}, ";
+                                customFieldsSQL += $@"(SELECT MAX(TS0.""LineId"") AS Name FROM ""{database}"".""@{relatedTable}"" TS0 WHERE TS0.""Code"" = {tableAlias}.""{key}"") AS ""{relatedValueKey}"", ";
                             }
                             else
                             {
@@ -301,7 +301,7 @@ namespace ServerComponent.Worker.Control
                         case UdfRelateTableType.DocumentHeader:
                             if (forceHanaSyntax)
                             {
-                                customFieldsSQL += $@"(SELECT MAX(TS0.""DocNum"") AS Name FROM ""{database}"".""@{relatedTable}"" TS0 WHERE TS0.""DocEntry"" = {tableAlias}.{key}) AS {relatedValueKey}, ";
+                                customFieldsSQL += $@"(SELECT MAX(TS0.""DocNum"") AS Name FROM ""{database}"".""@{relatedTable}"" TS0 WHERE TS0.""DocEntry"" = {tableAlias}.""{key}"") AS ""{relatedValueKey}"", ";
                             }
                             else
                             {
@@ -313,7 +313,7 @@ namespace ServerComponent.Worker.Control
                         case UdfRelateTableType.DocumentRow:
                             if (forceHanaSyntax)
                             {
-                                customFieldsSQL += $@"(SELECT MAX(TS0.""LineId"") AS Name FROM ""{database}"".""@{relatedTable}""TS0 WHERE TS0.""DocEntry"" = {tableAlias}.{key}) AS {relatedValueKey}, ";
+                                customFieldsSQL += $@"(SELECT MAX(TS0.""LineId"") AS Name FROM ""{database}"".""@{relatedTable}""TS0 WHERE TS0.""DocEntry"" = {tableAlias}.""{key}"") AS ""{relatedValueKey}"", ";
                             }
                             else
                             {
