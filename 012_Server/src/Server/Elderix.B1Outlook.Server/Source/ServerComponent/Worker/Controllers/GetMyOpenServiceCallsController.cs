@@ -52,7 +52,7 @@ namespace ServerComponent.Worker.Control
             sqlBuilder.AppendFormat("LEFT JOIN [{0}].dbo.OQUE T2 ON T0.Queue = T2.queueID ", database);
             sqlBuilder.AppendFormat("LEFT JOIN [{0}].dbo.OUSR T3 ON T2.manager = T3.INTERNAL_K ", database);
             sqlBuilder.AppendFormat("LEFT JOIN [{0}].dbo.OQUE T4 ON T0.Queue = T4.queueID ", database);
-            sqlBuilder.AppendFormat("LEFT JOIN [{0}].dbo.QUE1 T5 ON T4.queueID = T5.queueID ", database);
+            sqlBuilder.AppendFormat("LEFT JOIN [{0}].dbo.QUE1 T5 ON T4.queueID = T5.queueID AND T5.member = @UserId ", database);
 
             sqlBuilder.AppendFormat("WHERE T0.status <> -1 AND (T0.assignee = @UserId OR T5.member = @UserId)");
 
