@@ -185,6 +185,9 @@ namespace ServerComponent.Worker.Control
                         case "H":
                             reminderTime = TimeSpan.FromHours(reminderTime).TotalSeconds;
                             break;
+                        case "D":
+                            reminderTime = TimeSpan.FromDays(reminderTime).TotalSeconds;
+                            break;
                     }
                 }
 
