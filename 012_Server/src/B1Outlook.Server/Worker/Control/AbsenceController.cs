@@ -65,7 +65,8 @@ namespace ServerComponent.Worker.Control
                 sqlBuilder.AppendFormat("WHERE T1.termDate IS NULL AND (T0.fromDate BETWEEN GETDATE() and DATEADD(dd, 7, GETDATE())  ");
                 sqlBuilder.AppendFormat("or T0.fromDate BETWEEN DATEADD(dd, -4, GETDATE()) and GETDATE() ");
                 sqlBuilder.AppendFormat("or T0.toDate BETWEEN GETDATE() and DATEADD(dd, 7, GETDATE()) ");
-                sqlBuilder.AppendFormat("or T0.toDate BETWEEN DATEADD(dd, -4, GETDATE()) and GETDATE())");
+                sqlBuilder.AppendFormat("or T0.toDate BETWEEN DATEADD(dd, -4, GETDATE()) and GETDATE() ");
+                sqlBuilder.AppendFormat("or (T0.fromDate <= GETDATE() and T0.toDate >= GETDATE()))");
 
                 command = new DataLayerCommand(sqlBuilder.ToString());
             }
@@ -93,6 +94,7 @@ namespace ServerComponent.Worker.Control
                 sqlBuilder.AppendFormat("\tOR T0.\"fromDate\" BETWEEN ADD_DAYS(NOW(), -4) AND NOW()");
                 sqlBuilder.AppendFormat("\tOR T0.\"toDate\" BETWEEN NOW() AND ADD_DAYS(NOW(), 7)");
                 sqlBuilder.AppendFormat("\tOR T0.\"toDate\" BETWEEN ADD_DAYS(NOW(), -4)  AND NOW()");
+                sqlBuilder.AppendFormat("\tOR (T0.\"fromDate\" <= NOW() AND T0.\"toDate\" >= NOW())");
                 sqlBuilder.AppendFormat(")");
 
                 command = new DataLayerCommand(sqlBuilder.ToString());
