@@ -35,6 +35,11 @@ namespace Backend.Tests.Libraries
                 "SELECT T0.\"U_BOY_ACTIVITY\" FROM \"SBODEMO\".\"@BOY_F3_TRACK\" T0 " + Environment.NewLine +
                 "INNER JOIN \"SBODEMO\".\"OCLG\" T1 ON T0.\"U_BOY_ACTIVITY\" = T1.\"ClgCode\" WHERE T0.\"Code\" = @Code",
                 Converter.ConvertToHANA("SELECT T0.U_BOY_ACTIVITY FROM [SBODEMO].dbo.[@BOY_F3_TRACK] T0 JOIN [SBODEMO].dbo.[OCLG] T1 ON T0.U_BOY_ACTIVITY = T1.ClgCode WHERE T0.Code = @Code"));
+
+            // COUNT of a column and of distinct values; a full outer join stays one
+            Assert.Equal(
+                "SELECT COUNT(T0.\"CardCode\"), COUNT(DISTINCT T0.\"CardType\") FROM \"SBODEMO\".\"OCRD\" T0 FULL OUTER JOIN \"SBODEMO\".\"OCPR\" T1 ON T0.\"CardCode\" = T1.\"CardCode\"",
+                Hana("SELECT COUNT(T0.CardCode), COUNT(DISTINCT T0.CardType) FROM [SBODEMO].dbo.OCRD T0 FULL OUTER JOIN [SBODEMO].dbo.OCPR T1 ON T0.CardCode = T1.CardCode"));
         }
 
         [Fact]

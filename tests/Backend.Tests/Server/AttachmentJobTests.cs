@@ -39,6 +39,12 @@ namespace Backend.Tests.Server
 
             Assert.Equal(AttachmentTransferStatus.Success, response.TransferStatus);
             Assert.Equal("offer", File.ReadAllText(Path.Combine(_online, "Offer C20000.pdf")));
+
+            // An attachment line the company does not hold is refused, and no empty file is shared.
+            var missing = new AttachmentModel { AbsEntry = 99, Line = 1, FullFilename = "None.pdf" };
+            var refused = ServerRequests.Read<AttachmentResponse>(ServerRequests.Send(TransferDataType.Attachment, new AttachmentRequest(missing, "SBODEMOUS")));
+            Assert.Equal(AttachmentTransferStatus.ProviderError, refused.TransferStatus);
+            Assert.False(File.Exists(Path.Combine(_online, "None.pdf")));
         }
     }
 }

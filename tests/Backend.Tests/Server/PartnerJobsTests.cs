@@ -60,6 +60,12 @@ namespace Backend.Tests.Server
 
             Assert.Equal(request.EmailGuid, ServerRequests.Read<TrackingReponse>(response).EmailGuid);
             Assert.Equal(4, Tracked("V10000").Single(x => x.EmailId == request.EmailGuid).ContactCode);
+
+            // With the business partner given, the database is still found by the contact's email.
+            var withPartner = new TrackingRequest("jim@oec.example", null, Guid.NewGuid().ToString(), new DateTime(2024, 6, 4), "V10000", 0,
+                "ann.miller@acme.example", "Invoice", "It is attached.", null);
+            ServerRequests.Send(TransferDataType.LateTrackingRequest, new LateTrackingRequest(new List<ITrackingRequest> { withPartner }));
+            Assert.Equal(4, Tracked("V10000").Single(x => x.EmailId == withPartner.EmailGuid).ContactCode);
         }
 
         [Fact]
@@ -110,6 +116,12 @@ namespace Backend.Tests.Server
             Assert.Equal("Bill Levine", match.DefaultContactPerson.Name);
             Assert.Equal(new[] { "Bill Levine", "Mary Cole" }, match.ContactPersons.Select(x => x.Name));
             Assert.Equal(1, match.MyTrackingCount);
+
+            // A keyword that several partners match: each gets a contact person of its own.
+            var keyword = new BusinessPartnerMatchRequest(Databases, false, SearchType.Keyword, "example", "GUID-NONE", null, null, filter);
+            var matches = ServerRequests.Read<BusinessPartnerMatchResponse>(ServerRequests.Send(TransferDataType.BusinessPartnerMatchRequest, keyword)).Matches;
+            Assert.Equal("Bill Levine", matches.Single(x => x.Code == "C20000").DefaultContactPerson.Name);
+            Assert.Equal("Jacob Stone", matches.Single(x => x.Code == "C23900").DefaultContactPerson.Name);
         }
 
         [Fact]
