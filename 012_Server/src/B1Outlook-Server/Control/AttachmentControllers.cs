@@ -38,6 +38,8 @@ namespace ServerComponent.Worker.Control
                 return true;
 
             byte[] fileBytes = GetAttachmentFromDisk(request);
+            if (fileBytes == null)
+                return false;
 
             return await _provider.UploadFileAsync(request.AttachmentInfo.FullFilename, fileBytes);
         }
@@ -75,7 +77,7 @@ namespace ServerComponent.Worker.Control
         {
             SqlBuilder mySelect = _sqlHelper.InitializeSqlBuilder();
             mySelect.AppendFormat("SELECT *");
-            mySelect.AppendFormat("FROM [{0}].dbo.[ATC1] T0", request.DatabaseToWorkWith);
+            mySelect.AppendFormat("FROM [{0}].dbo.[ATC1] T0", request.DatabaseToWorkWith?.Replace("]", "]]"));
             mySelect.AppendFormat("WHERE T0.AbsEntry = {0} AND T0.Line = {1}", request.AttachmentInfo.AbsEntry, request.AttachmentInfo.Line);
 
             DataLayerCommand dataLayerCommand = new DataLayerCommand(mySelect.ToString());
@@ -84,7 +86,7 @@ namespace ServerComponent.Worker.Control
                 if (!dataLayerRecord.HasRow)
                 {
                     ServiceLocator.Current.GetInstance<ILogController>().LogMessage($"Failed to get attachment row. SQL used: {mySelect}", LogEntryType.Error);
-                    return new byte[0];
+                    return null;
                 }
 
                 string path = dataLayerRecord.GetValueAsString("trgtPath");

@@ -59,8 +59,9 @@ namespace ServerComponent.Worker.DiApi.Control
 
         private void VerifyConnection()
         {
-            if (_company == null)
+            if (_company == null || !_company.Connected)
             {
+                Close();
                 ConnectCompany();
             }
 
@@ -810,6 +811,7 @@ namespace ServerComponent.Worker.DiApi.Control
         {
             try
             {
+                VerifyConnection();
                 UserTablesMD tbl = null;
 
                 try

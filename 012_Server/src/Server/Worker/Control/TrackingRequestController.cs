@@ -139,11 +139,11 @@ namespace ServerComponent.Worker.Control
                 IEnumerable<SapDatabaseModel> sapDatabases = SubscriptionController.GetSubscriptionFromApiKey(headerPacket.ApiKey).SapDatabases;
                 foreach (SapDatabaseModel sapDatabaseModel in sapDatabases)
                 {
-                    if (string.IsNullOrEmpty(trackingRequest.BpCode))
+                    if (string.IsNullOrEmpty(trackingRequest.DatabaseToWorkWith))
                     {
                         InternalContactPersonController contactPersonController = new(_dataLayerInstance);
                         ContactDetails? contactDetails = contactPersonController.GetContactCodeAndBpCardCodeFromEmail(sapDatabaseModel.Database, trackingRequest.ContactEmail);
-                        if (contactDetails != null)
+                        if (contactDetails != null && (string.IsNullOrEmpty(trackingRequest.BpCode) || contactDetails.CardCode == trackingRequest.BpCode))
                         {
                             trackingRequest.BpCode = contactDetails.CardCode;
                             trackingRequest.ContactCode = contactDetails.ContactCode;
