@@ -55,10 +55,10 @@ namespace ServerComponent.Worker.Control
                         int stepId = row.GetValueAsInteger("StepId");
                         string name = row.GetValueAsString("Descript");
                         double probability = row.GetValueAsDouble("CloPrcnt");
-                        bool isActive = row.GetValueAsBoolean("Canceled");
+                        bool isCanceled = row.GetValueAsBoolean("Canceled");
                         bool isSalesStage = row.GetValueAsBoolean("SalesStage");
                         bool isPurchaseStage = row.GetValueAsBoolean("PurStage");
-                        var informationSourceInstance = new B1SalesStage(id, stepId, name, probability, isSalesStage, isPurchaseStage, isActive, database);
+                        var informationSourceInstance = new B1SalesStage(id, stepId, name, probability, isSalesStage, isPurchaseStage, isCanceled, database);
                         stages.Add(informationSourceInstance);
                     }
                 }

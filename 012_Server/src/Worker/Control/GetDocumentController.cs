@@ -339,7 +339,7 @@ namespace ServerComponent.Worker.Control
                     var baseline = record.GetValueAsInteger("BaseLine");
                     var baseref = record.GetValueAsInteger("BaseRef");
                     var baseType = record.GetValueAsInteger("BaseType");
-                    var isOpen = record.GetValueAsString("LineStatus") != "O";
+                    var isLineClosed = record.GetValueAsString("LineStatus") != "O";
                     var udfs = udfLinesResponse.Udfs.Count > 0 ? udfLinesResponse.Udfs[linenumber] : new List<IUdfEx>();
 
                     sapDocumentLines.Add(new SapDocumentLine(
@@ -366,7 +366,7 @@ namespace ServerComponent.Worker.Control
                         baseline,
                         baseref,
                         baseType,
-                        isOpen));
+                        isLineClosed));
                 }
             }
 
