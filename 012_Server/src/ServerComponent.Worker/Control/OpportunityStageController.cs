@@ -58,8 +58,7 @@ namespace ServerComponent.Worker.Control
                         bool isCanceled = row.GetValueAsBoolean("Canceled");
                         bool isSalesStage = row.GetValueAsBoolean("SalesStage");
                         bool isPurchaseStage = row.GetValueAsBoolean("PurStage");
-                        var informationSourceInstance = new B1SalesStage(id, stepId, name, probability, isSalesStage, isPurchaseStage, isCanceled, database);
-                        stages.Add(informationSourceInstance);
+                        stages.Add(new B1SalesStage(id, stepId, name, probability, isSalesStage, isPurchaseStage, isCanceled, database));
                     }
                 }
             }
