@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Backend.Tests.Libraries
 {
-    // JOBS.md L3: the possible solutions for a DI API error code.
+    // The possible solutions for a DI API error code.
     public class DiApiErrorTests
     {
         [Fact]

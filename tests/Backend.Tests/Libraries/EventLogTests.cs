@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Backend.Tests.Libraries
 {
-    // JOBS.md L2: the event log the server writes (Elderix.Logging).
+    // The event log the server writes (Elderix.Logging).
     public class EventLogTests : IDisposable
     {
         private readonly string _folder = Path.Combine(Path.GetTempPath(), "eventlog-" + Guid.NewGuid());

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Backend.Tests.Libraries
 {
-    // JOBS.md L4: the DI API log folder is archived once it holds too many files.
+    // The DI API log folder is archived once it holds too many files.
     public class SapLogArchiveTests
     {
         [Fact]

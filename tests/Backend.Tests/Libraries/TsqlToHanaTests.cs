@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Backend.Tests.Libraries
 {
-    // JOBS.md L1: T-SQL that the controllers write, converted to HANA SQL by 003 over the
+    // T-SQL that the controllers write, converted to HANA SQL by 003 over the
     // gudusoft.gsqlparser stand-in (ScriptDom).
     public class TsqlToHanaTests
     {

@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Backend.Tests.Libraries
 {
-    // JOBS.md L5: the validation attributes and the cache of Elderix.Utilities.
+    // The validation attributes and the cache of Elderix.Utilities.
     public class UtilitiesTests
     {
         private class Model

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Backend.Tests.Server
 {
-    /// <summary>JOBS.md R39: an attachment of the company is shared through the subscription's attachment provider.</summary>
+    /// <summary>An attachment of the company is shared through the subscription's attachment provider.</summary>
     [Collection("Subscription file")]
     public class AttachmentJobTests : IDisposable
     {

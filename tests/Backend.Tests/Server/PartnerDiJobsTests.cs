@@ -87,7 +87,7 @@ namespace Backend.Tests.Server
             var updated = ServerRequests.Read<UpdateBusinessPartnerResponse>(response);
             Assert.Equal(cardCode, updated.Code);
             Assert.Equal(Database, updated.Database);
-            // A partner as R7 reads it (its addresses' types, no UDFs to write) is taken by the worker unchanged.
+            // A partner as the business partner read gives it (its addresses' types, no UDFs to write) is taken by the worker unchanged.
             var read = ServerRequests.Read<BusinessPartnerInformationResponse>(ServerRequests.Send(TransferDataType.BusinessPartnerInformationRequest,
                 new BusinessPartnerInformationRequest(Database, "C20000"))).BusinessPartnerTransportObject;
             read.CardCode = cardCode;

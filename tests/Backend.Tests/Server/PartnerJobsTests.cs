@@ -134,7 +134,7 @@ namespace Backend.Tests.Server
             Assert.Equal(1, partner.ContactCode);
             Assert.Equal(new[] { 1, 2, 5 }, partner.Contacts.Select(x => x.ContactCode).OrderBy(x => x));
             Assert.Equal(new[] { "Bill to", "Ship to" }, partner.Address.Cast<Address>().Select(x => x.Name).OrderBy(x => x));
-            // The types R5 reads for the same rows, which the worker's address switch takes.
+            // The types the sender's identification reads for the same rows, which the worker's address switch takes.
             Assert.Equal(new[] { (int)AddressType.BillTo, (int)AddressType.ShipTo }, partner.Address.OrderBy(x => x.Name).Select(x => (int)x.Type));
             var template = new BusinessPartnerTransportObject { Database = Database };
             var created = ServerRequests.Read<GetNewBusinessPartnerResponse>(ServerRequests.Send(TransferDataType.GetNewBusinessPartnerRequest, new GetNewBusinessPartnerRequest(template)));

@@ -46,7 +46,7 @@ namespace Backend.Tests.Server
         [Fact]
         public void UdfValuesComeFromTheRelatedUserTable()
         {
-            // The type R34 reports for BOY_REGION: OUTB.ObjectType 0, a user table of no object (Code, Name).
+            // The type the company data reports for BOY_REGION: OUTB.ObjectType 0, a user table of no object (Code, Name).
             var response = ServerRequests.Send(TransferDataType.UdfRelatedTableValidValuesRequest,
                 new UdfRelatedTableValidValuesRequest("SBODEMOUS", "BOY_REGION", UdfRelateTableType.NoObject));
 

@@ -18,7 +18,7 @@ using Xunit;
 namespace Backend.Tests.Server
 {
     /// <summary>
-    /// The server's start (JOBS.md S1): without a subscription Main.Start logs that it could not start; with one the
+    /// The server's start: without a subscription Main.Start logs that it could not start; with one the
     /// service (mono-service B1Connector.exe) starts the DI worker, reaches the cloud stand-in through the override
     /// files, logs its refusal, and its self host answers on the advanced settings' HosterPort.
     /// </summary>

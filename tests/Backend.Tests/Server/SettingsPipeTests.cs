@@ -8,7 +8,7 @@ using Xunit;
 namespace Backend.Tests.Server
 {
     /// <summary>
-    /// JOBS.md S2: the service, run as mono-service runs it, ends with code 10 when the wizard's PipeController writes
+    /// The service, run as mono-service runs it, ends with code 10 when the wizard's PipeController writes
     /// RELOAD_SETTINGS to its named pipe (so that the service manager starts it again with the new settings).
     /// </summary>
     [Collection("Subscription file")]
