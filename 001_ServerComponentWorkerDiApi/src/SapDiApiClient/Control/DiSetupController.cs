@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using Elderix.Logging;
 using B1Connector.Shared.Control;
 using B1Connector.Shared.Model;
-using S = System.TimeSpan;
 
 namespace B1Connector.DiApiWorkerClient.Control
 {
@@ -94,7 +93,7 @@ namespace B1Connector.DiApiWorkerClient.Control
                 return false;
             }
             Log.WriteDefaultLogEntry($"Startup:  Could not connect to SAP database: {database.Company} - Error: {innerException}. Retrying in 3 min.");
-            Thread.Sleep(S.FromMinutes(3));
+            Thread.Sleep(TimeSpan.FromMinutes(3));
             return true;
         }
     }
