@@ -184,13 +184,18 @@ namespace ServerComponent.Worker.DiApi.Control.SapBusinessObjectController
             {
                 businessObject = GetBusinessObject();
 
+                // When contact persons are added to card (eg. UpdateTransportObjects)
+                // we have no way of caching the new contact structure for future updates.
+                // Therefore, we handle new contacts separately, before the card is read:
                 foreach (ContactPersonTransportObject contact in transportObject.Contacts.Cast<ContactPersonTransportObject>().Where(c => c.ContactCode == 0))
                 {
+                    // Try to fix it by using the card code instead
                     if (string.IsNullOrWhiteSpace(contact.CardCode))
                     {
                         contact.CardCode = transportObject.CardCode;
                     }
 
+                    // Create the new contact...
                     if (contact.UdfUpdateRequests == null)
                     {
                         contact.UdfUpdateRequests = new List<IUdfUpdateRequest>();
@@ -269,33 +274,8 @@ namespace ServerComponent.Worker.DiApi.Control.SapBusinessObjectController
                 List<ContactPersonTransportObject> contacts = transportObject.Contacts.Cast<ContactPersonTransportObject>().ToList();
                 ContactEmployees employee = businessObject.ContactEmployees;
 
-                // When contact persons are added to card (eg. UpdateTransportObjects)
-                // we have no way of caching the new contact structure for future updates.
-                // Therefore, we handle new contacts separately:
                 foreach (ContactPersonTransportObject contact in contacts)
                 {
-                    // If the contact is new, there is no ID...
-                    if (contact.ContactCode == 0)
-                    {
-                        // Try to fix it by using the card code instead
-                        if (string.IsNullOrWhiteSpace(contact.CardCode))
-                        {
-                            contact.CardCode = transportObject.CardCode;
-                        }
-
-                        // Create the new contact...
-                        if (contact.UdfUpdateRequests == null)
-                        {
-                            contact.UdfUpdateRequests = new List<IUdfUpdateRequest>();
-                        }
-
-                        contact.ContactCode = _contactPersonController.Create(contact).GetNewPrimaryKeyAsInteger();
-
-                        // and return the new contact reference:
-                        businessObject.GetByKey(transportObject.CardCode);
-                        employee = businessObject.ContactEmployees;
-                    }
-
                     bool success = false;
                     for (int i = 0; i < employee.Count; i++)
                     {
