@@ -106,5 +106,8 @@ namespace gudusoft.gsqlparser
 
         // The first parameter: 50 in NVARCHAR(50), MAX in NVARCHAR(MAX); null without one.
         public TSourceToken _stPrecision { get; internal set; }
+
+        // The second parameter: 2 in DECIMAL(19,2); null without one.
+        public TSourceToken _stScale { get; internal set; }
     }
 }

@@ -629,6 +629,8 @@ namespace gudusoft.gsqlparser
                 var first = parameterized.Parameters[0];
                 result._stPrecision = new TSourceToken(Text(first),
                     first is MaxLiteral ? TTokenType.ttwCompanyDefinedFunctionName : TTokenType.ttUnknown);
+                if (parameterized.Parameters.Count > 1)
+                    result._stScale = new TSourceToken(Text(parameterized.Parameters[1]));
             }
 
             return result;

@@ -71,6 +71,11 @@ namespace Backend.Tests.Libraries
                      "FROM [SBODEMO].dbo.OCRD T0 WHERE (UPPER(T0.CardName) LIKE UPPER('%'+@SearchTerm+'%') OR CAST(T0.DocEntry AS NVARCHAR(20)) = @SearchTerm) " +
                      "AND T0.CardType IN ('C', 'L') AND T0.CardCode NOT IN (SELECT U_BOY_BPCODE FROM [SBODEMO].dbo.[@BOY_F3_TRACK]) " +
                      "AND EXISTS (SELECT 1 FROM [SBODEMO].dbo.OCPR T1 WHERE T1.CardCode = T0.CardCode) AND T0.validFor IS NOT NULL AND T0.Balance + 1 > 0"));
+
+            // A custom SQL report that rounds
+            Assert.Equal(
+                "SELECT CAST(T0.\"Balance\" AS DECIMAL(19,2)) AS \"Balance\", CAST(T0.\"Balance\" AS DECIMAL(19)) AS \"Rounded\" FROM \"SBODEMO\".\"OCRD\" T0",
+                Hana("SELECT CAST(T0.Balance AS DECIMAL(19, 2)) AS Balance, CAST(T0.Balance AS NUMERIC(19)) AS Rounded FROM [SBODEMO].dbo.OCRD T0"));
         }
 
         [Fact]

@@ -78,6 +78,17 @@ namespace Elderix.TSQLToHANA.Helpers
                     asm.Add(precision);
                     asm.Add(")");
                     break;
+                case TLzFieldDataType.pfdType_Numeric:
+                case TLzFieldDataType.pfdType_decimal:
+                    asm.Add("(");
+                    asm.Add(precision);
+                    if (_type._stScale != null)
+                    {
+                        asm.Add(",");
+                        asm.Add(_type._stScale.SourceCode);
+                    }
+                    asm.Add(")");
+                    break;
                 default:
                     throw new Exception("Unknown datatype: " + _type.ft);
                 }
