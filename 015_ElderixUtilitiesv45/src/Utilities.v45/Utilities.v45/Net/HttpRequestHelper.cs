@@ -116,13 +116,17 @@ namespace Elderix.Utilities.v45.Net
 
             if (useProxy)
             {
-                httpWebRequest.Proxy = new WebProxy(url, true);
+                httpWebRequest.Proxy = WebRequest.GetSystemWebProxy();
             }
 
             if (accessToken != null)
             {
                 httpWebRequest.Headers.Add(HttpRequestHeader.Authorization, "Bearer " + accessToken);
             }
+
+            httpWebRequest.ContentType = contentType;
+            httpWebRequest.ServicePoint.Expect100Continue = false;
+            httpWebRequest.Timeout = timeout ?? httpWebRequest.Timeout;
 
             if (postData == null)
             {
@@ -137,10 +141,6 @@ namespace Elderix.Utilities.v45.Net
                     sw.Write(postData);
                 }
             }
-
-            httpWebRequest.ContentType = contentType;
-            httpWebRequest.ServicePoint.Expect100Continue = false;
-            httpWebRequest.Timeout = timeout ?? httpWebRequest.Timeout;
 
             try
             {
