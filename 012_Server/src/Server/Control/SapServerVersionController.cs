@@ -10,10 +10,10 @@ namespace B1Outlook.Server.Control {
       private static readonly Dictionary<string, int> CachedVersion = new Dictionary<string, int>();
 
       public static int GetSapServerVersion(string apiKey) {
-         if (CachedVersion.ContainsKey(apiKey)) {
-            return CachedVersion[apiKey];
-         }
          lock(CachedVersion) {
+            if (CachedVersion.ContainsKey(apiKey)) {
+               return CachedVersion[apiKey];
+            }
             var instance = DatabaseFactoryController.GetDataLayer(apiKey);
             var factoryType = DatabaseFactoryController.GetFactoryType(apiKey);
             var version = GetSapServerVersion(factoryType, instance);
